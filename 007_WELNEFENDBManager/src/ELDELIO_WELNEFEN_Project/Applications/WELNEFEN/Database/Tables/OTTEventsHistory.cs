@@ -1,0 +1,22 @@
+using WELNEFEN.DB.SQLiteWrapper;
+using WELNEFEN.Global.Log;
+
+namespace WELNEFEN.DB.Manager.Tables
+{
+    /// <summary>
+    /// Table: OTTEventsHistory
+    /// </summary>
+    [Table("OTTEventsHistory")]
+    public sealed partial class OTTEventsHistory
+    {
+        public OTTEventsHistory() 
+        {
+
+        }
+
+        public override string ToString()
+        {
+            return $"OTTSyncSnapshot{{ Ph='{Ph}', EventID='{EventID}', LastEvent='{LastEvent}', Done='{Done}'}}";
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using WELNEFEN.DB.SQLiteWrapper;
+using WELNEFEN.Global.Log;
+using Windows.UI.Xaml.Data;
+
+namespace WELNEFEN.DB.Manager.Tables
+{
+    /// <summary>
+    /// Table: ThemeRecipient
+    /// </summary>
+    [Table("ThemeRecipient")]
+    public sealed partial class ThemeRecipient : INotifyPropertyChanged
+    {
+        public ThemeRecipient() 
+        {
+
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        
+        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public override string ToString()
+        {
+            return $"ThemeRecipient{{ RowID='{RowID}'}}";
+        }
+    }
+}

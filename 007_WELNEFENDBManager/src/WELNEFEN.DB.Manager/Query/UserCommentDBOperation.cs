@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using WELNEFEN.DB.Manager.Constants;
+using WELNEFEN.DB.Manager.Tables;
+using WELNEFEN.DB.SQLiteWrapper;
+using static WELNEFEN.DB.SQLiteWrapper.SqliteQueryBuilder;
+
+namespace WELNEFEN.DB.Manager.Query
+{
+    /// <summary>
+    /// UserCommentDBOperation file is used to provide methods to write or update or remove CRUD operations
+    /// related to only UserComment
+    /// </summary>
+    public sealed class UserCommentDBOperation
+    {
+        public static int TransInsertOrRemoveEmoticon(UserComment userComment)
+        {
+            SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
+            try
+            {
+                SqliteDataAccess.BeginTrans();
+                if (userComment != null)
+                {
+                    UserComment extUserComment = UserCommentDBQuery.GetUserCommentByOTTProfileId(userComment.OTTprofileId);
+                    if (extUserComment == null)
+                    {
+                        SqliteDataAccess.Save<UserComment>(userComment);
+                        SqliteDataAccess.CommitTrans();
+                        return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                    }
+                    else
+                    {
+                        if (extUserComment.OTTprofileId == userComment.OTTprofileId)
+                        {
+                            if (extUserComment.Emoticon == userComment.Emoticon)
+                            {
+                                String DeleteUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(i => i.OTTprofileId == userComment.OTTprofileId
+                                                                                                         && i.Emoticon == userComment.Emoticon).Delete().ToString();
+                                if (SqliteDataAccess.Execute(DeleteUserCommentQuery) != (int)DataBaseManagerConstants.SUCCESS_CODE)
+                                {
+                                    SqliteDataAccess.RollbackTrans();
+                                    return (int)DataBaseManagerConstants.FAILURE_CODE;
+                                }
+                                else
+                                {
+                                    SqliteDataAccess.CommitTrans();
+                                    return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                                }
+                            }
+                            else
+                            {
+                                extUserComment.Emoticon = userComment.Emoticon;
+                                extUserComment.LastModifiedDate = DateTime.UtcNow;
+                                SqliteDataAccess.Save<UserComment>(extUserComment);
+                                SqliteDataAccess.CommitTrans();
+                                return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                            }
+                        }
+                        else
+                        {
+                            SqliteDataAccess.RollbackTrans();
+                            return (int)DataBaseManagerConstants.FAILURE_CODE;
+                        }
+                    }
+                }
+                SqliteDataAccess.CommitTrans();
+                return (int)DataBaseManagerConstants.SUCCESS_CODE;
+            }
+            catch (Exception ex)
+            {
+                SqliteDataAccess.RollbackTrans();
+                return (int)DataBaseManagerConstants.FAILURE_CODE;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using WELNEFEN.DB.SQLiteWrapper;
+using WELNEFEN.Global.Common;
+
+namespace WELNEFEN.DB.Manager.Tables
+{
+    [Table("GroupProfile")]
+    internal sealed class GroupProfileRecord : IGroupProfileClass
+    {
+    }
+
+}

@@ -731,7 +731,7 @@ namespace SocketMgr
             {
                 if (response != null && response.Length > 0)
                 {
-                    arrResponse = response.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    arrResponse = response.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 }
             }
             catch (Exception ex)

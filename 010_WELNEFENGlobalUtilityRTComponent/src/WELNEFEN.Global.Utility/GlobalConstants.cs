@@ -1,0 +1,15 @@
+using Windows.Storage;
+
+namespace WELNEFEN.Global.Utility
+{
+    public static class GlobalConstants
+    {
+        /// <summary>
+        /// The app's root folder: the local folder of the app.
+        /// </summary>
+        public static StorageFolder WELNEFENRootFolder
+        {
+            get { return ApplicationData.Current.LocalFolder; }
+        }
+    }
+}

@@ -1,0 +1,79 @@
+// Stand-in for the Windows Runtime (the UWP host): Windows.Foundation over .NET tasks.
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+
+namespace Windows.Foundation
+{
+    public interface IStringable
+    {
+        string ToString();
+    }
+
+    public interface IAsyncAction
+    {
+        Task AsTask();
+        TaskAwaiter GetAwaiter();
+    }
+
+    public interface IAsyncOperation<TResult>
+    {
+        Task<TResult> AsTask();
+        TaskAwaiter<TResult> GetAwaiter();
+    }
+
+    internal sealed class AsyncAction : IAsyncAction
+    {
+        private readonly Task _task;
+        public AsyncAction(Task task) { _task = task; }
+        public Task AsTask() { return _task; }
+        public TaskAwaiter GetAwaiter() { return _task.GetAwaiter(); }
+    }
+
+    internal sealed class AsyncOperation<TResult> : IAsyncOperation<TResult>
+    {
+        private readonly Task<TResult> _task;
+        public AsyncOperation(Task<TResult> task) { _task = task; }
+        public Task<TResult> AsTask() { return _task; }
+        public TaskAwaiter<TResult> GetAwaiter() { return _task.GetAwaiter(); }
+    }
+}
+
+namespace System
+{
+    public static class WindowsRuntimeSystemExtensions
+    {
+        public static Task AsTask(this global::Windows.Foundation.IAsyncAction source, Threading.CancellationToken cancellationToken)
+        {
+            return source.AsTask().WaitAsync(cancellationToken);
+        }
+
+        public static Task<TResult> AsTask<TResult>(this global::Windows.Foundation.IAsyncOperation<TResult> source, Threading.CancellationToken cancellationToken)
+        {
+            return source.AsTask().WaitAsync(cancellationToken);
+        }
+
+        public static global::Windows.Foundation.IAsyncAction AsAsyncAction(this Task source)
+        {
+            return new global::Windows.Foundation.AsyncAction(source);
+        }
+
+        public static global::Windows.Foundation.IAsyncOperation<TResult> AsAsyncOperation<TResult>(this Task<TResult> source)
+        {
+            return new global::Windows.Foundation.AsyncOperation<TResult>(source);
+        }
+    }
+}
+
+namespace System.Runtime.InteropServices.WindowsRuntime
+{
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class ReadOnlyArrayAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public sealed class WriteOnlyArrayAttribute : Attribute
+    {
+    }
+}

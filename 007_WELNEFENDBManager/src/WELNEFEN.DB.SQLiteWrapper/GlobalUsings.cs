@@ -1,0 +1,8 @@
+// The wrapper's SQLite types are those of the package sqlite-net-pcl, under the names the files use.
+global using TableAttribute = SQLite.TableAttribute;
+global using PrimaryKeyAttribute = SQLite.PrimaryKeyAttribute;
+global using AutoIncrementAttribute = SQLite.AutoIncrementAttribute;
+global using IgnoreAttribute = SQLite.IgnoreAttribute;
+global using SQLiteConnection = SQLite.SQLiteConnection;
+global using SQLiteException = SQLite.SQLiteException;
+global using SQLite3 = SQLite.SQLite3;

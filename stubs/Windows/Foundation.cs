@@ -77,3 +77,21 @@ namespace System.Runtime.InteropServices.WindowsRuntime
     {
     }
 }
+
+namespace Windows.Foundation
+{
+    public interface IAsyncOperationWithProgress<TResult, TProgress>
+    {
+        Task<TResult> AsTask();
+        TaskAwaiter<TResult> GetAwaiter();
+    }
+}
+
+namespace Windows.Foundation
+{
+    /// <summary>The WinRT date and time: 100-ns intervals since 1601-01-01 UTC.</summary>
+    public struct DateTime
+    {
+        public long UniversalTime;
+    }
+}

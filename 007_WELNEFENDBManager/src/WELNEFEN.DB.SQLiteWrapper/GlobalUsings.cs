@@ -6,3 +6,4 @@ global using IgnoreAttribute = SQLite.IgnoreAttribute;
 global using SQLiteConnection = SQLite.SQLiteConnection;
 global using SQLiteException = SQLite.SQLiteException;
 global using SQLite3 = SQLite.SQLite3;
+global using DateTime = System.DateTime;

@@ -7,7 +7,7 @@ namespace WELNEFEN.Global.Common.Data
     [Version(16777216u)]
     public interface IPayloadHeader
     {
-        IVector<ResponseHeader> Headers { get; [param: System.Runtime.InteropServices.In] set; }
+        System.Collections.Generic.IList<ResponseHeader> Headers { get; [param: System.Runtime.InteropServices.In] set; }
 
     }
 }

@@ -10,7 +10,7 @@ namespace WELNEFEN.DB.Manager.Query
     */ 
     [Guid(537430554u, 37784, 23176, 70, 235, 49, 55, 147, 49, 56, 22)]
     [Version(16777216u)]
-    [ExclusiveTo(typeof(LinkPreviewDBQuery))]
+    [ExclusiveTo(typeof(LinkPreviewQuery))]
     internal interface ILinkPreviewDBQueryStatic
     {
         /**

@@ -9,7 +9,7 @@ namespace WELNEFEN.DB.Manager.Query
     */
     [Guid(2507314754u, 30531, 22259, 75, 246, 174, 136, 48, 214, 27, 40)]
     [Version(16777216u)]
-    [ExclusiveTo(typeof(LinkQueueDBOperation))]
+    [ExclusiveTo(typeof(LinkQueueOperation))]
     internal interface ILinkQueueDBOperationStatic
     {
 

@@ -10,7 +10,7 @@ namespace WELNEFEN.DB.Manager.Query
     */ 
     [Guid(95552277u, 42977, 22391, 120, 68, 33, 168, 17, 116, 51, 150)]
     [Version(16777216u)]
-    [ExclusiveTo(typeof(LinkQueueDBQuery))]
+    [ExclusiveTo(typeof(LinkQueueQuery))]
     internal interface ILinkQueueDBQueryStatic
     {
         /**

@@ -12,7 +12,7 @@ namespace WELNEFEN.DB.Manager.Query
     */
     [Guid(1949436882u, 5625, 22505, 69, 228, 144, 92, 128, 249, 224, 197)]
     [Version(16777216u)]
-    [ExclusiveTo(typeof(MessageDBOperation))]
+    [ExclusiveTo(typeof(MessageDbOperation))]
     internal interface IMessageDBOperationStatic
     {
         /**

@@ -13,7 +13,7 @@ namespace WELNEFEN.DB.Manager.Query
     */
     [Guid(2023482055u, 5497, 20569, 93, 231, 218, 10, 75, 191, 148, 181)]
     [Version(16777216u)]
-    [ExclusiveTo(typeof(MessageDBQuery))]
+    [ExclusiveTo(typeof(MessageQuery))]
     internal interface IMessageDBQueryStatic
     {
         /**

@@ -11,7 +11,7 @@ namespace WELNEFEN.DB.Manager.Query
          */
     [Guid(3883725768u, 29122, 21467, 97, 16, 222, 100, 186, 131, 129, 36)]
     [Version(16777216u)]
-    [ExclusiveTo(typeof(MessageMappingDBQuery))]
+    [ExclusiveTo(typeof(MessageMappingQuery))]
     internal interface IMessageMappingDBQueryStatic
     {
         /**

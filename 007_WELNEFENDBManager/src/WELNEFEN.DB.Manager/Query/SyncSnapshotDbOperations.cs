@@ -2,7 +2,7 @@ namespace WELNEFEN.DB.Manager.Query
 {
     using System;
     using WELNEFEN.DB.SQLiteWrapper;
-    using WELNEFEN.DB.SQLiteWrapper.DBLogger;
+    using static WELNEFEN.DB.SQLiteWrapper.DBLogger;
     using WELNEFEN.DB.Manager.Tables;
     using WELNEFEN.Global.Log;
 

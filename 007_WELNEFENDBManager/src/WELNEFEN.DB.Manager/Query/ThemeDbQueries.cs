@@ -1,6 +1,6 @@
 using System;
 using WELNEFEN.DB.SQLiteWrapper;
-using WELNEFEN.DB.SQLiteWrapper.DBLogger;
+using static WELNEFEN.DB.SQLiteWrapper.DBLogger;
 using WELNEFEN.DB.Manager.Tables;
 using System.Collections.Generic;
 using WELNEFEN.Global.Log;

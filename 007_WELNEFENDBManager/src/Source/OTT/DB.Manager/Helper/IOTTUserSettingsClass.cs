@@ -42,7 +42,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -85,7 +85,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -128,7 +128,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -174,7 +174,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -219,7 +219,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -265,7 +265,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -313,7 +313,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -358,7 +358,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -396,7 +396,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -438,7 +438,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }
@@ -485,7 +485,7 @@ namespace WELNEFEN.DB.Manager.Helper
                 }
                 catch (SQLiteException ex)
                 {
-                    if (ex.Result == SQLite3.Result.ConstraintViolation)
+                    if (ex.Result == SQLite3.Result.Constraint)
                     {
                         reset = true;
                     }

@@ -1,0 +1,7 @@
+namespace WELNEFEN.DB.Manager.Helper
+{
+    internal static class AppSettingKeys
+    {
+        public const string IsMultiColoredOrGray = "ISMULTICOLOREDORGRAY";
+    }
+}

@@ -17,14 +17,13 @@ namespace WELNEFEN.DB.SQLiteWrapper
             _logger.LogMessage(message, LoggerType.DB);
         }
 
-        public void LogMessage(string message, LoggerType loggerType)
+        /// <summary>
+        /// One line to the log; a critical line is marked, and the caller's place is added when given.
+        /// </summary>
+        public void LogMessage(string message, LoggerType loggerType, bool isCritical = false, string fileName = "", string methodName = "", int lineNumber = 0)
         {
-            _logger.LogMessage(message, loggerType);
-        }
-
-        public void LogMessage(string message, LoggerType loggerType, bool isCritical)
-        {
-            _logger.LogMessage((isCritical ? "CRITICAL " : "") + message, loggerType);
+            string place = string.IsNullOrEmpty(fileName) && string.IsNullOrEmpty(methodName) ? "" : " (" + fileName + " " + methodName + ":" + lineNumber + ")";
+            _logger.LogMessage((isCritical ? "CRITICAL " : "") + message + place, loggerType);
         }
 
         public void LogMessage(Exception exception)

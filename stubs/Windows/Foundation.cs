@@ -95,3 +95,25 @@ namespace Windows.Foundation
         public long UniversalTime;
     }
 }
+
+namespace Windows.Foundation
+{
+    internal sealed class AsyncOperationWithProgress<TResult, TProgress> : IAsyncOperationWithProgress<TResult, TProgress>
+    {
+        private readonly Task<TResult> _task;
+        public AsyncOperationWithProgress(Task<TResult> task) { _task = task; }
+        public Task<TResult> AsTask() { return _task; }
+        public TaskAwaiter<TResult> GetAwaiter() { return _task.GetAwaiter(); }
+    }
+}
+
+namespace System.Runtime.InteropServices.WindowsRuntime
+{
+    public static class AsyncInfo
+    {
+        public static global::Windows.Foundation.IAsyncOperationWithProgress<TResult, TProgress> Run<TResult, TProgress>(Func<Threading.CancellationToken, IProgress<TProgress>, Task<TResult>> taskProvider)
+        {
+            return new global::Windows.Foundation.AsyncOperationWithProgress<TResult, TProgress>(taskProvider(Threading.CancellationToken.None, new Progress<TProgress>()));
+        }
+    }
+}

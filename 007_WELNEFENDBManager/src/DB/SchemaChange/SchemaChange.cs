@@ -10,7 +10,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
     {
         public static IAsyncOperationWithProgress<bool, int> SchemaUpdate(string dbAppVersion, string installedAppVersion)
         {
-            return SchemaUpdateForVersion.SchemaUpdate(dbAppVersion, installedAppVersion);
+            return SchemaUpdater.SchemaUpdate(dbAppVersion, installedAppVersion);
         }
     }
 }

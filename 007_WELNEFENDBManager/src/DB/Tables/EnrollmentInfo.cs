@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using WELNEFEN.Global.Common.Data;
 using WELNEFEN.DB.SQLiteWrapper.Utils;
 using WELNEFEN.DB.SQLiteWrapper;
@@ -29,6 +31,18 @@ namespace WELNEFEN.DB.Manager.Tables
         public string ButtonLabel { get; set; } = null;
         public string ButtonIconLink { get; set; } = null;
         public string LangCode { get; set; } = null;
+
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string OTTProfileId { get; set; }
+        public int SubscriberStatusType { get; set; }
+        public DateTimeOffset Birthday { get; set; }
+        public string SupportedFeatures { get; set; }
+        public DateTimeOffset CreatedOn { get; set; }
+        public DateTimeOffset UpdatedOn { get; set; }
+
+        [Ignore]
+        internal IList<DeviceRecord> IgnoreProp_Devices { get; set; }
 
 		public event PropertyChangedEventHandler PropertyChanged;
 

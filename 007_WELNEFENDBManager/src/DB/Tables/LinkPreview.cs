@@ -6,7 +6,7 @@ using WELNEFEN.Global.Common.Data;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("LinkPreview")]
-    public sealed class LinkPreview : INotifyPropertyChanged
+    public sealed partial class LinkPreview : INotifyPropertyChanged
     {
         public override bool Equals(object obj)
         {
@@ -66,6 +66,24 @@ namespace WELNEFEN.DB.Manager.Tables
         /// LinkUrl - added for join query with welnefenMedia table.
         /// </summary>
         public string LinkUrl { get; set; }
+
+        /// <summary>
+        /// Row id
+        /// </summary>
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string LinkText { get; set; }
+        public string FavouriteIconPath { get; set; }
+        public string Logo { get; set; }
+        public string Thumbnail { get; set; }
+        public bool IsDetailsOnly { get; set; }
+        public string Contact { get; set; }
+        public int ContactType { get; set; }
+        public string Message { get; set; }
+        public int MessageType { get; set; }
+
+        [Ignore]
+        public int RowID { get => Id; set => Id = value; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -8,7 +8,7 @@ using Windows.UI.Xaml;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("LinkQueue")]
-    public sealed class LinkQueue : INotifyPropertyChanged, IPayload
+    public sealed partial class LinkQueue : INotifyPropertyChanged, IPayload
     {
 
         public override bool Equals(object obj)
@@ -70,6 +70,24 @@ namespace WELNEFEN.DB.Manager.Tables
         /// TimeStamp
         /// </summary>
         public DateTime TimeStamp { get; set; } = DateTime.Now;
+
+        /// <summary>
+        /// Row id
+        /// </summary>
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string LinkText { get; set; }
+        public string Url { get; set; }
+        public string Contact { get; set; }
+        public int ContactType { get; set; }
+        public string Message { get; set; }
+        public int MessageType { get; set; }
+        public DateTimeOffset Date { get; set; }
+
+        [Ignore]
+        public int ID { get => Id; set => Id = value; }
+        [Ignore]
+        public int RowID { get => Id; set => Id = value; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -10,7 +10,7 @@ using WELNEFEN.Global.Common.Utils.NotificationEncoder;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Message")]
-    public sealed class Message : INotifyPropertyChanged
+    public sealed partial class Message : INotifyPropertyChanged
     {
 
         public int ConversationId { get; set; } = 0;

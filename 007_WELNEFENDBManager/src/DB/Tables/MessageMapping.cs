@@ -7,7 +7,7 @@ using Windows.UI.Xaml;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("MessageMapping")]
-    public sealed class MessageMapping : INotifyPropertyChanged, IPayload
+    public sealed partial class MessageMapping : INotifyPropertyChanged, IPayload
     {
 
         /// <summary>

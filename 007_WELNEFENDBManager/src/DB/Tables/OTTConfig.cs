@@ -7,7 +7,7 @@ using Windows.UI.Xaml;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("OTTConfig")]
-    public sealed class OTTConfig : INotifyPropertyChanged, IPayload
+    public sealed partial class OTTConfig : INotifyPropertyChanged, IPayload
     {
         /// <summary>
         /// Channel

@@ -5,7 +5,7 @@ using WELNEFEN.Global.Common.Data;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("OTTConfigExtend")]
-    public sealed class OTTConfigExtend : INotifyPropertyChanged, IPayload
+    public sealed partial class OTTConfigExtend : INotifyPropertyChanged, IPayload
     {
         /// <summary>
         /// isBrandNotificationHoldCenter

@@ -8,7 +8,7 @@ using Windows.UI.Xaml;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("OTTSyncSnapshot")]
-    public sealed class OTTSyncSnapshot : INotifyPropertyChanged
+    public sealed partial class OTTSyncSnapshot : INotifyPropertyChanged
     {
         /// <summary>
         /// OTT Core App Version
@@ -83,6 +83,21 @@ namespace WELNEFEN.DB.Manager.Tables
         public string Interests { get; set; } = null;
         // Favorite Key4 is Form Info
         public string BookMarks { get; set; } = null;
+
+        public string OTTGroupId { get; set; }
+        public DateTimeOffset MaxTime { get; set; }
+        public DateTimeOffset MinTime { get; set; }
+
+        [Ignore]
+        public int RowID { get; set; }
+        [Ignore]
+        public string Ph { get; set; }
+        [Ignore]
+        public string VersionTimpstamp { get; set; }
+        [Ignore]
+        public bool SyncDone { get; set; }
+        [Ignore]
+        public int Direction { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -8,7 +8,7 @@ using Windows.UI.Xaml;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Profile")]
-    public sealed class Profile : INotifyPropertyChanged, IPayload
+    public sealed partial class Profile : INotifyPropertyChanged, IPayload
     {
         public override bool Equals(object obj)
         {
@@ -148,6 +148,63 @@ namespace WELNEFEN.DB.Manager.Tables
         /// LastContactDate- new added field 
         /// </summary>
         public DateTime LastContactDate { get; set; }
+
+        /// <summary>
+        /// Row id
+        /// </summary>
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string OTTProfileId { get; set; }
+        public string MDN { get; set; }
+        public string Email { get; set; }
+        public string Name { get; set; }
+        public int Version { get; set; }
+        public bool IsAvatarAvailable { get; set; }
+        public string AvatarURL { get; set; }
+        public string AvatarPath { get; set; }
+        public DateTimeOffset CreatedOn { get; set; }
+        public DateTimeOffset UpdatedOn { get; set; }
+        public int WELNEFENContactID { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsProvision { get; set; }
+        public string OTTGroupId { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Attributes { get; set; }
+        public string Encoding { get; set; }
+        public string Features { get; set; }
+        public string IMSI { get; set; }
+        public string Language { get; set; }
+        public string Privileges { get; set; }
+        public string Signature { get; set; }
+        public string State { get; set; }
+        public string Type { get; set; }
+        public string Username { get; set; }
+        public string Domain { get; set; }
+        public string DisplayName { get; set; }
+        public string FullQualifiedIdentity { get; set; }
+        public string AddressURI { get; set; }
+        public string Server { get; set; }
+        public int Port { get; set; }
+        public string Transport { get; set; }
+        public string TransportType { get; set; }
+        public string RegisterProxy { get; set; }
+        public string MessagesRestLink { get; set; }
+        public string OutboundProxyAddress { get; set; }
+        public int OutboundProxyPort { get; set; }
+        public bool IsDefault { get; set; }
+        public string STUNServerAddress { get; set; }
+        public int STUNServerPort { get; set; }
+        public string PreferedID { get; set; }
+
+        [Ignore]
+        public bool IgnoreProp_IsAdmin { get; set; }
+        [Ignore]
+        public string ProfileMDN { get => MDN; set => MDN = value; }
+        [Ignore]
+        public string AvatarFilePath { get => AvatarPath; set => AvatarPath = value; }
+        [Ignore]
+        public int RowID { get => Id; set => Id = value; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

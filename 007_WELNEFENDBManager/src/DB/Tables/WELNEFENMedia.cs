@@ -12,7 +12,7 @@ using WELNEFEN.DB.SQLiteWrapper.Query;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("WELNEFENMedia")]
-    public sealed class WELNEFENMedia : INotifyPropertyChanged, IPayload
+    public sealed partial class WELNEFENMedia : INotifyPropertyChanged, IPayload
     {
         /// <summary>
         /// Attachment Name

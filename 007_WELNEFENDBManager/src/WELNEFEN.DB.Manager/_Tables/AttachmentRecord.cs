@@ -13,7 +13,43 @@ namespace WELNEFEN.DB.Manager.Tables
     internal sealed class AttachmentRecord : INotifyPropertyChanged, IPayload, IAttachmentClass
     {
         private string fileName;
-        public string get_FileName() => this.fileName;
+
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int MessageId { get; set; }
+        public string GroupId { get; set; }
+        public string MIMEHeader { get; set; }
+        public AttachmentType AttachmentType { get; set; }
+        public bool IsLocation { get; set; }
+        public bool IsSaved { get; set; }
+        public string FileName
+        {
+            get => this.fileName;
+            set => this.fileName = value;
+        }
+        public string FilePath { get; set; }
+        public string ThumbnailPath { get; set; }
+        public string ThumbnailFileName { get; set; }
+        public long Size { get; set; }
+        public string ServerAttachmentId { get; set; }
+        public string RemoteId { get; set; }
+        public int Duration { get; set; }
+        public string MediaUrl { get; set; }
+        public bool IsUploaded { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public bool IsDownloaded { get; set; }
+
+        public void put_Id(int value) => this.Id = value;
+        public void put_FileName(string value) => this.FileName = value;
+        public void put_FilePath(string value) => this.FilePath = value;
+        public void put_MIMEHeader(string value) => this.MIMEHeader = value;
+        public void put_AttachmentType(AttachmentType value) => this.AttachmentType = value;
+        public void put_IsLocation(bool value) => this.IsLocation = value;
+        public void put_IsSaved(bool value) => this.IsSaved = value;
+        public void put_ServerAttachmentId(string value) => this.ServerAttachmentId = value;
+        public void put_Size(long value) => this.Size = value;
+        public void put_GroupId(string value) => this.GroupId = value;
 
         public event PropertyChangedEventHandler PropertyChanged;
 

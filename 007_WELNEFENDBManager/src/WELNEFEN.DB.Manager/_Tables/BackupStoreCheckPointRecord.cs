@@ -9,6 +9,14 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("BackupStoreCheckPoint")]
     internal sealed class BackupStoreCheckPointRecord : INotifyPropertyChanged, IBackupStoreCheckPointClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string StoreConversationId { get; set; }
+        public int LastRecordedMessageId { get; set; }
+        public bool IsInitialBackupDone { get; set; }
+        public bool IsBackupDone { get; set; }
+        public bool IsUIDMappingDone { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

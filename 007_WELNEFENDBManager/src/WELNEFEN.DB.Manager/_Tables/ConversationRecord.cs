@@ -21,65 +21,111 @@ namespace WELNEFEN.DB.Manager.Tables
         private MessageStatusType _StatusType;
         private ComposeMessageType _ComposeMessageType;
         private string _OTTGroupId;
-        public string get_DisplayConversationId()
-        {
-            if (string.IsNullOrEmpty(_DisplayConversationId))
-                this._DisplayConversationId = string.Empty;
-            return this._DisplayConversationId;
-        }
-        public void put_DisplayConversationId(string value) => this._DisplayConversationId = value;
 
-        public DateTimeOffset get_CreatedOn() => _CreatedOn;
-        public void put_CreatedOn(DateTimeOffset value)
-        {
-            this._CreatedOn = value;
-            RaisePropertyChanged("CreatedOn");
-        }
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
 
-        public string get_LatestMessage() => this._LatestMessage;
-        public void put_LatestMessage(string value)
+        public string DisplayConversationId
         {
-            this._LatestMessage = value;
-            if (_LatestMessage != null && _LatestMessage.Length > 0 && _LatestMessage.Contains("\n"))
-                this._LatestMessage = _LatestMessage.Replace("\n", " ");
-            RaisePropertyChanged("LatestMessage");
+            get
+            {
+                if (string.IsNullOrEmpty(_DisplayConversationId))
+                    this._DisplayConversationId = string.Empty;
+                return this._DisplayConversationId;
+            }
+            set => this._DisplayConversationId = value;
         }
+        public void put_DisplayConversationId(string value) => this.DisplayConversationId = value;
 
-        public int get_UnreadCount() => this._UnreadCount;
-        public void put_UnreadCount(int value)
+        public DateTimeOffset CreatedOn
         {
-            this._UnreadCount = value;
-            RaisePropertyChanged("UnreadCount");
+            get => _CreatedOn;
+            set
+            {
+                this._CreatedOn = value;
+                RaisePropertyChanged("CreatedOn");
+            }
         }
+        public void put_CreatedOn(DateTimeOffset value) => this.CreatedOn = value;
 
-        public bool get_IsMute() => this._IsMute;
-        public void put_IsMute(bool value)
+        public string LatestMessage
         {
-            this._IsMute = value;
-            RaisePropertyChanged("IsMute");
+            get => this._LatestMessage;
+            set
+            {
+                this._LatestMessage = value;
+                if (_LatestMessage != null && _LatestMessage.Length > 0 && _LatestMessage.Contains("\n"))
+                    this._LatestMessage = _LatestMessage.Replace("\n", " ");
+                RaisePropertyChanged("LatestMessage");
+            }
         }
+        public void put_LatestMessage(string value) => this.LatestMessage = value;
 
-        public MessageStatusType get_StatusType() => this._StatusType;
-        public void put_StatusType(MessageStatusType value)
-        {
-            this._StatusType = value;
-            RaisePropertyChanged("StatusType");
-        }
+        public int MessageId { get; set; }
 
-        public ComposeMessageType get_ComposeMessageType() => this._ComposeMessageType;
-        public void put_ComposeMessageType(ComposeMessageType value)
+        public int UnreadCount
         {
-            this._ComposeMessageType = value;
-            RaisePropertyChanged("ComposeMessageType");
+            get => this._UnreadCount;
+            set
+            {
+                this._UnreadCount = value;
+                RaisePropertyChanged("UnreadCount");
+            }
         }
+        public void put_UnreadCount(int value) => this.UnreadCount = value;
 
-        public string get_OTTGroupId()
+        public bool IsMute
         {
-            if (string.IsNullOrEmpty(this._OTTGroupId))
-                this._OTTGroupId = string.Empty;
-            return this._OTTGroupId;
+            get => this._IsMute;
+            set
+            {
+                this._IsMute = value;
+                RaisePropertyChanged("IsMute");
+            }
         }
-        public void put_OTTGroupId(string value) => this._OTTGroupId = value;
+        public void put_IsMute(bool value) => this.IsMute = value;
+
+        public MessageStatusType StatusType
+        {
+            get => this._StatusType;
+            set
+            {
+                this._StatusType = value;
+                RaisePropertyChanged("StatusType");
+            }
+        }
+        public void put_StatusType(MessageStatusType value) => this.StatusType = value;
+
+        public ComposeMessageType ComposeMessageType
+        {
+            get => this._ComposeMessageType;
+            set
+            {
+                this._ComposeMessageType = value;
+                RaisePropertyChanged("ComposeMessageType");
+            }
+        }
+        public void put_ComposeMessageType(ComposeMessageType value) => this.ComposeMessageType = value;
+
+        public string OTTGroupId
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(this._OTTGroupId))
+                    this._OTTGroupId = string.Empty;
+                return this._OTTGroupId;
+            }
+            set => this._OTTGroupId = value;
+        }
+        public void put_OTTGroupId(string value) => this.OTTGroupId = value;
+
+        public string Subject { get; set; }
+        public MessageType MessageType { get; set; }
+        public bool IsDeleting { get; set; }
+        public ConversationType ConversationType { get; set; }
+        public DateTimeOffset LastOTTMessageReadDateTime { get; set; }
+        public string ClientMessageId { get; set; }
+        public OTTGroupType OTTGroupType { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -12,6 +12,10 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("ConversationsChangesHistory")]
     internal sealed partial class ConversationsChangesHistoryRecord : INotifyPropertyChanged, IPayload, IConversationsChangesHistoryClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int ConversationId { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

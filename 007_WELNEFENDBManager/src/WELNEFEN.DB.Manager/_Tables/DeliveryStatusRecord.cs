@@ -12,6 +12,15 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("DeliveryStatus")]
     internal sealed class DeliveryStatusRecord : INotifyPropertyChanged, IPayload, IDeliveryStatusClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int MessageId { get; set; }
+        public string Recipient { get; set; }
+        public MessageStatusType Status { get; set; }
+        public DateTimeOffset DeliveryDateTime { get; set; }
+        public DateTimeOffset ReadDateTime { get; set; }
+        public bool IsRead { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

@@ -12,6 +12,18 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("Device")]
     internal sealed class DeviceRecord : INotifyPropertyChanged, IPayload, IDeviceClass
     {
+        public string DeviceId { get; set; }
+        public string OTTProfileId { get; set; }
+        public string DeviceName { get; set; }
+        public DeviceType DeviceType { get; set; }
+        public string DeviceModel { get; set; }
+        public string LoginToken { get; set; }
+        public string PushNotificationURL { get; set; }
+        public string OSVersion { get; set; }
+        public int FailedAttempts { get; set; }
+        public string AppName { get; set; }
+        public int DevicePrefix { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

@@ -12,6 +12,14 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("GroupMessagingInvite")]
     internal sealed partial class GroupMessagingInviteRecord : INotifyPropertyChanged, IGroupMessagingInviteClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string MDN { get; set; }
+        public GroupMessagingInviteActionType ActionType { get; set; }
+
+        public void put_MDN(string value) => this.MDN = value;
+        public void put_ActionType(GroupMessagingInviteActionType value) => this.ActionType = value;
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

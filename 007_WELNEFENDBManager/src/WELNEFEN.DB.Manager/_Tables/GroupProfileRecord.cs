@@ -6,6 +6,10 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("GroupProfile")]
     internal sealed class GroupProfileRecord : IGroupProfileClass
     {
+        public string OTTGroupId { get; set; }
+        public string OTTProfileId { get; set; }
+        public bool IsAdmin { get; set; }
+
     }
 
 }

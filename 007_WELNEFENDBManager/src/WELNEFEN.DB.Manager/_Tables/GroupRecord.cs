@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using WELNEFEN.DB.SQLiteWrapper;
@@ -13,6 +14,24 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("Group")]
     internal sealed partial class GroupRecord : INotifyPropertyChanged, IPayload, IGroupClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string OTTGroupId { get; set; }
+        public GroupStatusType GroupStatusType { get; set; }
+        public string Name { get; set; }
+        public string AvatarURL { get; set; }
+        public string BackgroundURL { get; set; }
+        public string AvatarPath { get; set; }
+        public string BackgroundPath { get; set; }
+        public string CreatorOTTProfileId { get; set; }
+        public DateTimeOffset CreatedOn { get; set; }
+        public DateTimeOffset UpdatedOn { get; set; }
+        public bool IsPrivateGroup { get; set; }
+        public string LongCode { get; set; }
+        public GroupCreatedType CreatedType { get; set; }
+        [Ignore]
+        public IList<ProfileRecord> IgnoreProp_Profiles { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

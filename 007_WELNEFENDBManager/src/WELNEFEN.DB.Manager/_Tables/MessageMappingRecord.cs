@@ -9,6 +9,18 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("MessageMapping")]
     internal sealed class MessageMappingRecord : INotifyPropertyChanged, IMessageMappingClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int MessageId { get; set; }
+        public string LocalMessageId { get; set; }
+        public int UID { get; set; }
+        public string WELNEFENMessageId { get; set; }
+        public string WELNEFENMessageDumpKey { get; set; }
+        public string WifiStoreDumpKey { get; set; }
+        public string Hash { get; set; }
+        public bool IsMatched { get; set; }
+        public int MessageDumpedType { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

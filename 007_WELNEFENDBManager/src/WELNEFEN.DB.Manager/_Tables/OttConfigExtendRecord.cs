@@ -9,6 +9,9 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("OTTConfigExtend")]
     internal sealed class OttConfigExtendRecord : INotifyPropertyChanged, IOTTConfigExtendClass
     {
+        public string Key { get; set; }
+        public string Value { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

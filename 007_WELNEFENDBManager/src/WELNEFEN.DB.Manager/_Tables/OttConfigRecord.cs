@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using WELNEFEN.DB.SQLiteWrapper;
@@ -12,6 +13,13 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("OTTConfig")]
     internal sealed class OttConfigRecord : INotifyPropertyChanged, IOTTConfigClass
     {
+        [PrimaryKey]
+        public string Key { get; set; }
+        public string Value { get; set; }
+        public bool OverWrite { get; set; }
+        [Ignore]
+        public IList<string> IgnoreProp_ListOfValues { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

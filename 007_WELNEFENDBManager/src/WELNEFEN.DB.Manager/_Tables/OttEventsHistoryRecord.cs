@@ -1,3 +1,4 @@
+using System;
 using WELNEFEN.DB.SQLiteWrapper;
 using WELNEFEN.Global.Common;
 
@@ -6,6 +7,13 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("OTTEventsHistory")]
     internal sealed class OttEventsHistoryRecord : IOTTEventsHistoryClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string Hash { get; set; }
+        public int MessageId { get; set; }
+        public int OTTPayloadType { get; set; }
+        public DateTimeOffset Time { get; set; }
+
     }
 
 }

@@ -12,6 +12,15 @@ namespace WELNEFEN.DB.Manager.Tables
     [Table("UserComment")]
     internal sealed class UserCommentRecord : INotifyPropertyChanged, IPayload, IUserCommentClass
     {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int MessageId { get; set; }
+        public string OTTMessageId { get; set; }
+        public string OTTProfileId { get; set; }
+        public string Comment { get; set; }
+        public string Emoticon { get; set; }
+        public DateTimeOffset CreatedDateTime { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged<T>(Expression<Func<T>> action)

@@ -18,6 +18,24 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int AttachmentId { get; set; }
+        public string OriginFilePath { get; set; }
+        public string TempFilePath { get; set; }
+        public string MimeType { get; set; }
+        public int MessageType { get; set; }
+        public string DestinationAssetID { get; set; }
+        public string Filename { get; set; }
+        public DateTimeOffset Date { get; set; }
+
+        [Ignore]
+        public string FilePath { get => OriginFilePath; set => OriginFilePath = value; }
+        [Ignore]
+        public int ID { get => Id; set => Id = value; }
+        [Ignore]
+        public int RowID { get => Id; set => Id = value; }
+
         public event PropertyChangedEventHandler PropertyChanged;
         
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)

@@ -10,7 +10,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: WELNEFENMedia
     /// </summary>
-    [Table("WELNEFENMedia")]
     public sealed partial class WELNEFENMedia : INotifyPropertyChanged, IPayload
     {
         public WELNEFENMedia() 
@@ -18,13 +17,12 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
+        public int RowID { get; set; }
+        public string FilePath { get; set; }
+        public string FileName { get; set; }
+        public string MIMEType { get; set; }
+        public string RelatedURI { get; set; }
+
         public override string ToString()
         {
             return $"WELNEFENMedia{{ RowID='{RowID}', FilePath='{FilePath}', FileName='{FileName}', MIMEType='{MIMEType}', RelatedURI='{RelatedURI}'}}";

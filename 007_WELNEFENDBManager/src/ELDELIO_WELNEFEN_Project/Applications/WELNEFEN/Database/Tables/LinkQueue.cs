@@ -10,7 +10,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: LinkQueue
     /// </summary>
-    [Table("LinkQueue")]
     public sealed partial class LinkQueue : INotifyPropertyChanged
     {
 
@@ -19,34 +18,9 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
         public override string ToString()
         {
             return $"LinkQueue{{ RowID='{RowID}', ID='{ID}', Url='{Url}', Contact='{Contact}', ContactType='{ContactType}', Message='{Message}', MessageType='{MessageType}', Date='{Date}'}}";
-        }
-
-        public override bool Equals(object obj)
-        {
-            if (!(obj is LinkQueue item))
-            {
-                return false;
-            }
-
-            return RowID.Equals(item.RowID) && Url.Equals(item.Url);
-        }
-
-        public override int GetHashCode()
-        {
-            var hashCode = 1801316218;
-            hashCode = hashCode * -1521134295 + RowID.GetHashCode();
-            hashCode = hashCode * -1521134295 + Url.GetHashCode();
-            return hashCode;
         }
     }
 }

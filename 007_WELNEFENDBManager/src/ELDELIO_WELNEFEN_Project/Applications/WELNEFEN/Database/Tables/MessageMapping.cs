@@ -10,7 +10,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: MessageMapping
     /// </summary>
-    [Table("MessageMapping")]
     public sealed partial class MessageMapping : INotifyPropertyChanged
     {
         public MessageMapping() 
@@ -18,13 +17,13 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
+        public int RowID { get; set; }
+        public string Type { get; set; }
+        public string URI { get; set; }
+
+        [Ignore]
+        public int MessageID { get => MessageId; set => MessageId = value; }
+
         public override string ToString()
         {
             return $"MessageMapping{{ RowID='{RowID}', MessageID='{MessageID}', Type='{Type}', URI='{URI}'}}";

@@ -9,7 +9,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: OTTConfig
     /// </summary>
-    [Table("OTTConfig")]
     public sealed partial class OTTConfig : INotifyPropertyChanged
     {
         public OTTConfig() 
@@ -17,13 +16,10 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
+        public int RowID { get; set; }
+        public string Ph { get; set; }
+        public string STRINGKEY { get; set; }
+
         public override string ToString()
         {
             return $"OTTConfig{{ RowID='{RowID}', Ph='{Ph}'}}";

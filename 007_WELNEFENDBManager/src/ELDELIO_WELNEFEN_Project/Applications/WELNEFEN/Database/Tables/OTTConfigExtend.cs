@@ -9,7 +9,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: OTTConfigExtend
     /// </summary>
-    [Table("OTTConfigExtend")]
     public sealed partial class OTTConfigExtend : INotifyPropertyChanged
     {
         public OTTConfigExtend() 
@@ -17,13 +16,9 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
+        public int RowID { get; set; }
+        public string Ph { get; set; }
+
         public override string ToString()
         {
             return $"OTTConfigExtend{{ RowID='{RowID}', Ph='{Ph}'}}";

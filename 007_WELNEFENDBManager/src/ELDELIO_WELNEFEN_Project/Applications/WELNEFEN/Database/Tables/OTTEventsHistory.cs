@@ -14,6 +14,12 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        public int ID { get; set; }
+        public string Ph { get; set; }
+        public string EventID { get; set; }
+        public string LastEvent { get; set; }
+        public bool Done { get; set; }
+
         public override string ToString()
         {
             return $"OTTSyncSnapshot{{ Ph='{Ph}', EventID='{EventID}', LastEvent='{LastEvent}', Done='{Done}'}}";

@@ -9,7 +9,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: OTTSyncSnapshot
     /// </summary>
-    [Table("OTTSyncSnapshot")]
     public sealed partial class OTTSyncSnapshot : INotifyPropertyChanged
     {
         public OTTSyncSnapshot() 
@@ -17,13 +16,6 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
         public override string ToString()
         {
             return $"OTTSyncSnapshot{{ RowID='{RowID}', Ph='{Ph}', VersionTimpstamp='{VersionTimpstamp}', SyncDone='{SyncDone}', Direction='{Direction}'}}";

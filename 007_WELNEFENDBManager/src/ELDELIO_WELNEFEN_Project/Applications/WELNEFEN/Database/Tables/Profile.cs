@@ -11,7 +11,6 @@ namespace WELNEFEN.DB.Manager.Tables
     /// <summary>
     /// Table: Profile
     /// </summary>
-    [Table("Profile")]
     public sealed partial class Profile : INotifyPropertyChanged, IPayload
     {
 
@@ -20,34 +19,9 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        
-        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-        
         public override string ToString()
         {
             return $"Profile{{ RowID='{RowID}', Type='{Type}', Username='{Username}', Domain='{Domain}', DisplayName='{DisplayName}', FullQualifiedIdentity='{FullQualifiedIdentity}', AddressURI='{AddressURI}', Server='{Server}', Port='{Port}', Transport='{Transport}', TransportType='{TransportType}', Password='***', RegisterProxy='{RegisterProxy}', MessagesRestLink='{MessagesRestLink}', OutboundProxyAddress='{OutboundProxyAddress}', OutboundProxyPort='{OutboundProxyPort}', IsDefault='{IsDefault}', STUNServerAddress='{STUNServerAddress}', STUNServerPort='{STUNServerPort}', PreferedID='{PreferedID}'}}";
-        }
-
-        public override bool Equals(object obj)
-        {
-            var item = obj as Profile;
-            if (item == null)
-            {
-                return false;
-            }
-
-            return this.RowID.Equals(item.RowID);
-        }
-
-        public override int GetHashCode()
-        {
-            var hashCode = 1044211754;
-            hashCode = hashCode * -1521134295 + RowID.GetHashCode();
-            return hashCode;
         }
     }
 }

@@ -18,6 +18,42 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        /// <summary>
+        /// Setting name
+        /// </summary>
+        [PrimaryKey]
+        public string Key { get; set; }
+        /// <summary>
+        /// Setting value
+        /// </summary>
+        public string Value { get; set; }
+
+        [Ignore]
+        public string STRINGKEY { get => Key; set => Key = value; }
+        [Ignore]
+        public string VALUE { get => Value; set => Value = value; }
+
+        [Ignore]
+        public int ID { get; set; }
+        [Ignore]
+        public bool Autostart { get; set; }
+        [Ignore]
+        public bool ListenIncomingCalls { get; set; }
+        [Ignore]
+        public bool OffTheHook { get; set; }
+        [Ignore]
+        public bool HoldRemoteForIMOverflow { get; set; }
+        [Ignore]
+        public bool Reactions { get; set; }
+        [Ignore]
+        public bool Marketing { get; set; }
+        [Ignore]
+        public bool GeoLocation { get; set; }
+        [Ignore]
+        public bool GeoLocationActive { get; set; }
+        [Ignore]
+        public bool ProfileSet { get; set; }
+
         
         public event PropertyChangedEventHandler PropertyChanged;
         

@@ -14,6 +14,17 @@ namespace WELNEFEN.DB.Manager.Tables
     {
         public SyncSnapshot() { }
 
+        public string ConversationId { get; set; }
+        public int MaxUID { get; set; }
+        public int MinUID { get; set; }
+
+        [Ignore]
+        public int RowID { get; set; }
+        [Ignore]
+        public string VersionTimpstamp { get; set; }
+        [Ignore]
+        public bool SyncDone { get; set; }
+
         public event PropertyChangedEventHandler PropertyChanged;
         
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)

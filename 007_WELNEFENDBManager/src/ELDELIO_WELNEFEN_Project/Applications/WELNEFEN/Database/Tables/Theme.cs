@@ -17,6 +17,35 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public int ThemeType { get; set; }
+        public int BubbleType { get; set; }
+        public string FontFamily { get; set; }
+        public int FontSize { get; set; }
+        public bool ShowAvatar { get; set; }
+        public string BackgroundColor { get; set; }
+        public string HeaderBackgroundColor { get; set; }
+        public string HeaderForegroundColor1 { get; set; }
+        public string HeaderForegroundColor2 { get; set; }
+        public string HeaderForegroundColor3 { get; set; }
+        public string HeaderForegroundColor4 { get; set; }
+        public string HeaderForegroundColor5 { get; set; }
+        public string HeaderForegroundColor6 { get; set; }
+        public string BackgroundImagePath1 { get; set; }
+        public string BackgroundImagePath2 { get; set; }
+        public string BackgroundImagePath3 { get; set; }
+        public string BackgroundImagePath4 { get; set; }
+        public string BackgroundImagePath5 { get; set; }
+        public string BackgroundImagePath6 { get; set; }
+        public string ThemeValue { get; set; }
+
+        [Ignore]
+        public int ID { get => Id; set => Id = value; }
+        [Ignore]
+        public int RowID { get => Id; set => Id = value; }
+
         public event PropertyChangedEventHandler PropertyChanged;
         
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)

@@ -17,6 +17,18 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        public int ThemeId { get; set; }
+        public bool IsOutgoing { get; set; }
+        public int Order { get; set; }
+        public string BackgroundColor { get; set; }
+
+        [Ignore]
+        public int ID { get => Id; set => Id = value; }
+        [Ignore]
+        public int RowID { get => Id; set => Id = value; }
+
         public event PropertyChangedEventHandler PropertyChanged;
         
         public void RaisePropertyChanged([CallerMemberName] string propertyName = null)

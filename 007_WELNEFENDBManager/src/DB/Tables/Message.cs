@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Windows.UI.Xaml;
 using WELNEFEN.Global.Common.Enums;
 using System.Linq.Expressions;
-using WELNEFEN.Global.Common.Utils.NotificationEncoder;
 
 namespace WELNEFEN.DB.Manager.Tables
 {

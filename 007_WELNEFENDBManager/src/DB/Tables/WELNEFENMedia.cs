@@ -6,7 +6,6 @@ using WELNEFEN.DB.SQLiteWrapper.Utils;
 using WELNEFEN.DB.SQLiteWrapper;
 using System.ComponentModel;
 using Windows.UI.Xaml;
-using WELNEFEN.Global.Common.Utils;
 using WELNEFEN.DB.SQLiteWrapper.Query;
 
 namespace WELNEFEN.DB.Manager.Tables

@@ -4,7 +4,7 @@ using WELNEFEN.Global.Common;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Address")]
-    internal sealed class AddressRecord : IAddressClass
+    public sealed class AddressRecord : IAddressClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Attachment")]
-    internal sealed class AttachmentRecord : INotifyPropertyChanged, IPayload, IAttachmentClass
+    public sealed class AttachmentRecord : INotifyPropertyChanged, IPayload, IAttachmentClass
     {
         private string fileName;
 

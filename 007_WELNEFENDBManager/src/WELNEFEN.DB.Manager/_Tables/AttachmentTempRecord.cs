@@ -5,7 +5,7 @@ using WELNEFEN.Global.Common.Enums;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("AttachmentTemp")]
-    internal sealed class AttachmentTempRecord : IAttachmentTempClass
+    public sealed class AttachmentTempRecord : IAttachmentTempClass
     {
         private string fileName;
 

@@ -7,7 +7,7 @@ using WELNEFEN.Global.Common;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("BackupStoreCheckPoint")]
-    internal sealed class BackupStoreCheckPointRecord : INotifyPropertyChanged, IBackupStoreCheckPointClass
+    public sealed class BackupStoreCheckPointRecord : INotifyPropertyChanged, IBackupStoreCheckPointClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

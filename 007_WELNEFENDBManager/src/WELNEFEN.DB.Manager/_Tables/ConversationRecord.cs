@@ -11,7 +11,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Conversation")]
-    internal sealed partial class ConversationRecord : INotifyPropertyChanged, IPayload, IConversationClass
+    public sealed partial class ConversationRecord : INotifyPropertyChanged, IPayload, IConversationClass
     {
         private string _DisplayConversationId;
         private DateTimeOffset _CreatedOn;

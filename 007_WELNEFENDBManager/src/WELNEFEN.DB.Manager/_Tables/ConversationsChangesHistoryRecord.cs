@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("ConversationsChangesHistory")]
-    internal sealed partial class ConversationsChangesHistoryRecord : INotifyPropertyChanged, IPayload, IConversationsChangesHistoryClass
+    public sealed partial class ConversationsChangesHistoryRecord : INotifyPropertyChanged, IPayload, IConversationsChangesHistoryClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("DeliveryStatus")]
-    internal sealed class DeliveryStatusRecord : INotifyPropertyChanged, IPayload, IDeliveryStatusClass
+    public sealed class DeliveryStatusRecord : INotifyPropertyChanged, IPayload, IDeliveryStatusClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Device")]
-    internal sealed class DeviceRecord : INotifyPropertyChanged, IPayload, IDeviceClass
+    public sealed class DeviceRecord : INotifyPropertyChanged, IPayload, IDeviceClass
     {
         public string DeviceId { get; set; }
         public string OTTProfileId { get; set; }

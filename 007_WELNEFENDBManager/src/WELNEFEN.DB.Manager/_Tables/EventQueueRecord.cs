@@ -9,7 +9,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("EventQueue")]
-    internal sealed class EventQueueRecord : INotifyPropertyChanged, IEventQueueClass
+    public sealed class EventQueueRecord : INotifyPropertyChanged, IEventQueueClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("GroupMessagingInvite")]
-    internal sealed partial class GroupMessagingInviteRecord : INotifyPropertyChanged, IGroupMessagingInviteClass
+    public sealed partial class GroupMessagingInviteRecord : INotifyPropertyChanged, IGroupMessagingInviteClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

@@ -4,7 +4,7 @@ using WELNEFEN.Global.Common;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("GroupProfile")]
-    internal sealed class GroupProfileRecord : IGroupProfileClass
+    public sealed class GroupProfileRecord : IGroupProfileClass
     {
         public string OTTGroupId { get; set; }
         public string OTTProfileId { get; set; }

@@ -12,7 +12,7 @@ using WELNEFEN.Global.Common.Data;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Group")]
-    internal sealed partial class GroupRecord : INotifyPropertyChanged, IPayload, IGroupClass
+    public sealed partial class GroupRecord : INotifyPropertyChanged, IPayload, IGroupClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

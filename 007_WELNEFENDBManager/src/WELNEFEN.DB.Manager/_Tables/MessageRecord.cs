@@ -11,7 +11,7 @@ using WELNEFEN.Global.Common.Data;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("Message")]
-    internal sealed class MessageRecord : INotifyPropertyChanged, IPayload, IMessageClass
+    public sealed class MessageRecord : INotifyPropertyChanged, IPayload, IMessageClass
     {
         private string _MMSCID;
         private string _Body;

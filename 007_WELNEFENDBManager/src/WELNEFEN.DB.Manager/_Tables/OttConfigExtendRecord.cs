@@ -7,7 +7,7 @@ using WELNEFEN.Global.Common;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("OTTConfigExtend")]
-    internal sealed class OttConfigExtendRecord : INotifyPropertyChanged, IOTTConfigExtendClass
+    public sealed class OttConfigExtendRecord : INotifyPropertyChanged, IOTTConfigExtendClass
     {
         public string Key { get; set; }
         public string Value { get; set; }

@@ -11,7 +11,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("OTTConfig")]
-    internal sealed class OttConfigRecord : INotifyPropertyChanged, IOTTConfigClass
+    public sealed class OttConfigRecord : INotifyPropertyChanged, IOTTConfigClass
     {
         [PrimaryKey]
         public string Key { get; set; }

@@ -5,7 +5,7 @@ using WELNEFEN.Global.Common;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("OTTEventsHistory")]
-    internal sealed class OttEventsHistoryRecord : IOTTEventsHistoryClass
+    public sealed class OttEventsHistoryRecord : IOTTEventsHistoryClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

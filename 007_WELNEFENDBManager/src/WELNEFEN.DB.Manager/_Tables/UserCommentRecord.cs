@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("UserComment")]
-    internal sealed class UserCommentRecord : INotifyPropertyChanged, IPayload, IUserCommentClass
+    public sealed class UserCommentRecord : INotifyPropertyChanged, IPayload, IUserCommentClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

@@ -10,7 +10,7 @@ using WELNEFEN.Global.Utility;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("WELNEFENMedia")]
-    internal sealed class WelnefenMediaRecord : INotifyPropertyChanged, IPayload, IVMAMediaClass
+    public sealed class WelnefenMediaRecord : INotifyPropertyChanged, IPayload, IVMAMediaClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

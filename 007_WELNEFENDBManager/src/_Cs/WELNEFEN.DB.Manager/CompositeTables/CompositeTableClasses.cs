@@ -61,7 +61,7 @@ namespace WELNEFEN.DB.Manager.CompositeTables
         public bool IsMatched { get; set; }
         public int MessageDumpedType { get; set; }
 }
-[global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)][global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)][global::Windows.Foundation.Metadata.Version(16777216u)][global::Windows.Foundation.Metadata.Activatable(16777216u)]internal sealed partial class AttachmentThumbnail:global::WELNEFEN.DB.Manager.CompositeTables.IMSBAttachmentClass
+[global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)][global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)][global::Windows.Foundation.Metadata.Version(16777216u)][global::Windows.Foundation.Metadata.Activatable(16777216u)]public sealed partial class AttachmentThumbnail:global::WELNEFEN.DB.Manager.CompositeTables.IMSBAttachmentClass
  {
 public global::System.Uri IgnoreProp_ThumbnailPathURI
 		{
@@ -102,7 +102,7 @@ public AttachmentThumbnail()
         {
         }
 }
-[global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)][global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)][global::Windows.Foundation.Metadata.Version(16777216u)][global::Windows.Foundation.Metadata.Activatable(16777216u)][global::Windows.Foundation.Metadata.Activatable(typeof(global::WELNEFEN.DB.Manager.CompositeTables.IGroupByCountOnEmotIconFactory), 16777216u)]internal sealed partial class EmoticonCountItem:global::System.ComponentModel.INotifyPropertyChanged, global::WELNEFEN.DB.Manager.CompositeTables.IGroupByCountOnEmotIconClass
+[global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)][global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)][global::Windows.Foundation.Metadata.Version(16777216u)][global::Windows.Foundation.Metadata.Activatable(16777216u)][global::Windows.Foundation.Metadata.Activatable(typeof(global::WELNEFEN.DB.Manager.CompositeTables.IGroupByCountOnEmotIconFactory), 16777216u)]public sealed partial class EmoticonCountItem:global::System.ComponentModel.INotifyPropertyChanged, global::WELNEFEN.DB.Manager.CompositeTables.IGroupByCountOnEmotIconClass
  {
         private int _emoticonCount;
 
@@ -180,7 +180,7 @@ public EmoticonCountItem([global::System.Runtime.InteropServices.In] string emot
 			}
 		}
 }
-[global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)][global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)][global::Windows.Foundation.Metadata.Version(16777216u)][global::Windows.Foundation.Metadata.Activatable(16777216u)]internal sealed class SearchMessageViewInternal:global::WELNEFEN.DB.Manager.CompositeTables.ISearchMessageViewClass
+[global::Windows.Foundation.Metadata.MarshalingBehavior(global::Windows.Foundation.Metadata.MarshalingType.Agile)][global::Windows.Foundation.Metadata.Threading(global::Windows.Foundation.Metadata.ThreadingModel.Both)][global::Windows.Foundation.Metadata.Version(16777216u)][global::Windows.Foundation.Metadata.Activatable(16777216u)]public sealed class SearchMessageViewInternal:global::WELNEFEN.DB.Manager.CompositeTables.ISearchMessageViewClass
  {
         public SearchMessageViewInternal()
         {
@@ -198,6 +198,6 @@ public EmoticonCountItem([global::System.Runtime.InteropServices.In] string emot
         public PayloadHeaderList()
         {
         }
-public global::Windows.Foundation.Collections.IVector<global::WELNEFEN.Global.Common.Data.ResponseHeader> Headers { get; set; }
+public global::System.Collections.Generic.IList<global::WELNEFEN.Global.Common.Data.ResponseHeader> Headers { get; set; }
 }
 }

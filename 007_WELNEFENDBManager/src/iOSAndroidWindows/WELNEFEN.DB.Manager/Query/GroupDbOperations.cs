@@ -5,7 +5,7 @@ namespace WELNEFEN.DB.Manager.Query
     using WELNEFEN.Global.Common.Enums;
     using WELNEFEN.Global.Log;
     using tabx = WELNEFEN.DB.Manager.Tables.GroupRecord;
-    using tabx1 = WELNEFEN.DB.Manager.Tables.ProfileRecord;
+    using tabx1 = ProfileRecord;
     using tabx2 = WELNEFEN.DB.Manager.Tables.GroupProfileRecord;
 #if COMPONENT
     using WELNEFEN.Global.Utility.RTComponent;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.InteropServices.WindowsRuntime;
 using WELNEFEN.DB.Manager.CompositeTables;
-using WELNEFEN.DB.Manager.Query.Extension;
 using WELNEFEN.DB.Manager.Tables;
 using WELNEFEN.DB.SQLiteWrapper;
 using WELNEFEN.Global.Common.Enums;

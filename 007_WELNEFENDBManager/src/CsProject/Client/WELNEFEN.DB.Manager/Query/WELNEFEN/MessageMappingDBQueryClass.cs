@@ -1,6 +1,5 @@
 using System;
 using WELNEFEN.DB.SQLiteWrapper;
-using WELNEFEN.DB.Manager.Model;
 using WELNEFEN.DB.Manager.Tables;
 using WELNEFEN.Global.Utility;
 using WELNEFEN.Global.Log;

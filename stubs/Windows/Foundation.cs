@@ -10,6 +10,8 @@ namespace Windows.Foundation
         string ToString();
     }
 
+    public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
+
     public interface IAsyncAction
     {
         Task AsTask();

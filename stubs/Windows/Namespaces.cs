@@ -24,15 +24,16 @@ namespace Windows.Devices.Geolocation
     }
 }
 
-namespace Windows.ApplicationModel.Background
+namespace Windows.ApplicationModel.ExtendedExecution
 {
-    public interface IBackgroundTask
-    {
-        void Run(IBackgroundTaskInstance taskInstance);
-    }
+    public enum ExtendedExecutionReason { Unspecified = 0, LocationTracking = 1, SavingData = 2 }
+}
 
-    public interface IBackgroundTaskInstance
+namespace Windows.Globalization
+{
+    public static class ApplicationLanguages
     {
+        public static string PrimaryLanguageOverride { get; set; } = "";
     }
 }
 

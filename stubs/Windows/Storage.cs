@@ -28,10 +28,10 @@ namespace Windows.Storage
                 string path = Environment.GetEnvironmentVariable("WINDOWS_LOCAL_FOLDER");
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "WELNEFEN-LocalState");
+                    path = global::System.IO.Path.Combine(global::System.IO.Path.GetTempPath(), "WELNEFEN-LocalState");
                 }
                 Directory.CreateDirectory(path);
-                return new StorageFolder(System.IO.Path.GetFullPath(path));
+                return new StorageFolder(global::System.IO.Path.GetFullPath(path));
             }
         }
     }
@@ -42,11 +42,11 @@ namespace Windows.Storage
 
         public string Path { get; }
 
-        public string Name { get { return System.IO.Path.GetFileName(Path); } }
+        public string Name { get { return global::System.IO.Path.GetFileName(Path); } }
 
         private string Child(string name)
         {
-            return System.IO.Path.Combine(Path, name.Replace('\\', '/'));
+            return global::System.IO.Path.Combine(Path, name.Replace('\\', '/'));
         }
 
         public IAsyncOperation<StorageFile> GetFileAsync(string name)
@@ -80,10 +80,10 @@ namespace Windows.Storage
                     }
                     if (option == CreationCollisionOption.GenerateUniqueName)
                     {
-                        string stem = System.IO.Path.GetFileNameWithoutExtension(path), ext = System.IO.Path.GetExtension(path);
+                        string stem = global::System.IO.Path.GetFileNameWithoutExtension(path), ext = global::System.IO.Path.GetExtension(path);
                         for (int i = 2; File.Exists(path); i++)
                         {
-                            path = System.IO.Path.Combine(Path, stem + " (" + i + ")" + ext);
+                            path = global::System.IO.Path.Combine(Path, stem + " (" + i + ")" + ext);
                         }
                     }
                 }
@@ -153,7 +153,36 @@ namespace Windows.Storage
 
         public string Path { get; }
 
-        public string Name { get { return System.IO.Path.GetFileName(Path); } }
+        public string Name { get { return global::System.IO.Path.GetFileName(Path); } }
+
+        /// <summary>The MIME type, from the file name's extension.</summary>
+        public string ContentType
+        {
+            get
+            {
+                switch (global::System.IO.Path.GetExtension(Path).ToLowerInvariant())
+                {
+                    case ".wav": return "audio/wav";
+                    case ".mp3": return "audio/mpeg";
+                    case ".png": return "image/png";
+                    case ".jpg":
+                    case ".jpeg": return "image/jpeg";
+                    case ".gif": return "image/gif";
+                    case ".vcf": return "text/vcard";
+                    case ".txt": return "text/plain";
+                    default: return "application/octet-stream";
+                }
+            }
+        }
+
+        public IAsyncOperation<IRandomAccessStreamWithContentType> OpenReadAsync()
+        {
+            return Task.Run(() =>
+            {
+                Stream stream = new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                return (IRandomAccessStreamWithContentType)new StreamAdapter(stream, ContentType);
+            }).AsAsyncOperation();
+        }
 
         public IAsyncOperation<IRandomAccessStream> OpenAsync(FileAccessMode accessMode)
         {

@@ -23,12 +23,21 @@ namespace Windows.Storage.Streams
     {
     }
 
+    public interface IRandomAccessStreamWithContentType : IRandomAccessStream
+    {
+        string ContentType { get; }
+    }
+
     /// <summary>One .NET stream seen as the WinRT stream interfaces.</summary>
-    internal sealed class StreamAdapter : IRandomAccessStream
+    internal sealed class StreamAdapter : IRandomAccessStreamWithContentType
     {
         public StreamAdapter(Stream stream) { Stream = stream; }
 
+        public StreamAdapter(Stream stream, string contentType) { Stream = stream; ContentType = contentType; }
+
         public Stream Stream { get; }
+
+        public string ContentType { get; }
 
         public void Dispose() { Stream.Dispose(); }
     }

@@ -259,5 +259,29 @@ namespace WELNEFEN.DB.Manager.Query
 
 
             }
+        
+
+            public static EventQueueRecord GetEventById(int eventId)
+            {
+                using (var entityManager = new EntityManager<EventQueueRecord>())
+                {
+                    return entityManager.FirstOrDefault("SELECT * FROM [EventQueue] WHERE [Id] = ?", eventId);
+                }
+            }
+
+            /// <summary>
+            /// The stored event that an update of messageEvent reached: by its Id, else by its MessageId
+            /// </summary>
+            public static EventQueueRecord GetEventId(EventQueueRecord messageEvent)
+            {
+                if (messageEvent.Id > 0)
+                {
+                    return GetEventById(messageEvent.Id);
+                }
+                using (var entityManager = new EntityManager<EventQueueRecord>())
+                {
+                    return entityManager.FirstOrDefault("SELECT * FROM [EventQueue] WHERE [MessageId] = ? ORDER BY [Id] DESC", messageEvent.MessageId);
+                }
+            }
         }
 }

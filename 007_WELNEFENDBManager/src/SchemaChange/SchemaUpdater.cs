@@ -20,7 +20,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
     {
         public static IAsyncOperationWithProgress<bool, int> SchemaUpdate(string dbAppVersion, string installedAppVersion)
         {
-            return AsyncInfo.Run(async (cancellationToken, progress) =>
+            return AsyncInfo.Run<bool, int>(async (cancellationToken, progress) =>
             {
                 return await Task.Run(() =>
                  {

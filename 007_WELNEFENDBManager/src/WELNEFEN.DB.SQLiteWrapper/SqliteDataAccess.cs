@@ -20,6 +20,13 @@ namespace WELNEFEN.DB.SQLiteWrapper
         private readonly string _dbName;
         private SQLiteConnection _transactionConnection;
         private bool _transactionFailed;
+        private bool _joinedTransaction;
+
+        /// <summary>
+        /// The open transaction of this thread: a SqliteDataAccess made while it is open works in it.
+        /// </summary>
+        [ThreadStatic]
+        private static SQLiteConnection ambientTransactionConnection;
 
         /// <param name="dbName">the store's file name (LocalConstants.DB_NAME)</param>
         public SqliteDataAccess(string dbName)
@@ -127,6 +134,12 @@ namespace WELNEFEN.DB.SQLiteWrapper
             }
             IsTransactionCommitted = false;
             _transactionFailed = false;
+            if (ambientTransactionConnection != null)
+            {
+                _transactionConnection = ambientTransactionConnection;
+                _joinedTransaction = true;
+                return;
+            }
             SQLiteConnection connection = ConnectionManager.GetConnection();
             try
             {
@@ -139,6 +152,22 @@ namespace WELNEFEN.DB.SQLiteWrapper
                 throw;
             }
             _transactionConnection = connection;
+            ambientTransactionConnection = connection;
+        }
+
+        /// <summary>
+        /// Leaves a transaction that this instance joined: the outer one commits or rolls back.
+        /// </summary>
+        private bool LeaveJoinedTransaction(bool committed)
+        {
+            if (!_joinedTransaction)
+            {
+                return false;
+            }
+            _joinedTransaction = false;
+            _transactionConnection = null;
+            IsTransactionCommitted = committed && !_transactionFailed;
+            return true;
         }
 
         /// <summary>
@@ -147,11 +176,12 @@ namespace WELNEFEN.DB.SQLiteWrapper
         public void CommitTrans()
         {
             SQLiteConnection connection = _transactionConnection;
-            if (connection == null)
+            if (connection == null || LeaveJoinedTransaction(true))
             {
                 return;
             }
             _transactionConnection = null;
+            ambientTransactionConnection = null;
             try
             {
                 if (_transactionFailed)
@@ -179,11 +209,12 @@ namespace WELNEFEN.DB.SQLiteWrapper
         public void RollbackTrans()
         {
             SQLiteConnection connection = _transactionConnection;
-            if (connection == null)
+            if (connection == null || LeaveJoinedTransaction(false))
             {
                 return;
             }
             _transactionConnection = null;
+            ambientTransactionConnection = null;
             IsTransactionCommitted = false;
             try
             {
@@ -205,7 +236,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// </summary>
         private TResult Run<TResult>(Func<SQLiteConnection, TResult> work, string what)
         {
-            SQLiteConnection connection = _transactionConnection;
+            SQLiteConnection connection = _transactionConnection ?? ambientTransactionConnection;
             bool ownsConnection = connection == null;
             try
             {

@@ -71,3 +71,17 @@ namespace WELNEFEN.Global.Utility
         }
     }
 }
+
+namespace WELNEFEN.Global.Utility
+{
+    public static partial class CommonUtility
+    {
+        /// <summary>
+        /// The content type of a plain text message: general text, unknown when it has no body.
+        /// </summary>
+        public static Global.Common.Enums.MessageContentType GetMessageContentType(string body)
+        {
+            return string.IsNullOrEmpty(body) ? Global.Common.Enums.MessageContentType.Unknown : Global.Common.Enums.MessageContentType.General;
+        }
+    }
+}

@@ -570,5 +570,17 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return isInsertedAtThumnail;
         }
-    }
+    
+
+        /// <summary>
+        /// Deletes the attachments of a message and their files
+        /// </summary>
+        internal static bool DeleteAttachmentForMessageId(int messageId, EntityManager<WELNEFEN.DB.Manager.Tables.AttachmentRecord> entity)
+        {
+            List<WELNEFEN.DB.Manager.Tables.AttachmentRecord> lstOfAttachments = entity.ExecuteCommand("SELECT * FROM [Attachment] WHERE [MessageId] = ?", messageId);
+            entity.ExecuteNonQuery("DELETE FROM [Attachment] WHERE [MessageId] = ?", messageId);
+            DeleteAttachmentFiles(lstOfAttachments);
+            return true;
+        }
+}
 }

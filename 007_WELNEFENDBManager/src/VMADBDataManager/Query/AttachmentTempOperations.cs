@@ -115,5 +115,29 @@ namespace WELNEFEN.DB.Manager.Query
                 }
             }
         }
-    }
+    
+
+        /// <summary>
+        /// Deletes the files kept for a message's temporary attachments, then their rows
+        /// </summary>
+        public static bool DeleteAttachmentForMessageId(int messageId)
+        {
+            bool returnValue = false;
+            try
+            {
+                using (EntityManager<AttachmentTempRecord> manager = new EntityManager<AttachmentTempRecord>())
+                {
+                    List<AttachmentTempRecord> lstOfAttachments = manager.ExecuteCommand("SELECT * FROM [AttachmentTemp] WHERE [MessageId] = ?", messageId);
+                    DeleteAttachmentFiles(lstOfAttachments);
+                    manager.ExecuteNonQuery("DELETE FROM [AttachmentTemp] WHERE [MessageId] = ?", messageId);
+                    returnValue = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.ERROR, true, "", "", 0);
+            }
+            return returnValue;
+        }
+}
 }

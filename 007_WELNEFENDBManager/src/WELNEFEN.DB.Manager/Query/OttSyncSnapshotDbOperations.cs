@@ -14,7 +14,7 @@ namespace WELNEFEN.DB.Manager.Query
             Boolean isSave = false;
             String qry = String.Empty;
             int rowAffectted = -1;
-            bool isOTTSyncSnapshotExist = OTTSyncSnapshotDBQuery2.IsOTTSyncSnapshotExistsByOTTGroupId(
+            bool isOTTSyncSnapshotExist = OTTSyncSnapshotDBQuery.IsOTTSyncSnapshotExistsByOTTGroupId(
                 OTTGroupId);
             if (!isOTTSyncSnapshotExist)
             {

@@ -12,7 +12,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             Boolean isSave = false;
             String qry = "";
-            bool isSyncSnapshotExist = SyncSnapshotDBQuery2.IsSyncSnapshotExists(
+            bool isSyncSnapshotExist = SyncSnapshotDBQuery.IsSyncSnapshotExists(
                 ConversationID);
             if (!isSyncSnapshotExist)
             {

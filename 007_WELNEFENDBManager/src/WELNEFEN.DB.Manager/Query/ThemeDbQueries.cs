@@ -55,5 +55,22 @@ namespace WELNEFEN.DB.Manager.Query
             return themes;
         }
 
-    }
+    
+
+        public static ThemeRecord GetThemeByName(String themeName)
+        {
+            try
+            {
+                using (var entity = new EntityManager<ThemeRecord>(ConnectionBehavior.NewSharedConnection))
+                {
+                    return entity.FirstOrDefault("Select * from Theme where Name = ?", themeName);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.Error);
+            }
+            return null;
+        }
+}
 }

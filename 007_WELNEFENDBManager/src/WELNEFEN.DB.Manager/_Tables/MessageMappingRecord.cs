@@ -7,7 +7,7 @@ using WELNEFEN.Global.Common;
 namespace WELNEFEN.DB.Manager.Tables
 {
     [Table("MessageMapping")]
-    public sealed class MessageMappingRecord : INotifyPropertyChanged, IMessageMappingClass
+    public sealed partial class MessageMappingRecord : INotifyPropertyChanged, IMessageMappingClass
     {
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }

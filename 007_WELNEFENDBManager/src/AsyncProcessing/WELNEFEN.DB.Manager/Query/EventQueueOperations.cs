@@ -586,7 +586,7 @@ namespace WELNEFEN.DB.Manager.Query
         public static bool BatchSaveEvents(string conversationID, IList<WELNEFEN.DB.Manager.Tables.EventQueueRecord> lstEvents)
         {
 
-            WELNEFEN.DB.SQLiteWrapper.SQLiteConnection conn = null;
+            SQLiteConnection conn = null;
             bool success = false;
             int minuid = 0;
             int maxuid = 0;
@@ -597,7 +597,7 @@ namespace WELNEFEN.DB.Manager.Query
                     return success;
                 }
 
-                success = WELNEFEN.DB.Manager.Query.SyncSnapshotDBQuery2.GetSyncSnapshot(conversationID, out minuid, out maxuid);
+                success = WELNEFEN.DB.Manager.Query.SyncSnapshotDBQuery.GetSyncSnapshot(conversationID, out minuid, out maxuid);
                 if (!success)
                 {
                     return success;
@@ -651,7 +651,7 @@ namespace WELNEFEN.DB.Manager.Query
                     }
                 }
             }
-            catch (WELNEFEN.DB.SQLiteWrapper.SQLiteException ex)
+            catch (SQLiteException ex)
             {
                 if (conn != null)
                 {
@@ -683,7 +683,7 @@ namespace WELNEFEN.DB.Manager.Query
         /// </summary>
         public static bool BatchSaveEvents(IList<WELNEFEN.DB.Manager.Tables.EventQueueRecord> lstEvents)
         {
-            WELNEFEN.DB.SQLiteWrapper.SQLiteConnection conn = null;
+            SQLiteConnection conn = null;
             bool success = false;
 
             if (lstEvents == null || lstEvents.Count <= 0)
@@ -720,7 +720,7 @@ namespace WELNEFEN.DB.Manager.Query
                     }
                 }
             }
-            catch (WELNEFEN.DB.SQLiteWrapper.SQLiteException ex)
+            catch (SQLiteException ex)
             {
                 if (conn != null)
                 {
@@ -746,7 +746,7 @@ namespace WELNEFEN.DB.Manager.Query
         public static bool SetAllEventsProcessingStatus(bool isProcessing)
         {
 
-            WELNEFEN.DB.SQLiteWrapper.SQLiteConnection conn = null;
+            SQLiteConnection conn = null;
             bool success = false;
             try
             {
@@ -768,7 +768,7 @@ namespace WELNEFEN.DB.Manager.Query
                     }
                 }
             }
-            catch (WELNEFEN.DB.SQLiteWrapper.SQLiteException ex)
+            catch (SQLiteException ex)
             {
                 if (conn != null)
                 {

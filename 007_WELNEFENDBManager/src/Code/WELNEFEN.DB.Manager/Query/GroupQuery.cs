@@ -71,5 +71,31 @@ namespace WELNEFEN.DB.Manager.Query
 
             return groupList;
         }
-    }
+    
+
+        /// <summary>
+        /// The group of an OTT group id, with its profiles when withProfiles is set
+        /// </summary>
+        public static GroupRecord GetGroupByOTTGroupId(string oTTGroupId, bool withProfiles)
+        {
+            GroupRecord group = null;
+            try
+            {
+                using (EntityManager<GroupRecord> manager = new EntityManager<GroupRecord>(ConnectionBehavior.Default))
+                {
+                    group = manager.FirstOrDefault("SELECT * FROM [Group] WHERE [OTTGroupId] = ?", oTTGroupId);
+                }
+                if (group != null && withProfiles)
+                {
+                    group.IgnoreProp_Profiles = ProfileDbQueries.GetAllProfilesByOTTGroupId(oTTGroupId);
+                }
+            }
+            catch (Exception ex)
+            {
+                DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.ERROR, true);
+            }
+
+            return group;
+        }
+}
 }

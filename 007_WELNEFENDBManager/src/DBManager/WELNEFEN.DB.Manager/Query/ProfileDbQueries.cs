@@ -94,5 +94,28 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return retVal;
         }
-    }
+    
+
+        public static ProfileRecord GetProfileByOTTProfileId([In]string oTTProfileId)
+        {
+            ProfileRecord profile = null;
+
+            string query = @"SELECT * 
+                                   FROM PROFILE 
+                                   WHERE OTTProfileId = ?";
+            try
+            {
+                using (EntityManager<ProfileRecord> profileEm = new EntityManager<ProfileRecord>())
+                {
+                    profile = profileEm.ExecuteCommand<ProfileRecord>(query, new object[] { oTTProfileId }).FirstOrDefault();
+                }
+            }
+            catch (Exception ex)
+            {
+                SQLiteWrapper.DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), WELNEFEN.Global.Log.LoggerType.ERROR);
+                throw;
+            }
+            return profile;
+        }
+}
 }

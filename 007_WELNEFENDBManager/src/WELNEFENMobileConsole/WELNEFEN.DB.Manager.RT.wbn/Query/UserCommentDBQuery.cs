@@ -163,5 +163,21 @@ public sealed class UserCommentDBQuery2
            );
             return lstUserComment;
         }
-    }
+    
+
+        /// <summary>
+        /// Whether the profile has already commented on the message
+        /// </summary>
+        internal static bool IsAnyComentAlreadyExist(UserCommentRecord userComment)
+        {
+            return RetryMethodOperation.RetryMethod<bool>(() =>
+            {
+                string query = "SELECT COUNT(*) FROM [UserComment] WHERE MessageId= ? AND OTTProfileId = ?;";
+                using (EntityManager<UserCommentRecord> userCommentManager = new EntityManager<UserCommentRecord>())
+                {
+                    return userCommentManager.ExecuteScalar<int>(query, (object)userComment.MessageId, (object)userComment.OTTProfileId) > 0;
+                }
+            });
+        }
+}
 }

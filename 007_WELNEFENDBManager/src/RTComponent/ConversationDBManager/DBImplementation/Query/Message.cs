@@ -775,5 +775,45 @@ namespace WELNEFEN.DB.Manager.Query
 
             return view.Select(x => x.Id).ToArray();
         }
-    }
+    
+
+        public static Tables.MessageRecord GetMessageById(int messageId)
+        {
+            return GetMessageWhere("[Id] = ?", messageId);
+        }
+
+        public static Tables.MessageRecord GetMessageByUID(int uid)
+        {
+            return GetMessageWhere("[UID] = ?", uid);
+        }
+
+        public static Tables.MessageRecord GetMessageByClientMessageId(string clientMessageId)
+        {
+            if (string.IsNullOrEmpty(clientMessageId))
+            {
+                return null;
+            }
+            return GetMessageWhere("[ClientMessageId] = ?", clientMessageId);
+        }
+
+        public static Tables.MessageRecord GetMessageIdByOTTMessageId(string oTTMessageId)
+        {
+            if (string.IsNullOrEmpty(oTTMessageId))
+            {
+                return null;
+            }
+            return GetMessageWhere("[OTTMessageId] = ?", oTTMessageId);
+        }
+
+        private static Tables.MessageRecord GetMessageWhere(string condition, object value)
+        {
+            return WELNEFEN.DB.SQLiteWrapper.RetryMethodOperation.RetryMethod(() =>
+            {
+                using (EntityManager<Tables.MessageRecord> manager = new EntityManager<Tables.MessageRecord>(ConnectionBehavior.NonExclusive))
+                {
+                    return manager.FirstOrDefault("SELECT * FROM [Message] WHERE " + condition + " LIMIT 1;", value);
+                }
+            }, 50);
+        }
+}
 }

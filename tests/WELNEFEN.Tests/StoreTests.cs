@@ -1,0 +1,95 @@
+using WELNEFEN.DB.Manager;
+using WELNEFEN.DB.Manager.Helper;
+using WELNEFEN.DB.Manager.Query;
+using WELNEFEN.DB.Manager.SchemaChange;
+using WELNEFEN.DB.Manager.Tables;
+using WELNEFEN.DB.SQLiteWrapper;
+using WELNEFEN.Global.Common.RTComponent;
+using Xunit;
+
+namespace WELNEFEN.Tests
+{
+    public class StoreTests
+    {
+        internal static void FreshStore()
+        {
+            Assert.True(DatabaseManager.CreateSchema());
+            Assert.True(DatabaseManager.DeleteAllDataFromAllTables());
+        }
+
+        private static List<string> TableNames()
+        {
+            using var connection = ConnectionManager.GetConnection();
+            return connection.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'table'");
+        }
+
+        [Fact]
+        public void StoreIsCreatedWipedAndUpgraded()
+        {
+            FreshStore();
+            Assert.True(DatabaseManager.IsDatabaseExists());
+            Assert.Subset(TableNames().ToHashSet(), new HashSet<string> { "Settings", "Conversation", "Message", "Attachment", "MessageMapping",
+                "DeliveryStatus", "EventQueue", "Theme", "VCard", "LinkPreview", "Group", "Profile", "UserComment", "OTTConfig", "ConversationsChangesHistory" });
+
+            UserSettings2.MDN = "+12015550101";
+            Assert.True(DatabaseManager.DeleteAllDataFromAllTables());
+            Assert.Equal("", UserSettings2.MDN);
+
+            UserSettings2.LoginToken = "secret";
+            Assert.True(SchemaUpdater.SchemaUpdate("FirstProductionBuild", "2.0").AsTask().Result);
+            Assert.Equal("2.0", UserSettings2.InstalledAppVersion);
+            Assert.Equal("secret", UserSettings2.LoginToken);
+            using var connection = ConnectionManager.GetConnection();
+            Assert.Contains("Message_CreatedOn", connection.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'index'"));
+        }
+
+        [Fact]
+        public void ProvisionedSettingsLastInTheStore()
+        {
+            FreshStore();
+            Assert.True(UserSettings2.SetAppDefaultValuesAfterProvision("token-1", "+12015550101", "desk", "1.0"));
+
+            Assert.Equal("+12015550101", UserSettings2.MDN);
+            Assert.Equal("token-1", UserSettings2.LoginToken);
+            Assert.False(UserSettings2.IsProvisionRequired);
+            Assert.Equal("messages.example", UserSettings2.ServerURL);
+            Assert.Equal("993", UserSettings2.ServerPort);
+
+            // the token is kept encrypted; a new connection to the same file reads the same values
+            string stored = SettingsDbQueries.GetSettingValueByKey("LOGINTOKEN");
+            Assert.NotEqual("token-1", stored);
+            Assert.True(UserSettings2.IsLoginTokenEncrypted);
+            Assert.Equal("+12015550101", DatabaseManager.GetSavedMDNAsync().AsTask().Result);
+        }
+
+        [Fact]
+        public void SettingDefaultsAndBadValues()
+        {
+            FreshStore();
+            Assert.True(UserSettings2.IsToastNotificationOn);
+            Assert.True(UserSettings2.IsProvisionRequired);
+
+            // a value that is no bool is not taken for one
+            SettingsDbOperations.SaveSettings(new Settings { Key = "ISNOTIFICATIONON", Value = "not a bool" });
+            Assert.Throws<FormatException>(() => UserSettings2.IsToastNotificationOn);
+            UserSettings2.IsToastNotificationOn = false;
+            Assert.False(UserSettings2.IsToastNotificationOn);
+        }
+
+        [Fact]
+        public void FeatureFlagsAndOttSettings()
+        {
+            FreshStore();
+            FeaturesSupported.FeatureSupported = 4;
+            Assert.True(FeaturesSupported.CheckIfFeatureSupported((Global.Common.Enums.FeaturesSupported)4));
+            Assert.False(FeaturesSupported.CheckIfFeatureSupported((Global.Common.Enums.FeaturesSupported)8));
+
+            OttSettings.OTTBrokerHostName = "broker.example";
+            OttSettings.OTTBrokerHostPort = 8883;
+            OttConfigWriter.SaveOTTConfig(new OttConfigRecord { Key = "OTT_PIN_LONG_CODES", IgnoreProp_ListOfValues = new List<string> { "111", "222" } });
+            Assert.Equal("broker.example", OttSettings.OTTBrokerHostName);
+            Assert.Equal(8883, OttSettings.OTTBrokerHostPort);
+            Assert.Equal(new[] { "111", "222" }, OttSettings.OTTPinLongCodes);
+        }
+    }
+}

@@ -7,6 +7,14 @@ namespace WELNEFEN.DB.SQLiteWrapper
     public static partial class SqliteQueryBuilder
     {
         /// <summary>
+        /// COUNT(*) in a Select of the query builder, e.g. Count = u.Count(). Only to be translated, not called.
+        /// </summary>
+        public static int Count(this UserComment row)
+        {
+            throw new System.NotSupportedException("Count() stands for COUNT(*) in a Select of SqliteQueryBuilder");
+        }
+
+        /// <summary>
         /// The store's tables for the query builder: each property is a new query over its table.
         /// </summary>
         public static class SqliteLinqQuery

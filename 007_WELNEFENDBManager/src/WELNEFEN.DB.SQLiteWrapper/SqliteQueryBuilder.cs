@@ -10,17 +10,6 @@ namespace WELNEFEN.DB.SQLiteWrapper
     /// SQL text from lambdas over the table classes: SqliteLinqQuery.XTable.Where(...).ToString().
     /// The tables are listed in SqliteLinqQuery (the other part of this class).
     /// </summary>
-    public static partial class SqliteQueryBuilder
-    {
-        /// <summary>
-        /// COUNT(*) in a Select of the query builder, e.g. Count = u.Count(). Only to be translated, not called.
-        /// </summary>
-        public static int Count(this object row)
-        {
-            throw new NotSupportedException("Count() stands for COUNT(*) in a Select of SqliteQueryBuilder");
-        }
-    }
-
     /// <summary>
     /// A statement over the table of T, built by chaining; ToString() is its SQL text.
     /// Without Select, Update or Delete it is SELECT * FROM the table.

@@ -48,8 +48,15 @@ namespace WELNEFEN.DB.SQLiteWrapper
             _ownsConnection = false;
         }
 
+        /// <summary>
+        /// The number of rows a statement changed; for a SELECT (a count) its first value.
+        /// </summary>
         public int ExecuteNonQuery(string query, params object[] args)
         {
+            if (query.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+            {
+                return _connection.ExecuteScalar<int>(query, args);
+            }
             return _connection.Execute(query, args);
         }
 

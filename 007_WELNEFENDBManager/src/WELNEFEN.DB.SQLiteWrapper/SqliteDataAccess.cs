@@ -28,6 +28,11 @@ namespace WELNEFEN.DB.SQLiteWrapper
         [ThreadStatic]
         private static SQLiteConnection ambientTransactionConnection;
 
+        /// <summary>
+        /// The table classes whose table has been given their columns in this process.
+        /// </summary>
+        private static readonly HashSet<Type> preparedTables = new HashSet<Type>();
+
         /// <param name="dbName">the store's file name (LocalConstants.DB_NAME)</param>
         public SqliteDataAccess(string dbName)
         {
@@ -52,18 +57,18 @@ namespace WELNEFEN.DB.SQLiteWrapper
                     return connection.QueryScalars<T>(sql, args);
                 }
                 return connection.Query(connection.GetMapping(typeof(T)), sql, args).Cast<T>().ToList();
-            }, "Query: " + sql);
+            }, "Query: " + sql, typeof(T));
             return rows ?? new List<T>();
         }
 
         public int Insert<T>(T obj)
         {
-            return ToCode(Run(connection => (int?)connection.Insert(obj), "Insert " + typeof(T).Name), true);
+            return ToCode(Run(connection => (int?)connection.Insert(obj), "Insert " + typeof(T).Name, typeof(T)), true);
         }
 
         public int Insert<T>(IList<T> objects)
         {
-            return ToCode(Run(connection => (int?)connection.InsertAll(objects, typeof(T), false), "Insert all " + typeof(T).Name), false);
+            return ToCode(Run(connection => (int?)connection.InsertAll(objects, typeof(T), false), "Insert all " + typeof(T).Name, typeof(T)), false);
         }
 
         /// <summary>
@@ -71,7 +76,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// </summary>
         public int Update<T>(T obj)
         {
-            return ToCode(Run(connection => (int?)connection.Update(obj), "Update " + typeof(T).Name), true);
+            return ToCode(Run(connection => (int?)connection.Update(obj), "Update " + typeof(T).Name, typeof(T)), true);
         }
 
         /// <summary>
@@ -79,12 +84,12 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// </summary>
         public int Delete<T>(T obj)
         {
-            return ToCode(Run(connection => (int?)connection.Delete(obj), "Delete " + typeof(T).Name), true);
+            return ToCode(Run(connection => (int?)connection.Delete(obj), "Delete " + typeof(T).Name, typeof(T)), true);
         }
 
         public int DeleteAll<T>()
         {
-            return ToCode(Run(connection => (int?)connection.DeleteAll(connection.GetMapping(typeof(T))), "Delete all " + typeof(T).Name), false);
+            return ToCode(Run(connection => (int?)connection.DeleteAll(connection.GetMapping(typeof(T))), "Delete all " + typeof(T).Name, typeof(T)), false);
         }
 
         /// <summary>
@@ -93,7 +98,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// </summary>
         public int Save<T>(T obj)
         {
-            return ToCode(Run(connection => (int?)InsertOrReplace(connection, obj), "Save " + typeof(T).Name), true);
+            return ToCode(Run(connection => (int?)InsertOrReplace(connection, obj), "Save " + typeof(T).Name, typeof(T)), true);
         }
 
         public int Save<T>(IList<T> objects)
@@ -109,7 +114,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
                     }
                 });
                 return (int?)rows;
-            }, "Save all " + typeof(T).Name), false);
+            }, "Save all " + typeof(T).Name, typeof(T)), false);
         }
 
         /// <summary>
@@ -234,7 +239,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// Runs work on the transaction's connection or on a connection of its own; null when it failed
         /// (the failure is logged and, inside a transaction, makes CommitTrans roll back).
         /// </summary>
-        private TResult Run<TResult>(Func<SQLiteConnection, TResult> work, string what)
+        private TResult Run<TResult>(Func<SQLiteConnection, TResult> work, string what, Type table = null)
         {
             SQLiteConnection connection = _transactionConnection ?? ambientTransactionConnection;
             bool ownsConnection = connection == null;
@@ -244,6 +249,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
                 {
                     connection = ConnectionManager.GetConnection();
                 }
+                PrepareTable(connection, table);
                 return RetryMethodOperation.RetryMethod(() => work(connection));
             }
             catch (Exception ex)
@@ -282,6 +288,25 @@ namespace WELNEFEN.DB.SQLiteWrapper
                 return FailureCode;
             }
             return SuccessCode;
+        }
+
+        /// <summary>
+        /// Gives the table of a table class the columns of that class (sqlite-net creates a missing table
+        /// and adds missing columns), once a process: the projection's classes share the tables of the Records.
+        /// </summary>
+        private static void PrepareTable(SQLiteConnection connection, Type table)
+        {
+            if (table == null || !Attribute.IsDefined(table, typeof(TableAttribute)))
+            {
+                return;
+            }
+            lock (preparedTables)
+            {
+                if (preparedTables.Add(table))
+                {
+                    connection.CreateTable(table);
+                }
+            }
         }
 
         private static int InsertOrReplace(SQLiteConnection connection, object obj)

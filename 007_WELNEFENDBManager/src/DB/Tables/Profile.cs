@@ -199,9 +199,9 @@ namespace WELNEFEN.DB.Manager.Tables
 
         [Ignore]
         public bool IgnoreProp_IsAdmin { get; set; }
-        [Ignore]
+        [Ignore, Column("MDN")]
         public string ProfileMDN { get => MDN; set => MDN = value; }
-        [Ignore]
+        [Ignore, Column("AvatarPath")]
         public string AvatarFilePath { get => AvatarPath; set => AvatarPath = value; }
         [Ignore]
         public int RowID { get => Id; set => Id = value; }

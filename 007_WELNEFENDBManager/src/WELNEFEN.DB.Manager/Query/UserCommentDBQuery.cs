@@ -16,10 +16,10 @@ namespace WELNEFEN.DB.Manager.Query
     /// </summary>
     public sealed class UserCommentDBQuery
     {
-        public static IList<GroupByCountOnEmotIcon> GetCountGroupByEmotIcon(UserComment userComment)
+        public static IList<EmoticonCountItem> GetCountGroupByEmotIcon(UserComment userComment)
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
-            String FetchCountGroupByEmotIconQuery = SqliteLinqQuery.UserCommentTable.Select<UserComment, GroupByCountOnEmotIcon>(u =>
+            String FetchCountGroupByEmotIconQuery = SqliteLinqQuery.UserCommentTable.Select<UserComment, EmoticonCountItem>(u =>
                 new
                 {
                     Emoticon = u.Emoticon,
@@ -27,13 +27,13 @@ namespace WELNEFEN.DB.Manager.Query
                     OTTprofileId = u.OTTprofileId,
                     Count = u.Count(),
                 }).Where(u => u.MessageId == userComment.MessageId && u.OTTMessageId == userComment.OTTMessageId && u.Emoticon != "" && u.Emoticon != null).GroupBy(u => u.Emoticon).ToString();
-            IList<GroupByCountOnEmotIcon> CountGroupByList = SqliteDataAccess.Query<GroupByCountOnEmotIcon>(FetchCountGroupByEmotIconQuery);
+            IList<EmoticonCountItem> CountGroupByList = SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
             return CountGroupByList;
         }
-        public static IList<GroupByCountOnEmotIcon> GetCountGroupByEmotIcon(int messageId, string oTTMessageId)
+        public static IList<EmoticonCountItem> GetCountGroupByEmotIcon(int messageId, string oTTMessageId)
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
-            String FetchCountGroupByEmotIconQuery = SqliteLinqQuery.UserCommentTable.Select<UserComment, GroupByCountOnEmotIcon>(u =>
+            String FetchCountGroupByEmotIconQuery = SqliteLinqQuery.UserCommentTable.Select<UserComment, EmoticonCountItem>(u =>
                 new
                 {
                     Emoticon = u.Emoticon,
@@ -41,7 +41,7 @@ namespace WELNEFEN.DB.Manager.Query
                     OTTprofileId = u.OTTprofileId,
                     Count = u.Count(),
                 }).Where(u => u.MessageId == messageId && u.OTTMessageId == oTTMessageId && u.Emoticon != "" && u.Emoticon != null).GroupBy(u => u.Emoticon).ToString();
-            IList<GroupByCountOnEmotIcon> CountGroupByList = SqliteDataAccess.Query<GroupByCountOnEmotIcon>(FetchCountGroupByEmotIconQuery);
+            IList<EmoticonCountItem> CountGroupByList = SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
             return CountGroupByList;
         }
         public static IList<UserComment> GetUserCommentByOTTMessageId(int messageId, string oTTMessageId, string emoticon)

@@ -61,11 +61,18 @@ namespace WELNEFEN.DB.SQLiteWrapper.Utils
         internal static string ColumnName(SQLite.TableMapping mapping, string propertyName)
         {
             SQLite.TableMapping.Column column = mapping.FindColumnWithPropertyName(propertyName);
-            if (column == null)
+            if (column != null)
+            {
+                return "[" + column.Name + "]";
+            }
+            // an [Ignore]d alias of a column: its [Column] name, else its own name (SQLite matches names without case)
+            System.Reflection.PropertyInfo alias = mapping.MappedType.GetProperty(propertyName);
+            if (alias == null)
             {
                 throw new NotSupportedException(mapping.MappedType.Name + "." + propertyName + " is not a column of [" + mapping.TableName + "]");
             }
-            return "[" + column.Name + "]";
+            SQLite.ColumnAttribute named = (SQLite.ColumnAttribute)Attribute.GetCustomAttribute(alias, typeof(SQLite.ColumnAttribute));
+            return "[" + (named != null ? named.Name : propertyName) + "]";
         }
 
         public override Expression Visit(Expression node)

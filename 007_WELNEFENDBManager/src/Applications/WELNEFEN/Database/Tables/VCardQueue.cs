@@ -29,7 +29,7 @@ namespace WELNEFEN.DB.Manager.Tables
         public string Filename { get; set; }
         public DateTimeOffset Date { get; set; }
 
-        [Ignore]
+        [Ignore, Column("OriginFilePath")]
         public string FilePath { get => OriginFilePath; set => OriginFilePath = value; }
         [Ignore]
         public int ID { get => Id; set => Id = value; }

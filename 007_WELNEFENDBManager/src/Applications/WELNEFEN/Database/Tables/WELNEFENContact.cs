@@ -52,9 +52,9 @@ namespace WELNEFEN.DB.Manager.Tables
         public int ID { get => Id; set => Id = value; }
         [Ignore]
         public int RowID { get => Id; set => Id = value; }
-        [Ignore]
+        [Ignore, Column("MDN")]
         public string MSISDN { get => MDN; set => MDN = value; }
-        [Ignore]
+        [Ignore, Column("LastUpdateOn")]
         public DateTimeOffset Timestamp { get => LastUpdateOn; set => LastUpdateOn = value; }
 
         public event PropertyChangedEventHandler PropertyChanged;

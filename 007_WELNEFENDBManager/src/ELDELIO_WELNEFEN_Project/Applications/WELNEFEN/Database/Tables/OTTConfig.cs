@@ -16,8 +16,10 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        [Ignore]
         public int RowID { get; set; }
         public string Ph { get; set; }
+        [Column("Key")]
         public string STRINGKEY { get; set; }
 
         public override string ToString()

@@ -28,7 +28,7 @@ namespace WELNEFEN.DB.Manager.Tables
         /// </summary>
         public string Value { get; set; }
 
-        [Ignore]
+        [Ignore, Column("Key")]
         public string STRINGKEY { get => Key; set => Key = value; }
         [Ignore]
         public string VALUE { get => Value; set => Value = value; }

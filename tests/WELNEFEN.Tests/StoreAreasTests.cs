@@ -1,0 +1,150 @@
+using WELNEFEN.DB.Manager.Query;
+using WELNEFEN.DB.Manager.Tables;
+using WELNEFEN.DB.SQLiteWrapper;
+using WELNEFEN.Global.Common.Enums;
+using Xunit;
+using static WELNEFEN.DB.SQLiteWrapper.SqliteQueryBuilder;
+
+namespace WELNEFEN.Tests
+{
+    public class StoreAreasTests
+    {
+        [Fact]
+        public void LinkQueueAndPreview()
+        {
+            StoreTests.FreshStore();
+            int messageId = MessageStoreTests.StoreIncoming(1, "see http://a.example");
+            Assert.True(MessageDbOperation.TransInsertLinks(new List<string> { "http://a.example", "http://b.example" }, messageId));
+            IList<LinkQueue> last = LinkQueueQuery.GetLast_N_LinkQueues(1);
+            LinkQueue queued = Assert.Single(last);
+
+            var preview = new LinkPreview { MessageId = messageId, LinkText = queued.LinkText, Title = "A site" };
+            Assert.True(LinkQueueOperation.TransDeleteLinkQueueAndUpdateLinkPreview(queued, preview));
+            Assert.False(LinkQueueQuery.IsLinkQueueExist(messageId, queued.LinkText));
+            Assert.Single(LinkQueueQuery.GetAllLinkQueue());
+            Assert.Equal("A site", Assert.Single(LinkPreviewQuery.GetLinkPreviewByMessageId(messageId)).Title);
+        }
+
+        [Fact]
+        public void VCardWithPropertiesAndQueue()
+        {
+            StoreTests.FreshStore();
+            Assert.True(VCardDbOperations.SaveVcard(new VCard { AttachmentId = 5, ContactName = "Jane" }));
+            VCard stored = VCardDbQuery.GetVCardForAttachmentId(5);
+            Assert.True(VCardPropertyDbOperations.SaveVcardProperty(new VCardProperty { VCardId = stored.Id, Key = "TEL", Value = "+12015550102" }));
+            Assert.Equal("Jane", stored.ContactName);
+            Assert.Equal("+12015550102", Assert.Single(VCardPropertyDbQueries.GetVcardPropertiesFor(stored.Id)).Value);
+
+            var queue = new VCardQueue { AttachmentId = 5, OriginFilePath = "VCard\\jane.vcf" };
+            Assert.True(VCardQueueDBOperation.InsertVCardQueue(queue));
+            stored.ContactName = "Jane Doe";
+            Assert.True(VCardQueueDBOperation.TransDeleteVCardQueueAndUpdateVCardInfo(queue, stored));
+            Assert.False(VCardQueueDbQuery.IsVCardQueueExist(5, "VCard\\jane.vcf"));
+            Assert.Equal("Jane Doe", VCardDBQuery.GetVCardForId(stored.Id).ContactName);
+        }
+
+        [Fact]
+        public void ReactionsToggleAndCount()
+        {
+            StoreTests.FreshStore();
+            var like = new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p1", Emoticon = ":)" };
+            Assert.Equal(1, UserCommentWriter.TransInsertOrRemoveEmoticon(like));
+            UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p2", Emoticon = ":)" });
+            Assert.Equal(2, Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(like)).EmoticonCount);
+
+            // the same profile without an emoticon takes its reaction back
+            UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p1", Emoticon = "" });
+            Assert.Equal(1, Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(like)).EmoticonCount);
+        }
+
+        [Fact]
+        public void ThemesThroughBothLayers()
+        {
+            StoreTests.FreshStore();
+            Assert.True(ThemeDBOperation.InsertTheme(new Theme { Name = "Default", FontSize = 12 }));
+            Theme theme = ThemeDbQueries.GetThemeByName("Default");
+            Assert.Equal(12, theme.FontSize);
+            theme.FontSize = 14;
+            Assert.True(ThemeDbOperations.UpdateTheme(theme));
+            Assert.Equal(14, ThemeDBQuery.GetThemeByName("Default").FontSize);
+
+            Assert.True(ThemeRecipientDbOperations.SaveAllThemeRecipients(new List<ThemeRecipient> { new ThemeRecipient { ThemeId = theme.Id, IsOutgoing = true } }));
+            Assert.True(Assert.Single(ThemeRecipientDBQuery.GetAllThemeRecipients(theme.Id)).IsOutgoing);
+            Assert.True(ThemeDBOperation.DeleteTheme(theme));
+            Assert.False(ThemeDbQueries.IsThemeExists("Default"));
+        }
+
+        [Fact]
+        public void ContactCacheDevicesAndEnrollment()
+        {
+            StoreTests.FreshStore();
+            int id = WELNEFENContactDBOperations.InsertOrUpdateWELNEFENContact(new WELNEFENContact { ContactStoreId = "c1", MDN = "+12015550102", DisplayName = "Ann" });
+            Assert.Equal(id, WELNEFENContactDBOperations.InsertOrUpdateWELNEFENContact(new WELNEFENContact { ContactStoreId = "c1", MDN = "+12015550102", DisplayName = "Ann B" }));
+            Assert.Equal(new[] { "c1" }, WELNEFENContactDBQueries.GetAllWELNEFENContactStoreIds());
+            Assert.Equal("Ann B", WELNEFENContactsDBQuery.GetWELNEFENContactByMDN("+12015550102").DisplayName);
+
+            Assert.True(EnrollmentInfoDbOperations.TransInsertEnrollmentInfo(new EnrollmentInfo
+            {
+                OTTProfileId = "me", ScreenName = "Me",
+                IgnoreProp_Devices = new List<DeviceRecord> { new DeviceRecord { DeviceId = "d1", OTTProfileId = "me", LoginToken = "old" } }
+            }));
+            Assert.True(DevicesDBOperation2.UpdateLoginTokenByDeviceID("d1", "new"));
+            Assert.Equal("new", Assert.Single(DevicesDBQuery2.GetDeviceByOTTProfileId("me")).LoginToken);
+            EnrollmentInfo enrollment = EnrollmentInfoDbQueries.GetEnrollmentInfoWithDevices();
+            Assert.Equal("Me", enrollment.ScreenName);
+            Assert.Single(enrollment.IgnoreProp_Devices);
+        }
+
+        [Fact]
+        public void SyncBookkeepingIsWrittenAndReadBack()
+        {
+            StoreTests.FreshStore();
+            using (var entity = new EntityManager<EventQueueRecord>())
+            {
+                Assert.True(SyncSnapshotDbOperations.SaveSyncSnapshot("c1", 90, 10, entity));
+            }
+            Assert.True(SyncSnapshotDBQuery.GetSyncSnapshot("c1", out int maxUid, out int minUid));
+            Assert.Equal((90, 10), (maxUid, minUid));
+
+            var max = new DateTimeOffset(2026, 1, 2, 0, 0, 0, TimeSpan.Zero);
+            Assert.True(OttSyncSnapshotDbOperations.SaveOTTSyncSnapshot("g1", max, max.AddDays(-1)));
+            Assert.True(OTTSyncSnapshotDBQuery.GetOTTSyncSnapshot("g1", out DateTimeOffset maxTime, out _));
+            Assert.Equal(max, maxTime);
+
+            Assert.True(OttEventsHistoryWriter.InsertOTTEventsHistory(new OttEventsHistoryRecord { Hash = "e1", MessageId = 4 }));
+            Assert.Equal("e1", Assert.Single(OttEventsHistoryReader.GetAllOTTEventHistory()).Hash);
+
+            Assert.True(BackupStoreCheckPointOperations.InsertBackupStoreCheckPoint(new BackupStoreCheckPointRecord { StoreConversationId = "s1", LastRecordedMessageId = 11 }) > 0);
+            Assert.True(ConversationsChangesHistoryOperations.InsertConversationsChangesHistory(new ConversationsChangesHistoryRecord { ConversationId = 8 }));
+            Assert.Equal(8, Assert.Single(ConversationsChangesHistoryQueries.GetConversationsChangesHistory()).ConversationId);
+        }
+
+        [Fact]
+        public void LayerBRoundTripsAndSqlText()
+        {
+            StoreTests.FreshStore();
+            Assert.Equal("SELECT * FROM [Profile] WHERE ([OTTGroupId] = 'g''1')", SqliteLinqQuery.ProfileTable.Where(p => p.OTTGroupId == "g'1").ToString());
+            Assert.Contains("UPDATE [Profile] SET [AvatarPath] = 'a.png'", SqliteLinqQuery.ProfileTable.Update(p => new Profile { AvatarFilePath = "a.png" }).Where(p => p.OTTProfileId == "p1").ToString());
+
+            Assert.True(ProfileDbOperations.InsertProfile(new Profile { OTTProfileId = "p1", MDN = "+12015550102" }, null));
+            Assert.True(ProfileDBOperation.UpdateProfileAvatarFilePathByOTTProfileId("p1", "a.png"));
+            Assert.Equal("a.png", ProfileDBQuery.GetProfileByMdnOrEmail("+12015550102").AvatarPath);
+
+            Assert.Equal(0, SettingsDBOperation.SaveSettings(new Settings { Key = "NICKNAME", Value = "Bo" }));
+            Assert.Equal("Bo", SettingsDBQuery.GetSettingValueByKey("NICKNAME"));
+            Assert.Equal(0, OTTConfigDBOperation.SaveOTTConfig(new OTTConfig { STRINGKEY = "OTT_CHANNEL", Channel = "Windows" }));
+            Assert.Equal("Windows", OTTConfigDBQuery.GetOTTConfigValueByKey("OTT_CHANNEL").Channel);
+
+            Assert.Equal(0, UserCommentDBOperation.TransInsertOrRemoveEmoticon(new UserComment { MessageId = 2, OTTMessageId = "m2", OTTProfileId = "p1", Emoticon = ":(" }));
+            Assert.Equal(":(", Assert.Single(UserCommentDBQuery.GetCountGroupByEmotIcon(2, "m2")).Emoticon);
+            Assert.True(VCardDBOperation.InsertVcard(new VCard { AttachmentId = 9, ContactName = "Zed" }));
+            Assert.True(VCardDBQuery.IsVCardExist(9));
+            Assert.Equal(0, WELNEFENContactsDBOperation.InsertOrUpdateWELNEFENContact(new WELNEFENContact { ContactStoreId = "c2", MDN = "+12015550103" }));
+            Assert.Equal("c2", WELNEFENContactsDBQuery.GetWELNEFENContactByMDN("+12015550103").ContactStoreId);
+            // media stored by layer A is read by layer B
+            int mediaId = MediaOperations.InsertWELNEFENMedia(new WelnefenMediaRecord { NotificationId = "n1", AttachmentType = AttachmentType.Video, MessageId = 12 });
+            Assert.Equal(12, WELNEFENMediaDBQuery.GetWELNEFENMediaById(mediaId).MessageId);
+            Assert.Single(WELNEFENMediaDBQuery.GetWELNEFENMediaByNotificationId("n1", AttachmentType.Video));
+        }
+    }
+}

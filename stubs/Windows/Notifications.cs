@@ -1,6 +1,7 @@
 // Stand-in for the Windows Runtime (the UWP host): Windows.UI.Notifications as a plain notification
 // service. Every toast, tile or badge that is shown, updated or cleared is written as one line on the
 // console and kept in NotificationLog.Shown. The templates are Windows' own (version 1 markup).
+// NotificationLog.ShownXml keeps the markup of each toast and tile (its images).
 // BadgeUpdater.SetNotificationMode and BadgeNotificationMode are the product's own calls (real
 // Windows lacks them).
 using System;
@@ -14,6 +15,7 @@ namespace Windows.UI.Notifications
     public static class NotificationLog
     {
         private static readonly List<string> _shown = new List<string>();
+        private static readonly List<string> _shownXml = new List<string>();
 
         public static IReadOnlyList<string> Shown
         {
@@ -26,11 +28,24 @@ namespace Windows.UI.Notifications
             }
         }
 
+        /// <summary>The markup of every toast and tile shown, in order.</summary>
+        public static IReadOnlyList<string> ShownXml
+        {
+            get
+            {
+                lock (_shown)
+                {
+                    return _shownXml.ToArray();
+                }
+            }
+        }
+
         public static void Clear()
         {
             lock (_shown)
             {
                 _shown.Clear();
+                _shownXml.Clear();
             }
         }
 
@@ -56,6 +71,10 @@ namespace Windows.UI.Notifications
             {
                 parts.Add("launch=" + launch);
             }
+            lock (_shown)
+            {
+                _shownXml.Add(content.GetXml());
+            }
             Add(kind + " " + string.Join(" | ", parts).Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' '));
         }
     }
@@ -80,7 +99,7 @@ namespace Windows.UI.Notifications
         }
     }
 
-    public enum ToastTemplateType { ToastText02 = 5 }
+    public enum ToastTemplateType { ToastImageAndText02 = 1, ToastText02 = 5 }
 
     public sealed class ToastNotification
     {
@@ -125,7 +144,7 @@ namespace Windows.UI.Notifications
 
         public static XmlDocument GetTemplateContent(ToastTemplateType type)
         {
-            return NotificationTemplate.Create("toast", type.ToString(), 0, 2);
+            return NotificationTemplate.Create("toast", type.ToString(), type == ToastTemplateType.ToastImageAndText02 ? 1 : 0, 2);
         }
 
         public static ToastNotifier CreateToastNotifier()

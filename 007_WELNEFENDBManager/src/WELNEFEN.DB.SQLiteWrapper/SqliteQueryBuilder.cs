@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Text;
 using WELNEFEN.DB.SQLiteWrapper.Utils;
+using WELNEFEN.Global.Common.Data;
 
 namespace WELNEFEN.DB.SQLiteWrapper
 {
@@ -14,8 +15,9 @@ namespace WELNEFEN.DB.SQLiteWrapper
     {
         /// <summary>
         /// COUNT(*) in a Select of the query builder, e.g. Count = u.Count(). Only to be translated, not called.
+        /// Only rows (IPayload) have it, so that Count() of a list or an array stays LINQ's.
         /// </summary>
-        public static int Count(this object row)
+        public static int Count<T>(this T row) where T : IPayload
         {
             throw new NotSupportedException("Count() stands for COUNT(*) in a Select of SqliteQueryBuilder");
         }

@@ -11,5 +11,10 @@ namespace WELNEFEN.Global.Utility
         {
             get { return ApplicationData.Current.LocalFolder; }
         }
+
+        /// <summary>
+        /// The Id of the signed-in user (their profile).
+        /// </summary>
+        public static int UserId { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using WELNEFEN.DB.Manager;
@@ -18,7 +19,7 @@ namespace WELNEFEN.Global.Common.Notifications
         {
         }
 
-        public static void ShowToast(Message message, bool playDefaultSound)
+        public static void ShowToast(MessageRecord message, bool playDefaultSound)
         {
             string combinedMessage;
 
@@ -37,11 +38,11 @@ namespace WELNEFEN.Global.Common.Notifications
 
                 if (message.AttachmentId != null)
                 {
-                    Attachment attachment = DatabaseHandler.GetAttachmentById((int)message.AttachmentId);
-                    attachmentThumbnail = attachment.Thumbnail;
+                    AttachmentRecord attachment = DatabaseHandler.GetAttachmentById((int)message.AttachmentId);
+                    attachmentThumbnail = attachment.ThumbnailPath;
                 }
 
-                combinedMessage = messageUser.FirstName + " " + messageUser.LastName + ": " + message.Content;
+                combinedMessage = messageUser.FirstName + " " + messageUser.LastName + ": " + message.Body;
 
                 ToastNotificationHelper.PopToast($"[{message.AmiChannel}] New Message", $"{combinedMessage}", messageUser.UserAvatarPath, attachmentThumbnail, playDefaultSound, messageId);
 
@@ -80,7 +81,7 @@ namespace WELNEFEN.Global.Common.Notifications
             BadgeUpdateManager.CreateBadgeUpdaterForApplication().Update(badge);
         }
 
-        public static void DisplayNotification(IVector<Message> lstNewMessages, bool playDefaultSound)
+        public static void DisplayNotification(IList<MessageRecord> lstNewMessages, bool playDefaultSound)
         {
             if(lstNewMessages!=null)
             {
@@ -99,12 +100,12 @@ namespace WELNEFEN.Global.Common.Notifications
 
                         if (message.AttachmentId != null)
                         {
-                            Attachment attachment = DatabaseHandler.GetAttachmentById((int)message.AttachmentId);
-                            attachmentThumbnail = attachment.Thumbnail;
+                            AttachmentRecord attachment = DatabaseHandler.GetAttachmentById((int)message.AttachmentId);
+                            attachmentThumbnail = attachment.ThumbnailPath;
                         }
 
                         int messageId = lstNewMessages[jdx].Id;
-                        combinedMessage = messageUser.FirstName + " " + messageUser.LastName + ": " + message.Content;
+                        combinedMessage = messageUser.FirstName + " " + messageUser.LastName + ": " + message.Body;
                         ToastNotificationHelper.PopToast($"[{message.AmiChannel}] New Message", $"{combinedMessage}", messageUser.UserAvatarPath, attachmentThumbnail, playDefaultSound, messageId);
                        
                     }
@@ -137,7 +138,7 @@ namespace WELNEFEN.Global.Common.Notifications
                             }
                             else
                             {
-                                combinedMessage = combinedMessage + message.Content + (idx!= lstNewMessages.Count-1 ? Environment.NewLine : string.Empty);
+                                combinedMessage = combinedMessage + message.Body + (idx!= lstNewMessages.Count-1 ? Environment.NewLine : string.Empty);
                             }
                         }
 
@@ -167,7 +168,7 @@ namespace WELNEFEN.Global.Common.Notifications
         public static void ShowToast1(string toastMessage)
         {
             // Construct the toast template
-            ToastTemplateType toastTemplate = ToastTemplateType.ToastText02;
+            ToastTemplateType toastTemplate = ToastTemplateType.ToastImageAndText02;
             XmlDocument toastXml = ToastNotificationManager.GetTemplateContent(toastTemplate);
 
             // Fill in the text elements
@@ -191,7 +192,7 @@ namespace WELNEFEN.Global.Common.Notifications
             ToastNotificationManager.CreateToastNotifier().Show(toast);
         }
 
-        public static void ShowCommentToast(Message message, UserComment comment)
+        public static void ShowCommentToast(MessageRecord message, UserComment comment)
         {
             User commentUser = DatabaseHandler.GetUserById(comment.UserId);
             User messageUser = DatabaseHandler.GetUserById(message.UserId);
@@ -213,7 +214,7 @@ namespace WELNEFEN.Global.Common.Notifications
            
         }
 
-        public static void ShowTile(Message message)
+        public static void ShowTile(MessageRecord message)
         {
             XmlDocument tileXml = null;
             if (message == null || message.ActionId == (int)MessageActionType.PublishToStore)

@@ -204,6 +204,8 @@ namespace WELNEFEN.DB.Manager.Tables
         [Ignore]
         public string AvatarFilePath { get => AvatarPath; set => AvatarPath = value; }
         [Ignore]
+        public string UserAvatarPath { get => AvatarPath; set => AvatarPath = value; }
+        [Ignore]
         public int RowID { get => Id; set => Id = value; }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -50,7 +50,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             Profile profile = null;
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
-            String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(i => i.ProfileMDN == mdnOrEmail).ToString();
+            String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(i => i.MDN == mdnOrEmail).ToString();
             IList<Profile> Profiles = SqliteDataAccess.Query<Profile>(SQLiteQuery);
             if (Profiles != null && Profiles.Count() > 0)
             {
@@ -67,7 +67,7 @@ namespace WELNEFEN.DB.Manager.Query
         public static IList<Profile> GetProfileBySearchString(String searchString)
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
-            String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(e => e.ProfileMDN.StartsWith(searchString)).ToString();
+            String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(e => e.MDN.StartsWith(searchString)).ToString();
             IList<Profile> Profiles = SqliteDataAccess.Query<Profile>(SQLiteQuery);
             return Profiles;
         }

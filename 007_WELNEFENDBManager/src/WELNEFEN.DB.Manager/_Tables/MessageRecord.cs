@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Linq.Expressions;
 using WELNEFEN.DB.SQLiteWrapper;
 using WELNEFEN.DB.Manager;
+using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.Global.Common;
 using WELNEFEN.Global.Common.Enums;
 using WELNEFEN.Global.Utility;
@@ -50,6 +52,8 @@ namespace WELNEFEN.DB.Manager.Tables
         public string ClientMessageId { get; set; }
         public string OTTGroupId { get; set; }
         public string Label { get; set; }
+        public int ActionId { get; set; }
+        public string AmiChannel { get; set; }
 
         public string MMSCID
         {
@@ -132,6 +136,12 @@ namespace WELNEFEN.DB.Manager.Tables
         public ComposeMessageType IgnoreProp_ComposeMessageType { get; set; }
         [Ignore]
         public int AttachmentCount { get; set; }
+        /// <summary>The Id of the sender's profile (0 when the sender has none).</summary>
+        [Ignore]
+        public int UserId => ProfileDbQueries.GetProfileByMdnOrEmail(Sender)?.Id ?? 0;
+        /// <summary>The Id of the message's first attachment (null when it has none).</summary>
+        [Ignore]
+        public int? AttachmentId => AttachmentQuery.GetAttachmentByMessageId(Id).FirstOrDefault()?.Id;
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -14,6 +14,7 @@ using Windows.UI.Notifications;
 using Windows.UI.Xaml.Controls;
 using WELNEFEN.Global.Common.RTComponent;
 using WELNEFEN.DB.Manager.Helper;
+using ToastComposer = WELNEFEN.Global.Common.Notifications.ToastNotificationHelper;
 
 namespace WELNEFEN.Global.Common.Notifications
 {
@@ -50,7 +51,7 @@ namespace WELNEFEN.Global.Common.Notifications
             }
         }
 
-        public static void ShowTile([In] WELNEFEN.DB.Manager.Tables.Message message)
+        public static void ShowTile([In] WELNEFEN.DB.Manager.Tables.MessageRecord message)
         {
             try
             {
@@ -61,7 +62,7 @@ namespace WELNEFEN.Global.Common.Notifications
                 String tileDescription = "";
                 tileDescription = DecodeMessageBody(message);
                 Boolean isToContainMedia = false;
-                IList<WELNEFEN.DB.Manager.Tables.Attachment> attachments = AttachmentDBQuery.GetAttachmentByMessageId(message.Id);
+                IList<WELNEFEN.DB.Manager.Tables.AttachmentRecord> attachments = AttachmentQuery.GetAttachmentByMessageId(message.Id);
                 if (message.MessageType == WELNEFEN.Global.Common.Enums.MessageType.MEDIA && attachments.Count > 0)
                 {
                     //set is media is true
@@ -126,11 +127,11 @@ namespace WELNEFEN.Global.Common.Notifications
             }
         }
 
-        public static void ShowToast([In] WELNEFEN.DB.Manager.Tables.Message message, [In] bool playDefaultSound)
+        public static void ShowToast([In] WELNEFEN.DB.Manager.Tables.MessageRecord message, [In] bool playDefaultSound)
         {
             try
             {
-                WELNEFEN.DB.Manager.Tables.Group group = null;
+                WELNEFEN.DB.Manager.Tables.GroupRecord group = null;
                 if (message == null)
                 {
                     return;
@@ -145,7 +146,7 @@ namespace WELNEFEN.Global.Common.Notifications
                 String senderMDN = string.Empty;
                 if (!String.IsNullOrEmpty(message.OTTMessageId))
                 {
-                    group = GroupDBQuery.GetGroupByOTTGroupId(message.OTTGroupId);
+                    group = GroupQuery.GetGroupByOTTGroupId(message.OTTGroupId, false);
                 }
 
                 WELNEFEN.DB.Manager.Tables.Profile profile = ProfileDBQuery.GetProfileByMdnOrEmail(message.Sender);
@@ -205,7 +206,7 @@ namespace WELNEFEN.Global.Common.Notifications
 
                 if (message.MessageType == MessageType.MEDIA || message.MessageType==MessageType.STICKER)
                 {
-                    IList<WELNEFEN.DB.Manager.Tables.Attachment> attachments = AttachmentDBQuery.GetAttachmentByMessageId(message.Id);
+                    IList<WELNEFEN.DB.Manager.Tables.AttachmentRecord> attachments = AttachmentQuery.GetAttachmentByMessageId(message.Id);
                     if (attachments != null && attachments.Count > 0)
                     {
                         imagePath = "file:///" + attachments[0].ThumbnailPath;
@@ -235,7 +236,7 @@ namespace WELNEFEN.Global.Common.Notifications
             }
         }
 
-        public static void ShowCommentToast([In] WELNEFEN.DB.Manager.Tables.Message message, [In] WELNEFEN.DB.Manager.Tables.UserComment comment)
+        public static void ShowCommentToast([In] WELNEFEN.DB.Manager.Tables.MessageRecord message, [In] WELNEFEN.DB.Manager.Tables.UserComment comment)
         {
             try
             {
@@ -250,8 +251,8 @@ namespace WELNEFEN.Global.Common.Notifications
                     return;
                 }
 
-                bool isToastNotificationOn = WELNEFEN.DB.Manager.Helper.UserSettings.IsToastNotificationOn;
-                bool playDefaultSound = WELNEFEN.DB.Manager.Helper.UserSettings.IsIncomingSoundNotificationOn;
+                bool isToastNotificationOn = WELNEFEN.DB.Manager.Helper.UserSettings2.IsToastNotificationOn;
+                bool playDefaultSound = WELNEFEN.DB.Manager.Helper.UserSettings2.IsIncomingSoundNotificationOn;
 
                 if (!isToastNotificationOn)
                 {
@@ -319,7 +320,7 @@ namespace WELNEFEN.Global.Common.Notifications
                 {
                     senderMDN = "";
                 }
-                WELNEFEN.DB.Manager.Tables.Group group = GroupDBQuery.GetGroupByOTTGroupId(message.OTTGroupId);
+                WELNEFEN.DB.Manager.Tables.GroupRecord group = GroupQuery.GetGroupByOTTGroupId(message.OTTGroupId, false);
                 if (group == null)
                 {
                     return;
@@ -460,28 +461,28 @@ namespace WELNEFEN.Global.Common.Notifications
             TileUpdateManager.CreateTileUpdaterForApplication().EnableNotificationQueue(enable);
         }
 
-        public static void DisplayNotification([In] IList<WELNEFEN.DB.Manager.Tables.Message> lstNewMessages, [In] bool playDefaultSound)
+        public static void DisplayNotification([In] IList<WELNEFEN.DB.Manager.Tables.MessageRecord> lstNewMessages, [In] bool playDefaultSound)
         {
             try
             {
                 if (lstNewMessages != null && lstNewMessages.Count > 0)
                 {
-                    foreach (WELNEFEN.DB.Manager.Tables.Message message in lstNewMessages)
+                    foreach (WELNEFEN.DB.Manager.Tables.MessageRecord message in lstNewMessages)
                     {
                         if (message != null)
                         {
-                            if (!UserSettings.IsToastNotificationOn)
+                            if (!UserSettings2.IsToastNotificationOn)
                             {
                                 NotificationLogger.LogMessage("WELNEFEN.DB.Manager.Helper.UserSettings.IsToastNotificationOn = FALSE; NO TOAST NOTIFICATION IS SHOWN", LoggerType.TRACE);
                             }
                             else
                             {
                                 bool isShownToast = false;
-                                WELNEFEN.DB.Manager.Tables.Conversation conversation = ConversationDBQuery.GetConversationByMessageId(message.Id);
-                                if (conversation != null && conversation.IsMute == false && conversation.IsDeleting == false && UserSettings.IsToastNotificationOn
+                                WELNEFEN.DB.Manager.Tables.ConversationRecord conversation = ConversationDBQuery2.GetConversationByMessageId(message.Id);
+                                if (conversation != null && conversation.IsMute == false && conversation.IsDeleting == false && UserSettings2.IsToastNotificationOn
                                     && message.IsRead == false && message.IsDeleted == false)
                                 {
-                                    if (!UserSettings.IsIncomingSoundNotificationOn)
+                                    if (!UserSettings2.IsIncomingSoundNotificationOn)
                                     {
                                         playDefaultSound = false;
                                     }
@@ -514,13 +515,13 @@ namespace WELNEFEN.Global.Common.Notifications
             {
                 try
                 {
-                    if (UserSettings.IsProvisionRequired)
+                    if (UserSettings2.IsProvisionRequired)
                     {
                         ClearNotifications();
                     }
                     else
                     {
-                        ShowBadge(ConversationDBQuery.TotalUnReadCount().ToString());
+                        ShowBadge(ConversationDBQuery2.TotalUnReadCount().ToString());
                     }
                 }
                 catch (Exception ex)
@@ -540,7 +541,7 @@ namespace WELNEFEN.Global.Common.Notifications
                     await _InitializeSoundFiles(messageDirectionType);
                     if (_mySendMessageSound != null && messageDirectionType == MessageDirectionType.SEND)
                     {
-                        if (!UserSettings.IsOutgoingSoundNotificationOn)
+                        if (!UserSettings2.IsOutgoingSoundNotificationOn)
                         {
                             return;
                         }
@@ -561,7 +562,7 @@ namespace WELNEFEN.Global.Common.Notifications
                     }
                     else if (_myRecievedMessageSound != null && messageDirectionType == MessageDirectionType.RECEIVED)
                     {
-                        if (!UserSettings.IsIncomingSoundNotificationOn)
+                        if (!UserSettings2.IsIncomingSoundNotificationOn)
                         {
                             return;
                         }
@@ -657,7 +658,7 @@ namespace WELNEFEN.Global.Common.Notifications
             }
         }
 
-        private static String DecodeMessageBody(WELNEFEN.DB.Manager.Tables.Message msg)
+        private static String DecodeMessageBody(WELNEFEN.DB.Manager.Tables.MessageRecord msg)
         {
             String messageBody = "";
             if (!String.IsNullOrEmpty(msg.Body))
@@ -665,7 +666,7 @@ namespace WELNEFEN.Global.Common.Notifications
 
             try
             {
-                switch (msg.ContentEncodingType)
+                switch ((WELNEFEN.Global.Common.Enums.MessageContentEncodingType)msg.ContentEncodingType)
                 {
                     case WELNEFEN.Global.Common.Enums.MessageContentEncodingType.BASE64:
                         messageBody = ContentEncodeAndDecoder.DecodeMessageFromBase64(msg.Body);

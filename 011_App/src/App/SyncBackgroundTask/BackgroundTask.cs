@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using WELNEFEN.DB.Manager;
-using WELNEFEN.DB.Manager.Handlers;
 using WELNEFEN.DB.Manager.Helper;
 using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.DB.Manager.Tables;
@@ -138,8 +137,8 @@ namespace App.SyncBackgroundTask2
 
                 var message = new ValueSet();
                 message.Add("Command", "InitAppService");
-                string mdn = UserSettings.MDN;
-                string lToken = UserSettings.LoginToken;
+                string mdn = UserSettings2.MDN;
+                string lToken = UserSettings2.LoginToken;
                 message.Add("MDN", mdn);
                 message.Add("LOGIN_TOKEN", lToken);
                 message.Add("SERVER_URL", "messages.example");
@@ -241,10 +240,10 @@ namespace App.SyncBackgroundTask2
                 return;
             }
 
-            List<Message> messages = new List<Message>();
-            Message message = MessageDBQuery.GetMessageByUID(Convert.ToInt32(uid));
+            List<MessageRecord> messages = new List<MessageRecord>();
+            MessageRecord message = MessageQuery.GetMessageByUID(Convert.ToInt32(uid));
             // ignore the uid if it is not valid
-            if (message != null && message.Id > 0 && !message.IsDeleted && message.Sender != UserSettings.MDN)
+            if (message != null && message.Id > 0 && !message.IsDeleted && message.Sender != UserSettings2.MDN)
             {
                 messages.Add(message);
             }
@@ -321,7 +320,7 @@ namespace App.SyncBackgroundTask2
         {
             try
             {
-                if (UserSettings.IsOTTProvisioned)
+                if (UserSettings2.IsOTTProvisioned)
                 {
                     await InitializeMessageStore();
                     VMAOTTManager vmaottmanager = null;
@@ -340,7 +339,7 @@ namespace App.SyncBackgroundTask2
                         return;
                     }
 
-                    if (UserSettings.OTTFullSyncBeginTime > 0)
+                    if (UserSettings2.OTTFullSyncBeginTime > 0)
                     {
                         try
                         {
@@ -379,8 +378,8 @@ namespace App.SyncBackgroundTask2
 
         private async void RenewOttToken(VMAOTTManager vmaottmanager)
         {
-            if ((DateTime.Now.Ticks >= DateTimeOffset.FromUnixTimeMilliseconds(UserSettings.PasswordRenewAfterTime).Ticks) &&
-                            (DateTime.Now.Ticks < DateTimeOffset.FromUnixTimeMilliseconds(UserSettings.PasswordRenewAfterTime).AddDays(35).Ticks))
+            if ((DateTime.UtcNow.Ticks >= DateTimeOffset.FromUnixTimeMilliseconds(UserSettings2.PasswordRenewAfterTime).Ticks) &&
+                            (DateTime.UtcNow.Ticks < DateTimeOffset.FromUnixTimeMilliseconds(UserSettings2.PasswordRenewAfterTime).AddDays(35).Ticks))
             {
                 var isRenewSucess = await vmaottmanager.OTTProvisioningInstance.RenewOTTToken();
                 Log.LogMessage("IsRenew OTT Token Successfull - " + isRenewSucess, LoggerType.INFO);

@@ -25,7 +25,7 @@ namespace WELNEFEN.Sync.Manager
         /// <summary>
         /// Raised when changes to User Settings are made, as a result of call screening or as a result of application notifications
         /// </summary>
-        public static extern event Windows.Foundation.EventHandler<WELNEFENUserSettingsEventArgs> WELNEFENUserSettingsUpdatedEvent;
+        public static extern event System.EventHandler<WELNEFENUserSettingsEventArgs> WELNEFENUserSettingsUpdatedEvent;
 
         /// <summary>
         /// Perform a synchronization with the IMAP server

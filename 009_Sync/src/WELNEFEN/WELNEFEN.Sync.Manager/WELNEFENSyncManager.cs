@@ -6,7 +6,6 @@ using WELNEFEN.Sync;
 using WELNEFEN.Sync.Library;
 using System.Linq;
 using System.Diagnostics;
-using SystemHelper = WELNEFEN.Global.Utility.SystemHelper;
 using Windows.ApplicationModel;
 using global::Windows.System.Threading;
 using System.Threading;
@@ -562,9 +561,9 @@ namespace WELNEFEN.Sync.Manager
                 if (AutoReplyChangedEvent != null)
                 {
                     string lastModifiedTime = Convert.ToString(e.autoReplyChangedTime);
-                    if (!string.IsNullOrEmpty(lastModifiedTime) && lastModifiedTime != UserSettings.AutoreplyLastModifiedTime && lastModifiedTime != "0")
+                    if (!string.IsNullOrEmpty(lastModifiedTime) && lastModifiedTime != UserSettings2.AutoreplyLastModifiedTime && lastModifiedTime != "0")
                     {
-                        UserSettings.AutoreplyLastModifiedTime = lastModifiedTime;
+                        UserSettings2.AutoreplyLastModifiedTime = lastModifiedTime;
                         this.AutoReplyChangedEvent(null, e);
                         WELNEFENSyncManager2.HandleWELNEFENMuteUnMute();
                         
@@ -591,11 +590,11 @@ namespace WELNEFEN.Sync.Manager
                         listMutedconversationIds = new List<string>();
                     foreach (var item in listMutedconversationIds)
                     {
-                        int welnefenConversationId = ConversationDBQuery.GetConversationIdByDisplayConversationId(item);
+                        int welnefenConversationId = ConversationDBQuery2.GetConversationIdByDisplayConversationId(item);
                         if (welnefenConversationId > 0)
                             listWELNEFENDisplayMutedMutedConversationIds.Add(welnefenConversationId);
                     }
-                    IList<int> listWELNEFENMuteConversationIds = ConversationDBQuery.GetListOfMuteOrUnMuteWELNEFENConversationIds(true);
+                    IList<int> listWELNEFENMuteConversationIds = ConversationDBQuery2.GetListOfMuteOrUnMuteWELNEFENConversationIds(true);
                     IList<int> muteList = null,unMuteList = null;
                     if (listWELNEFENMuteConversationIds !=null && listWELNEFENMuteConversationIds.Count > 0)
                     {
@@ -617,12 +616,12 @@ namespace WELNEFEN.Sync.Manager
 
                     if (muteList != null && muteList.Count > 0)
                     {
-                        if (ConversationDBOperation.TransUpdateMuteOrUnMuteByConversationIds(muteList, true))
+                        if (ConversationOperations.TransUpdateMuteOrUnMuteByConversationIds(muteList, true))
                             WELNEFENUserSettingsUpdatedEvent?.Invoke(typeof(WELNEFENSyncManager2), new UserSettingsEventArgsImpl(muteList, WELNEFENUserSettingsType.Mute));
                     }
                     if (unMuteList != null && unMuteList.Count > 0)
                     {
-                        if (ConversationDBOperation.TransUpdateMuteOrUnMuteByConversationIds(unMuteList, false))
+                        if (ConversationOperations.TransUpdateMuteOrUnMuteByConversationIds(unMuteList, false))
                             WELNEFENUserSettingsUpdatedEvent?.Invoke(typeof(WELNEFENSyncManager2), new UserSettingsEventArgsImpl(unMuteList, WELNEFENUserSettingsType.UnMute));
                     }
                 }
@@ -762,9 +761,9 @@ namespace WELNEFEN.Sync.Manager
                 {
                     int modSequence = 0, secondaryModSequence = 0; // always 0 for new logins
                     syncMgr.GetModSequence(out modSequence, out secondaryModSequence);
-                    UserSettings.ModeSequence = modSequence;
-                    UserSettings.SecondaryModeSequence = secondaryModSequence;
-                    UserSettings.IsFullSyncStarted = true;
+                    UserSettings2.ModeSequence = modSequence;
+                    UserSettings2.SecondaryModeSequence = secondaryModSequence;
+                    UserSettings2.IsFullSyncStarted = true;
                     syncMgr = null;
                     bStatus = true;
                 }

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Windows.Networking;
+using Windows.Networking.Sockets;
+using Windows.Storage.Streams;
+using WELNEFEN.DB.Manager.Helper;
+using WELNEFEN.Global.Log;
+
+namespace WELNEFEN.Service.Data
+{
+    /// <summary>
+    /// The web services of the messaging server.
+    /// </summary>
+    public static class WELNEFENDataServiceProvider
+    {
+        public static SettingsService SettingsServiceInstance { get; } = new SettingsService();
+    }
+
+    /// <summary>
+    /// The settings web service: plain HTTP on the messaging server's host and port (ServerURL, ServerPort).
+    /// </summary>
+    public sealed class SettingsService
+    {
+        static Logger Log = new Logger(LoggerSessionType.Sync);
+
+        /// <summary>
+        /// The display conversation ids that the user muted on the network (null when the service fails).
+        /// </summary>
+        public async Task<List<string>> GetMutedConversations()
+        {
+            try
+            {
+                string request = "GET /settings/muted?mdn=" + Uri.EscapeDataString(UserSettings2.MDN) + "&token=" + Uri.EscapeDataString(UserSettings2.LoginToken) + " HTTP/1.0\r\nHost: " + UserSettings2.ServerURL + "\r\n\r\n";
+                using (StreamSocket socket = new StreamSocket())
+                {
+                    await socket.ConnectAsync(new HostName(UserSettings2.ServerURL), UserSettings2.ServerPort);
+                    DataWriter writer = new DataWriter(socket.OutputStream);
+                    writer.WriteString(request);
+                    await writer.StoreAsync();
+                    DataReader reader = new DataReader(socket.InputStream);
+                    reader.InputStreamOptions = InputStreamOptions.Partial;
+                    string response = "";
+                    while (await reader.LoadAsync(4096) > 0)
+                        response += reader.ReadString(reader.UnconsumedBufferLength);
+
+                    if (!response.StartsWith("HTTP/1.0 200") && !response.StartsWith("HTTP/1.1 200"))
+                    {
+                        Log.LogMessage("GetMutedConversations failed: " + response.Split('\r')[0], LoggerType.Error);
+                        return null;
+                    }
+                    string body = response.Substring(response.IndexOf("\r\n\r\n") + 4);
+                    return body.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.LogMessage(ex);
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace WELNEFEN.Sync.Manager
+{
+    public interface IIMAPIdleClass
+    {
+    }
+
+    public interface IIMAPIdleFactory
+    {
+    }
+}

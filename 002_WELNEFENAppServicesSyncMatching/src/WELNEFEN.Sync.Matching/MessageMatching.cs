@@ -71,3 +71,44 @@ namespace WELNEFEN.Sync.Matching
         }
     }
 }
+
+namespace WELNEFEN.Sync.Matching
+{
+    public sealed partial class MessageMatching
+    {
+        /// <summary>
+        /// A message fetched from the server: when the device's store already gave the app this message
+        /// (same hash, no UID yet), the device's copy takes the server's UID and the second copy goes
+        /// </summary>
+        public async Task PerformMatchingFromWELNEFENThread(WELNEFEN.Sync.MessageFetchEventArgs e)
+        {
+            await Task.Run(() =>
+            {
+                try
+                {
+                    int uid = Convert.ToInt32(e.m_uid);
+                    int serverMessageId = MessageMappingQuery.GetMessageIdByUID(uid);
+                    var serverMapping = MessageMappingQuery.GetMessageMappingByMessageId(serverMessageId, null);
+                    var serverMessage = MessageQuery.GetMessageById(serverMessageId);
+                    if (serverMapping == null || serverMessage == null)
+                        return;
+
+                    foreach (var deviceMapping in MessageMappingQuery.MessageHashExists(serverMapping.Hash))
+                    {
+                        if (deviceMapping.MessageId != serverMessageId && deviceMapping.UID <= 0 && !string.IsNullOrEmpty(deviceMapping.LocalMessageId))
+                        {
+                            MessageDbOperation.TransDeleteMessageByMessageId(serverMessageId);
+                            MessageDbOperation.TransUpdateUIdMappingByLocalMessageId(uid, serverMapping.WELNEFENMessageId, serverMapping.Hash, true, serverMessage.CreatedOn, serverMessage.Size, serverMessage.IsIncoming, deviceMapping.LocalMessageId);
+                            MessageMatchingPerformed?.Invoke(this, new MessageMatchingEventArgs { messageActionType = MessageActionType.PublishToStore, MessageId = deviceMapping.MessageId });
+                            return;
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log.LogMessage(ex);
+                }
+            });
+        }
+    }
+}

@@ -8,6 +8,8 @@ namespace WELNEFEN.AppServices.Library
     /// </summary>
     public interface IVMAAppServices
     {
+        Windows.ApplicationModel.AppService.AppServiceConnection WELNEFENAppServiceConnection { get; }
+
         IAsyncAction DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, EventQueueRecord eventQueueItem = null);
     }
 }

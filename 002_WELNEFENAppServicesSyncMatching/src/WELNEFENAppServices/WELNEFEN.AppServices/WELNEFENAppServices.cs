@@ -6,6 +6,7 @@ using System.Threading;
 using Windows.ApplicationModel.Background;
 using Windows.ApplicationModel.ExtendedExecution;
 using Windows.ApplicationModel.AppService;
+using Windows.Foundation;
 using Windows.Foundation.Collections;
 using Windows.Globalization;
 using Windows.Storage;
@@ -38,8 +39,8 @@ namespace WELNEFEN.AppServices
 
         private IMessageStore MessageStoreObj = null;
         private IVMAStore WELNEFENStoreObj = null;
-        private WELNEFENSyncManager _syncXUpdateSyncMgr = null;
-        private WELNEFENSyncManager _syncMgr = null;
+        private WELNEFENSyncManager2 _syncXUpdateSyncMgr = null;
+        private WELNEFENSyncManager2 _syncMgr = null;
         private EventManager _EventManager = null;
         private BackgroundTaskDeferral _serviceDeferral = null;
         private AppServiceConnection _sender = null;
@@ -210,7 +211,7 @@ namespace WELNEFEN.AppServices
             bool isInitDone = false;
             try
             {
-                if ((WELNEFEN.DB.Manager.Helper.UserSettings.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettings.IsAccessVoilated))
+                if ((WELNEFEN.DB.Manager.Helper.UserSettings2.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettings2.IsAccessVoilated))
                 {
                     return false;
                 }
@@ -255,7 +256,7 @@ namespace WELNEFEN.AppServices
             {
                 if (_syncXUpdateSyncMgr == null)
                 {
-                    _syncXUpdateSyncMgr = new WELNEFENSyncManager(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
+                    _syncXUpdateSyncMgr = new WELNEFENSyncManager2(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
                     _syncXUpdateSyncMgr.MessageFetchEvent += SyncMgr_MessageFetchEvent;
                     _syncXUpdateSyncMgr.ConversationFetchEvent += SyncMgr_ConversationFetchEvent;
                     _syncXUpdateSyncMgr.AttachmentFetchEvent += SyncMgr_AttachmentFetchEvent;
@@ -318,7 +319,7 @@ namespace WELNEFEN.AppServices
                             _EventManager = new EventManager(this, SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN, MessageStoreObj, WELNEFENStoreObj);
                             _EventManager.StartPersistSendSession();
                         }
-                        var eventQueueItem = EventQueueDBQuery.GetEventById(eventId);
+                        var eventQueueItem = EventQueueQuery.GetEventById(eventId);
                         result = await _EventManager.ProcessSendMessage(eventQueueItem);
                         if (eventQueueItem != null)
                         {
@@ -350,18 +351,18 @@ namespace WELNEFEN.AppServices
             }
         }
 
-        public IAsyncAction DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, WELNEFEN.DB.Manager.Tables.EventQueue eventQueueItem)
+        public IAsyncAction DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, WELNEFEN.DB.Manager.Tables.EventQueueRecord eventQueueItem)
         {
             return _DelegateWELNEFENErrors(sender, welnefenServerResult, eventQueueItem).AsAsyncAction();
         }
 
-        private async Task _DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, WELNEFEN.DB.Manager.Tables.EventQueue eventQueueItem)
+        private async Task _DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, WELNEFEN.DB.Manager.Tables.EventQueueRecord eventQueueItem)
         {
             if (welnefenServerResult != 0)
             {
                 if (sender != null)
                 {
-                    if ((WELNEFEN.DB.Manager.Helper.UserSettings.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettings.IsAccessVoilated)) return;
+                    if ((WELNEFEN.DB.Manager.Helper.UserSettings2.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettings2.IsAccessVoilated)) return;
 
                     var values = new ValueSet();
                     values.Add("Command", "WELNEFENServerErrorCallBack");
@@ -513,19 +514,19 @@ namespace WELNEFEN.AppServices
                 if (e.m_flagDeleted)
                 {
                     type = MessageActionType.Deleted;
-                    MessageDBOperation.MarkAsDeleteByUID(e.m_uid);
+                    MessageDbOperation.MarkAsDeleteByUID(e.m_uid);
 
                     //If we fetched deleted message then we can remove the same from events queue too.
                     if (e.m_eventID > 0)
                     {
-                        EventQueueDBOperation.DeleteEventFromEventId(e.m_eventID);
+                        EventQueueOperations.DeleteEventFromEventId(e.m_eventID);
                         AppServiceLogger.Log.LogMessage("Removing Message fetch event from EventQueue. ID=" + e.m_eventID);
                     }
                 }
                 else if (e.m_flagSeen)
                 {
                     type = MessageActionType.Read;
-                    MessageDBOperation.MarkAsReadByUID(e.m_uid);
+                    MessageDbOperation.MarkAsReadByUID(e.m_uid);
                 }
 
 
@@ -590,21 +591,21 @@ namespace WELNEFEN.AppServices
                             toAddrs.Add(mdn);
                             mdn = ComponentUtility.ParsePhoneNumbers(toAddrs, "US").FirstOrDefault();
 
-                            var grpMsgInvite = GroupMessagingInviteDBQuery.GetGroupMessagingInviteByMDN(mdn).FirstOrDefault();
+                            var grpMsgInvite = GroupMessagingInviteDbQuery.GetGroupMessagingInviteByMDN(mdn).FirstOrDefault();
                             if (grpMsgInvite != null)
                             {
                                 if (grpMsgInvite.ActionType != GroupMessagingInviteActionType.REJECTED)
                                 {
                                     grpMsgInvite.put_ActionType(GroupMessagingInviteActionType.REJECTED);
-                                    GroupMessagingInviteDBOperation.UpdateGroupMessagingInviteByMDN(GroupMessagingInviteActionType.REJECTED, grpMsgInvite.MDN);
+                                    GroupMessagingInviteDbOperations.UpdateGroupMessagingInviteByMDN(GroupMessagingInviteActionType.REJECTED, grpMsgInvite.MDN);
                                 }
                             }
                             else
                             {
-                                grpMsgInvite = new GroupMessagingInvite();
+                                grpMsgInvite = new GroupMessagingInviteRecord();
                                 grpMsgInvite.put_MDN(mdn);
                                 grpMsgInvite.put_ActionType(GroupMessagingInviteActionType.REJECTED);
-                                GroupMessagingInviteDBOperation.InsertGroupMessagingInvite(grpMsgInvite);
+                                GroupMessagingInviteDbOperations.InsertGroupMessagingInvite(grpMsgInvite);
                             }
                         }
 
@@ -649,10 +650,10 @@ namespace WELNEFEN.AppServices
                     if (!String.IsNullOrEmpty(e.m_uid))
                     {
                         var mUID = Convert.ToInt32(e.m_uid);
-                        var message = MessageDBQuery.GetMessageByUID(mUID);
+                        var message = MessageQuery.GetMessageByUID(mUID);
                         if (message != null)
                         {
-                            var attachments = AttachmentDBQuery.GetAttachmentByMessageId(message.Id);
+                            var attachments = AttachmentQuery.GetAttachmentByMessageId(message.Id);
                             if (attachments != null)
                             {
                                 for (int i = 0; i < e.m_attachments.Count; i++)
@@ -661,7 +662,7 @@ namespace WELNEFEN.AppServices
                                     {
                                         try
                                         {
-                                            var attachment = new Attachment();
+                                            var attachment = new AttachmentRecord();
                                             attachment.put_Id(attachments[i].Id);
                                             attachment.put_FileName(e.m_attachments[i].m_fileName);
                                             attachment.put_FilePath(e.m_attachments[i].m_fileFullyQualifiedPath);
@@ -685,19 +686,19 @@ namespace WELNEFEN.AppServices
                                             if ((e.m_attachments[i] != null) && (attachments[i].IsSaved == false) && (attachments[i].GroupId == e.m_attachments[i].m_attachmentID))
                                             {
                                                 attachment.put_IsSaved(true);
-                                                IsDataSaved = AttachmentDBOperation.UpdateAttachmentByAttachmentId(attachment);
+                                                IsDataSaved = AttachmentOperations.UpdateAttachmentByAttachmentId(attachment);
                                             }
                                             else if ((e.m_attachments[i] != null) && (attachments[i].IsSaved == false) && (attachments[i].GroupId != null))
                                             {
                                                 attachment.put_IsSaved(true);
-                                                IsDataSaved = AttachmentDBOperation.InsertAttachment(attachment);
+                                                IsDataSaved = AttachmentOperations.InsertAttachment(attachment);
                                             }
                                             else if((e.m_attachments[i] != null) && (attachments[i].GroupId == null))
                                             {
                                                 attachment.put_IsSaved(true);
                                                 attachment.put_FileName(attachments[i].FileName);
                                                 attachment.put_FilePath(attachments[i].FilePath);
-                                                IsDataSaved = AttachmentDBOperation.UpdateAttachmentByAttachmentId(attachment);
+                                                IsDataSaved = AttachmentOperations.UpdateAttachmentByAttachmentId(attachment);
                                             }
                                             else
                                             {
@@ -716,12 +717,12 @@ namespace WELNEFEN.AppServices
 
                             if ((e.m_eventID > 0) & (IsDataSaved == true))
                             {
-                                EventQueueDBOperation.DeleteEventFromEventId(e.m_eventID);
+                                EventQueueOperations.DeleteEventFromEventId(e.m_eventID);
                                 AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid, (LoggerType)(LoggerType.ERROR));
                             }
                             else
                             {
-                                EventQueueDBOperation.IncrementRetryCount(e.m_eventID);
+                                EventQueueOperations.IncrementRetryCount(e.m_eventID);
                                 AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Not able to Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid + " due to DB or Operation error. So incrementign retry count.", (LoggerType)(LoggerType.ERROR));
                             }
 
@@ -734,7 +735,7 @@ namespace WELNEFEN.AppServices
                         }
                         else
                         {
-                            EventQueueDBOperation.IncrementRetryCount(e.m_eventID);
+                            EventQueueOperations.IncrementRetryCount(e.m_eventID);
                             AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Not able to Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid + " due to UID not found in Message Table. So incrementign retry count.", (LoggerType)(LoggerType.ERROR));
                         }
                     }
@@ -743,7 +744,7 @@ namespace WELNEFEN.AppServices
                 {
                     if(e.m_eventID > 0)
                     {
-                        EventQueueDBOperation.DeleteEventFromEventId(e.m_eventID);
+                        EventQueueOperations.DeleteEventFromEventId(e.m_eventID);
                         AppServiceLogger.Log.LogMessage("Removing attachment fetch event from EventQueue. ID=" + e.m_eventID);
                     }
                 }
@@ -826,7 +827,7 @@ namespace WELNEFEN.AppServices
                         count = 0;
                         for (int i = 0; i < constUIDCheckCount; i++)
                         {
-                            var entry = MessageDBQuery.GetMessageByUID(m_UIDs[i]);
+                            var entry = MessageQuery.GetMessageByUID(m_UIDs[i]);
                             if (entry != null)
                                 count++;
                         }

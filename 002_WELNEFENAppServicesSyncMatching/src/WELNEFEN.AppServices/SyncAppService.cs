@@ -1,0 +1,41 @@
+using System;
+using WELNEFEN.Global.Common.Enums;
+using WELNEFEN.Sync.Manager;
+
+namespace WELNEFEN.AppServices
+{
+    public sealed partial class SyncAppService
+    {
+        private void PerformSyncHelper()
+        {
+            PerformSyncBlocking();
+        }
+
+        /// <summary>
+        /// Runs a full sync and reports its result through SyncCompletedCallback
+        /// </summary>
+        private int PerformSyncBlocking()
+        {
+            int result = (int)PerformSyncStatusType.UnknownError;
+            try
+            {
+                if (_syncMgr == null)
+                {
+                    _syncMgr = new WELNEFENSyncManager2(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
+                    _syncMgr.MessageFetchEvent += SyncMgr_MessageFetchEvent;
+                    _syncMgr.ConversationFetchEvent += SyncMgr_ConversationFetchEvent;
+                    _syncMgr.AttachmentFetchEvent += SyncMgr_AttachmentFetchEvent;
+                    _syncMgr.AutoReplyChangedEvent += SyncMgr_AutoReplyChangedEvent;
+                }
+                result = _syncMgr.PerformSync();
+                SyncCompletedCallback(result).Wait();
+                _IsFullSyncDone = _IsFullSyncDone || result == (int)EventQueueErrorType.Success;
+            }
+            catch (Exception ex)
+            {
+                AppServiceLogger.Log.LogMessage(ex);
+            }
+            return result;
+        }
+    }
+}

@@ -15,7 +15,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// <summary>
         /// COUNT(*) in a Select of the query builder, e.g. Count = u.Count(). Only to be translated, not called.
         /// </summary>
-        public static int Count(this object row)
+        public static int Count(this System.ComponentModel.INotifyPropertyChanged row)
         {
             throw new NotSupportedException("Count() stands for COUNT(*) in a Select of SqliteQueryBuilder");
         }

@@ -1,6 +1,16 @@
+using System.Text;
+using App.SyncBackgroundTask2;
+using ImapServerStandIn;
+using Windows.ApplicationModel.AppService;
 using Windows.ApplicationModel.Background;
 using Windows.ApplicationModel.Chat;
+using Windows.Foundation.Collections;
+using Windows.Networking.PushNotifications;
+using Windows.UI.Notifications;
+using WELNEFEN.AppServices;
 using WELNEFEN.BT.ElraRo;
+using WELNEFEN.DB.Manager;
+using WELNEFEN.Global.Common.Enums;
 using WELNEFEN.DB.Manager.Helper;
 using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.DB.Manager.Tables;
@@ -9,8 +19,181 @@ using Xunit;
 
 namespace WELNEFEN.Tests
 {
-    public class AppServiceTests
+    /// <summary>The app service and the tasks as the host runs them, against the IMAP stand-in on the port the code names.</summary>
+    public class AppServiceTests : IDisposable
     {
+        private const string A = "+12015550101", B = "+12015550102";
+        private readonly ImapServer _server;
+        private readonly List<ValueSet> _callbacks = new List<ValueSet>();
+
+        public AppServiceTests()
+        {
+            _server = new ImapServer(new[] { A + ":tokenA", B + ":tokenB" }, Path.Combine(TestEnvironment.LocalFolder, "imap-cert.der"), 993);
+            _server.Start();
+            Environment.SetEnvironmentVariable("WINDOWS_TRUSTED_CERT", _server.CertificateFile);
+            Environment.SetEnvironmentVariable("WINDOWS_HOSTS", "messages.example=127.0.0.1");
+            BackgroundTaskRegistry.RegisterAppService("Dalradex-MessagePlus-SyncAppService", typeof(SyncAppService));
+            NotificationLog.Clear();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        private static void Provision(string mdn, string token)
+        {
+            StoreTests.FreshStore();
+            Assert.True(UserSettings2.SetAppDefaultValuesAfterProvision(token, mdn, "device", "1.0"));
+        }
+
+        private int Deliver(string from, string to, string body)
+        {
+            _server.Append(from, Encoding.UTF8.GetBytes("From: " + from + "\r\nTo: " + to + "\r\nDate: " + DateTimeOffset.UtcNow.ToString("r") + "\r\nMessage-ID: <" + Guid.NewGuid() + "@test>\r\nContent-Type: text/plain\r\n\r\n" + body));
+            return _server.Folder(to, "INBOX").Max(m => m.Uid);
+        }
+
+        /// <summary>Opens the app service as the foreground app does and initialises it for the user.</summary>
+        private async Task<AppServiceConnection> Open(string mdn, string token)
+        {
+            var connection = new AppServiceConnection { AppServiceName = "Dalradex-MessagePlus-SyncAppService" };
+            connection.RequestReceived += (sender, e) => { lock (_callbacks) { _callbacks.Add(e.Request.Message); } };
+            Assert.Equal(AppServiceConnectionStatus.Success, await connection.OpenAsync());
+            Assert.True((bool)(await Send(connection, "InitAppService", ("MDN", mdn), ("LOGIN_TOKEN", token), ("SERVER_URL", "messages.example"), ("SERVER_PORT", "993")))["Result"]);
+            return connection;
+        }
+
+        private static async Task<ValueSet> Send(AppServiceConnection connection, string command, params (string Key, object Value)[] values)
+        {
+            var message = new ValueSet { { "Command", command } };
+            foreach (var value in values)
+                message.Add(value.Key, value.Value);
+            return (await connection.SendMessageAsync(message)).Message;
+        }
+
+        /// <summary>The callbacks of a command, once the condition holds for them (15 s at most).</summary>
+        private List<ValueSet> Callbacks(string command, Func<List<ValueSet>, bool> until)
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                List<ValueSet> found;
+                lock (_callbacks) { found = _callbacks.Where(c => (string)c["Command"] == command).ToList(); }
+                if (until(found))
+                    return found;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no " + command);
+        }
+
+        /// <summary>An outgoing message of A to B in A's store with its send event; returns the event id.</summary>
+        private static int QueueSend(string body)
+        {
+            var message = new MessageRecord { Body = body, Sender = A, ToAddress = B, LocalMessageId = "L-" + body, IgnoreProp_DisplayConversationId = "2015550102;", StatusType = MessageStatusType.LOCAL };
+            int messageId = MessageDbOperation.TransInsertMessage(message, new MessageMappingRecord { LocalMessageId = message.LocalMessageId }, null, null, null);
+            return EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.MessageSend, MessageId = messageId, LocalMessageId = message.LocalMessageId });
+        }
+
+        [Fact]
+        public async Task InitAnswersOnlyWhenProvisioned()
+        {
+            StoreTests.FreshStore();
+            var connection = new AppServiceConnection { AppServiceName = "Dalradex-MessagePlus-SyncAppService" };
+            await connection.OpenAsync();
+            Assert.False((bool)(await Send(connection, "InitAppService", ("MDN", B), ("LOGIN_TOKEN", "tokenB"), ("SERVER_URL", "messages.example"), ("SERVER_PORT", "993")))["Result"]);
+            Assert.Equal("Alive And Well", (await Send(connection, "CheckHeartBeat"))["Result"]);
+
+            Provision(B, "tokenB");
+            await Open(B, "tokenB");
+        }
+
+        [Fact]
+        public async Task PerformSyncStoresTheMessagesAndReportsCompletion()
+        {
+            int uid = Deliver(A, B, "waiting for B");
+            Provision(B, "tokenB");
+            AppServiceConnection connection = await Open(B, "tokenB");
+
+            Assert.Equal(0, (int)(await Send(connection, "PerformSyncBlocking"))["Result"]);
+            Assert.Equal("waiting for B", MessageQuery.GetMessageByUID(uid).Body);
+            Assert.Equal(0, (int)Callbacks("SyncCompletedCallback", c => c.Count == 1)[0]["Result"]);
+            Assert.Contains(NotificationLog.Shown, line => line.Contains("Sync Completed !"));
+
+            int next = Deliver(A, B, "and one more");
+            Assert.Equal(1, (int)(await Send(connection, "PerformSync"))["Result"]);
+            Callbacks("SyncCompletedCallback", c => c.Count == 2);
+            Assert.Equal("and one more", MessageQuery.GetMessageByUID(next).Body);
+        }
+
+        [Fact]
+        public async Task ProcessXUpdateReportsEachNewMessageThenTheEnd()
+        {
+            Provision(B, "tokenB");
+            AppServiceConnection connection = await Open(B, "tokenB");
+            int first = Deliver(A, B, "one"), second = Deliver(A, B, "two");
+
+            Assert.Equal(0, (int)(await Send(connection, "ProcessXUpdate"))["Result"]);
+            List<ValueSet> notices = Callbacks("NotificationCallback", c => c.Any(n => (string)n["uid"] == ""));
+            Assert.Equal(new[] { first.ToString(), second.ToString(), "" }, notices.Select(n => (string)n["uid"]));
+        }
+
+        [Fact]
+        public async Task SendMessageReachesTheOtherUser()
+        {
+            Provision(A, "tokenA");
+            int eventId = QueueSend("hi from A");
+            AppServiceConnection connection = await Open(A, "tokenA");
+
+            Assert.Equal(0, (int)(await Send(connection, "SendMessage", ("EventId", eventId.ToString())))["Result"]);
+            Assert.Contains(_server.Folder(B, "INBOX"), mail => Encoding.UTF8.GetString(mail.Raw).Contains("hi from A"));
+            Assert.Equal("Sent", Callbacks("MessageActionCallBack", c => c.Count == 1)[0]["MessageActionType"]);
+            Assert.Null(EventQueueQuery.GetEventById(eventId));
+
+            // an event that is not in the queue takes the error path
+            Assert.Equal((int)EventQueueErrorType.Error, (int)(await Send(connection, "SendMessage", ("EventId", "999")))["Result"]);
+        }
+
+        [Fact]
+        public async Task ProcessEventsWorksThePendingEvents()
+        {
+            Provision(A, "tokenA");
+            int eventId = QueueSend("queued by A");
+            AppServiceConnection connection = await Open(A, "tokenA");
+
+            await Send(connection, "ProcessEvents");
+            for (int i = 0; i < 150 && EventQueueQuery.GetEventById(eventId) != null; i++)
+                Thread.Sleep(100);
+            Assert.Null(EventQueueQuery.GetEventById(eventId));
+            Assert.Contains(_server.Folder(B, "INBOX"), mail => Encoding.UTF8.GetString(mail.Raw).Contains("queued by A"));
+        }
+
+        [Fact]
+        public async Task MatchingActivationAndQuit()
+        {
+            Provision(B, "tokenB");
+            AppServiceConnection connection = await Open(B, "tokenB");
+            var closed = new TaskCompletionSource<AppServiceClosedStatus>();
+            connection.ServiceClosed += (sender, e) => closed.TrySetResult(e.Status);
+
+            Assert.True((bool)(await Send(connection, "PerformMessageMatching", ("Id", "7")))["Result"]);
+            await Send(connection, "ClientActivated");
+            await Send(connection, "ClientDeActivated");
+            await Send(connection, "Quit");
+            Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(15)));
+        }
+
+        [Fact]
+        public async Task PushWithXUpdateShowsTheNewMessages()
+        {
+            Provision(B, "tokenB");
+            Assert.True(ProfileDbOperations.InsertProfile(new Profile { MDN = A, FirstName = "Ann", LastName = "Lee" }, null));
+            Deliver(A, B, "first news");
+            Deliver(A, B, "second news");
+            BackgroundTaskRegistry.Register("App.SyncBackgroundTask2.SyncBackgroundWorker", typeof(SyncBackgroundWorker));
+
+            Assert.True(BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundWorker", new RawNotification("<data.uid>XUPDATE</data.uid>")).Wait(TimeSpan.FromSeconds(60)));
+            Assert.Contains(NotificationLog.Shown, line => line.Contains("first news"));
+            Assert.Contains(NotificationLog.Shown, line => line.Contains("second news"));
+        }
         private static async Task<ChatMessage> DeliverChatMessage(string body)
         {
             BackgroundTaskRegistry.Register("WELNEFEN.BT.ElraRo.ChatMessageNotificationTask", typeof(ChatMessageNotificationTask));

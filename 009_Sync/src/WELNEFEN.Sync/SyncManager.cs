@@ -96,7 +96,12 @@ namespace WELNEFEN.Sync
                 if (notice != null)
                     xUpdate.uidList.AddRange(Encoding.ASCII.GetString(notice).Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Skip(2));
             }
-            if (status != 0 || (status = Select("INBOX", out inboxModSequence)) != 0)
+            if (status != 0)
+                return status;
+            // the listeners learn the new UIDs first, then get each message as it is fetched
+            if (xUpdate.uidList.Count > 0)
+                XUpdateEvent?.Invoke(this, xUpdate);
+            if ((status = Select("INBOX", out inboxModSequence)) != 0)
                 return status;
 
             Dictionary<string, FetchConversationEventArgs> conversations = new Dictionary<string, FetchConversationEventArgs>();
@@ -117,8 +122,6 @@ namespace WELNEFEN.Sync
             }
             UserSettings2.ModeSequence = inboxModSequence;
             UserSettings2.SecondaryModeSequence = xinboxModSequence;
-            if (xUpdate.uidList.Count > 0)
-                XUpdateEvent?.Invoke(this, xUpdate);
             return status;
         }
 

@@ -3,8 +3,10 @@
 //   provision MDN TOKEN                 the product's own provisioning (UserSettings2.SetAppDefaultValuesAfterProvision)
 //   Command=X Key=Value ...             an app-service message as the foreground app sends it, e.g.
 //                                       Command=InitAppService MDN=+12015550101 LOGIN_TOKEN=t1 SERVER_URL=messages.example SERVER_PORT=993
+//   compose TO TEXT...                  the foreground app stores an outgoing message and its send event (prints EventId)
 //   chat FROM TEXT...                   a chat message arrives on the device (runs ChatMessageNotificationTask)
 //   push CONTENT...                     a push notification arrives (runs SyncBackgroundWorker)
+//   background                          Windows runs the background task SyncBackgroundTask
 //   quit
 // Every response, every callback of the service and every toast is printed.
 using System;
@@ -30,6 +32,8 @@ namespace MessagePlusHost
             }
             BackgroundTaskRegistry.RegisterAppService("Dalradex-MessagePlus-SyncAppService", typeof(WELNEFEN.AppServices.SyncAppService));
             BackgroundTaskRegistry.Register("WELNEFEN.BT.ElraRo.ChatMessageNotificationTask", typeof(WELNEFEN.BT.ElraRo.ChatMessageNotificationTask));
+            BackgroundTaskRegistry.Register("App.SyncBackgroundTask2.SyncBackgroundWorker", typeof(App.SyncBackgroundTask2.SyncBackgroundWorker));
+            BackgroundTaskRegistry.Register("App.SyncBackgroundTask2.SyncBackgroundTask", typeof(App.SyncBackgroundTask2.SyncBackgroundTask));
             WELNEFEN.DB.Manager.DatabaseManager.CreateSchema();
             Console.WriteLine("Message+ host: local folder " + Windows.Storage.ApplicationData.Current.LocalFolder.Path);
 
@@ -54,6 +58,23 @@ namespace MessagePlusHost
                             await (await ChatMessageManager.RequestStoreAsync()).SaveMessageAsync(message);
                             await BackgroundTaskRegistry.RunAsync("WELNEFEN.BT.ElraRo.ChatMessageNotificationTask", new ChatMessageNotificationTriggerDetails(message));
                             Console.WriteLine("chat message " + message.Id + " delivered");
+                            break;
+                        case "compose":
+                            var outgoing = new WELNEFEN.DB.Manager.Tables.MessageRecord
+                            {
+                                Body = string.Join(" ", words.Skip(2)), Sender = WELNEFEN.DB.Manager.Helper.UserSettings2.MDN, ToAddress = words[1], LocalMessageId = Guid.NewGuid().ToString("N"),
+                                CreatedOn = DateTimeOffset.Now, IgnoreProp_DisplayConversationId = WELNEFEN.Global.Utility.RTComponent.ComponentUtility.BuildConversationID(WELNEFEN.DB.Manager.Helper.UserSettings2.MDN, WELNEFEN.DB.Manager.Helper.UserSettings2.MDN, new[] { words[1] })
+                            };
+                            int messageId = WELNEFEN.DB.Manager.Query.MessageDbOperation.TransInsertMessage(outgoing, new WELNEFEN.DB.Manager.Tables.MessageMappingRecord { LocalMessageId = outgoing.LocalMessageId }, null, null, null);
+                            Console.WriteLine("EventId=" + WELNEFEN.DB.Manager.Query.EventQueueOperations.InsertEvent(new WELNEFEN.DB.Manager.Tables.EventQueueRecord { ActionType = WELNEFEN.Global.Common.Enums.EventActionType.MessageSend, MessageId = messageId, LocalMessageId = outgoing.LocalMessageId }));
+                            break;
+                        case "push":
+                            await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundWorker", new RawNotification(string.Join(" ", words.Skip(1))));
+                            Console.WriteLine("push notification handled");
+                            break;
+                        case "background":
+                            await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
+                            Console.WriteLine("background task done");
                             break;
                         default:
                             await SendAsync(words);

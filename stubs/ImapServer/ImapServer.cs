@@ -18,6 +18,7 @@
 //   RTn UID FETCH <uid> (FLAGS BODY[])
 //                                     * <seq> FETCH (UID u MODSEQ (m) FLAGS (...) BODY[] {size}CRLF<RFC 822 message>)
 //                                     every UID FETCH ends with RTn OK UID FETCH [200] completed
+//   RTn UID SEARCH SINCE <d-MMM-yyyy>  * SEARCH <uid>... of the messages that arrived since that day
 //   RTn UID STORE <set> +FLAGS (\Seen|\Deleted)   flags change, each message gets a new mod sequence
 //   RTn EXPUNGE                       * <seq> EXPUNGE for each \Deleted message
 //   RTn APPEND INBOX (\Seen) {size}   + Ready, then the message and CRLF; RTn OK [APPENDUID 1 <uid>]
@@ -54,6 +55,7 @@ namespace ImapServerStandIn
             public long ModSeq;
             public HashSet<string> Flags = new HashSet<string>();
             public byte[] Raw;
+            public DateTime Received = DateTime.UtcNow;
         }
 
         private sealed class User
@@ -156,7 +158,7 @@ namespace ImapServerStandIn
         {
             lock (_lock)
             {
-                return _users[Key(mdn)].Folders[folder].Select(m => new Mail { Uid = m.Uid, ModSeq = m.ModSeq, Flags = new HashSet<string>(m.Flags), Raw = m.Raw }).ToList();
+                return _users[Key(mdn)].Folders[folder].Select(m => new Mail { Uid = m.Uid, ModSeq = m.ModSeq, Flags = new HashSet<string>(m.Flags), Raw = m.Raw, Received = m.Received }).ToList();
             }
         }
 
@@ -343,6 +345,10 @@ namespace ImapServerStandIn
                                 reply.Append(item + ")\r\n");
                         }
                         reply.Append(tag + " OK UID FETCH [200] completed\r\n");
+                        break;
+                    case "UID SEARCH":
+                        DateTime sinceDate = DateTime.ParseExact(words[4], "d-MMM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                        reply.Append("* SEARCH " + string.Join(" ", mails.Where(m => m.Received.Date >= sinceDate).Select(m => m.Uid)) + "\r\n" + tag + " OK UID SEARCH completed\r\n");
                         break;
                     case "UID STORE":
                         string[] flags = Regex.Match(line, @"FLAGS \(([^)]*)\)").Groups[1].Value.Split(' ', StringSplitOptions.RemoveEmptyEntries);

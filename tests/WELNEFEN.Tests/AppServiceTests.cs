@@ -222,5 +222,39 @@ namespace WELNEFEN.Tests
             Assert.Equal(serverId, MessageMappingQuery.GetMessageIdByLocalMessageId(matched.Id));
             Assert.True(MessageMappingQuery.IsMessagMatchedByMessageId(serverId));
         }
+
+        private sealed class InstanceWithoutTask : IBackgroundTaskInstance
+        {
+            public object TriggerDetails => null;
+            public IBackgroundTaskRegistration Task => null;
+            public event BackgroundTaskCanceledEventHandler Canceled { add { } remove { } }
+            public BackgroundTaskDeferral GetDeferral() => throw new InvalidOperationException("no deferral without a task");
+        }
+
+        [Fact]
+        public async Task SyncBackgroundTaskUpdatesTheLastDayOnlyWhenAuthorisedAndConfigured()
+        {
+            BackgroundTaskRegistry.Register("App.SyncBackgroundTask2.SyncBackgroundTask", typeof(SyncBackgroundTask));
+            int uid = Deliver(A, B, "today's news");
+            StoreTests.FreshStore();
+            await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
+            Assert.Null(MessageQuery.GetMessageByUID(uid));
+
+            Provision(B, "tokenB");
+            UserSettings2.ServerURL = "";
+            await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
+            Assert.Null(MessageQuery.GetMessageByUID(uid));
+
+            UserSettings2.ServerURL = "messages.example";
+            NotificationLog.Clear();
+            await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
+            Assert.Equal("today's news", MessageQuery.GetMessageByUID(uid).Body);
+            Assert.True(WELNEFEN.Global.Models.Configuration.Current.Parameters.IsOffline);
+            Assert.Single(NotificationLog.Shown);
+
+            NotificationLog.Clear();
+            new SyncBackgroundTask().Run(new InstanceWithoutTask());
+            Assert.Empty(NotificationLog.Shown);
+        }
     }
 }

@@ -73,6 +73,25 @@ namespace WELNEFEN.Sync
             return status;
         }
 
+        /// <summary>
+        /// Fetches the INBOX messages that arrived on the server since the date (those already stored only get their flags).
+        /// </summary>
+        public int UpdateRecordsAfter(DateTime date)
+        {
+            return Run(() =>
+            {
+                int status = Select("INBOX") ?? 0;
+                Dictionary<string, FetchConversationEventArgs> conversations = new Dictionary<string, FetchConversationEventArgs>();
+                string[] found = status != 0 ? new string[0] : Command("UID SEARCH SINCE " + date.ToString("d-MMM-yyyy", CultureInfo.InvariantCulture), out status);
+                foreach (string uid in found.Where(line => line.StartsWith("* SEARCH")).SelectMany(line => line.Substring(8).Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+                {
+                    if (status != 0 || (status = FetchAndStore(0, Convert.ToInt32(uid), conversations)) != 0)
+                        break;
+                }
+                return status;
+            });
+        }
+
         public int ProcessXUPDATE()
         {
             return Run(Sync);

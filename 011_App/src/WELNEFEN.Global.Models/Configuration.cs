@@ -2,7 +2,7 @@ using System;
 using WELNEFEN.DB.Manager.Helper;
 using WELNEFEN.Global.Params;
 using WELNEFEN.Ott.ClientInterface;
-using WELNEFEN.Sync.Manager;
+using WELNEFEN.Sync;
 
 namespace WELNEFEN.Global.Models
 {
@@ -43,7 +43,7 @@ namespace WELNEFEN.Global.Models
     {
         public void RecordUpdateAfter(DateTime date)
         {
-            new WELNEFENSyncManager2(UserSettings2.ServerURL, Convert.ToInt32(UserSettings2.ServerPort), UserSettings2.MDN, UserSettings2.LoginToken).PerformSync();
+            new SyncManager(UserSettings2.ServerURL, UserSettings2.MDN, UserSettings2.LoginToken, Convert.ToInt32(UserSettings2.ServerPort), true, false).UpdateRecordsAfter(date);
         }
     }
 }

@@ -34,6 +34,14 @@ namespace WELNEFEN.Sync.Matching
             _messageStore = messageStore;
         }
 
+        /// <summary>
+        /// The conversation of a chat message as the app's store names it
+        /// </summary>
+        internal static string DisplayConversationId(ChatMessage message)
+        {
+            return ComponentUtility.BuildConversationID(UserSettings2.MDN, message.From, message.Recipients);
+        }
+
         internal static string ComputeHash(string displayConversationId, string body)
         {
             return WELNEFENMessageHashGenerator.ComputeHash(displayConversationId, body, false, null, false);
@@ -50,8 +58,7 @@ namespace WELNEFEN.Sync.Matching
                 if (message == null)
                     return false;
 
-                string displayConversationId = ComponentUtility.BuildConversationID(UserSettings2.MDN, message.From, message.Recipients);
-                if (MessageDbOperation.TransUpdateLocalMessageId(id, ComputeHash(displayConversationId, message.Body), true))
+                if (MessageDbOperation.TransUpdateLocalMessageId(id, ComputeHash(DisplayConversationId(message), message.Body), true))
                 {
                     int messageId = MessageMappingQuery.GetMessageIdByLocalMessageId(id);
                     MessageMatchingPerformed?.Invoke(this, new MessageMatchingEventArgs { messageActionType = MessageActionType.PublishToStore, MessageId = messageId });

@@ -70,11 +70,10 @@ namespace WELNEFEN.Library.Store.Factory
             if (await new MessageMatching(this).PerformMatchingFromChatNotificationThread(message.Id))
                 return true;
 
-            List<string> participants = new List<string>(message.Recipients) { message.From };
-            string displayConversationId = ComponentUtility.BuildConversationID(UserSettings2.MDN, message.From, message.Recipients);
+            string displayConversationId = MessageMatching.DisplayConversationId(message);
             var record = new MessageRecord
             {
-                Body = message.Body, Sender = message.IsIncoming ? message.From : UserSettings2.MDN, ToAddress = string.Join(";", participants.Where(p => p != message.From)),
+                Body = message.Body, Sender = message.IsIncoming ? message.From : UserSettings2.MDN, ToAddress = string.Join(";", message.Recipients),
                 IsIncoming = message.IsIncoming, IsRead = message.IsRead, LocalMessageId = message.Id, MessageType = MessageType.SMS,
                 StatusType = MessageStatusType.DELIVERED, CreatedOn = message.LocalTimestamp, IgnoreProp_DisplayConversationId = displayConversationId
             };

@@ -69,13 +69,7 @@ namespace WELNEFEN.Global.Utility
                 return Encoding.UTF8.GetString(plain);
             });
         }
-    }
-}
 
-namespace WELNEFEN.Global.Utility
-{
-    public static partial class CommonUtility
-    {
         /// <summary>
         /// The content type of a plain text message: general text, unknown when it has no body.
         /// </summary>

@@ -1,6 +1,6 @@
 // Stand-in for the Windows Runtime (the UWP host): Windows.Networking over System.Net.Sockets and SslStream.
-// WINDOWS_HOSTS maps host names to addresses ("messages.example=127.0.0.1;other=::1"), so that a
-// server that the product names is reached on this machine. TLS trusts what the OS trusts, plus the
+// WINDOWS_HOSTS maps host names to addresses, and where one is given to a port ("messages.example=127.0.0.1:9993;other=::1"),
+// so that a server that the product names is reached on this machine. TLS trusts what the OS trusts, plus the
 // certificate in the file that WINDOWS_TRUSTED_CERT names.
 using System;
 using System.IO;
@@ -23,22 +23,21 @@ namespace Windows.Networking
 
         public string CanonicalName { get { return RawName; } }
 
-        /// <summary>The address this machine reaches the host at (WINDOWS_HOSTS first).</summary>
-        internal string ResolvedName
+        /// <summary>The address and port this machine reaches the host at: WINDOWS_HOSTS first, where an entry
+        /// "name=address:port" also names the port that the name is reached on, whatever port is asked for.</summary>
+        internal Tuple<string, int> Resolve(string port)
         {
-            get
+            string map = Environment.GetEnvironmentVariable("WINDOWS_HOSTS") ?? "";
+            foreach (string entry in map.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string map = Environment.GetEnvironmentVariable("WINDOWS_HOSTS") ?? "";
-                foreach (string entry in map.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+                string[] pair = entry.Split('=');
+                if (pair.Length == 2 && string.Equals(pair[0].Trim(), RawName, StringComparison.OrdinalIgnoreCase))
                 {
-                    string[] pair = entry.Split('=');
-                    if (pair.Length == 2 && string.Equals(pair[0].Trim(), RawName, StringComparison.OrdinalIgnoreCase))
-                    {
-                        return pair[1].Trim();
-                    }
+                    string[] target = pair[1].Trim().Split(':');
+                    return target.Length == 2 ? Tuple.Create(target[0], int.Parse(target[1])) : Tuple.Create(pair[1].Trim(), int.Parse(port));
                 }
-                return RawName;
             }
+            return Tuple.Create(RawName, int.Parse(port));
         }
     }
 }
@@ -69,7 +68,8 @@ namespace Windows.Networking.Sockets
         private async Task ConnectCoreAsync(HostName remoteHostName, string remoteServiceName, SocketProtectionLevel protectionLevel)
         {
             _client = new TcpClient();
-            await _client.ConnectAsync(remoteHostName.ResolvedName, int.Parse(remoteServiceName));
+            Tuple<string, int> resolved = remoteHostName.Resolve(remoteServiceName);
+            await _client.ConnectAsync(resolved.Item1, resolved.Item2);
             _stream = _client.GetStream();
             if (protectionLevel != SocketProtectionLevel.PlainSocket)
             {

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace WELNEFEN.Tests
 {
-    /// <summary>The app service and the tasks as the host runs them, against the IMAP stand-in on the port the code names.</summary>
+    /// <summary>The app service and the tasks as the host runs them, against the IMAP stand-in on a free port, which the host mapping gives the port the code names (993).</summary>
     public class AppServiceTests : IDisposable
     {
         private const string A = "+12015550101", B = "+12015550102";
@@ -28,10 +28,10 @@ namespace WELNEFEN.Tests
 
         public AppServiceTests()
         {
-            _server = new ImapServer(new[] { A + ":tokenA", B + ":tokenB" }, Path.Combine(TestEnvironment.LocalFolder, "imap-cert.der"), 993);
+            _server = new ImapServer(new[] { A + ":tokenA", B + ":tokenB" }, Path.Combine(TestEnvironment.LocalFolder, "imap-cert.der"));
             _server.Start();
             Environment.SetEnvironmentVariable("WINDOWS_TRUSTED_CERT", _server.CertificateFile);
-            Environment.SetEnvironmentVariable("WINDOWS_HOSTS", "messages.example=127.0.0.1");
+            Environment.SetEnvironmentVariable("WINDOWS_HOSTS", "messages.example=127.0.0.1:" + _server.Port);
             BackgroundTaskRegistry.RegisterAppService("Dalradex-MessagePlus-SyncAppService", typeof(SyncAppService));
             NotificationLog.Clear();
         }
@@ -47,9 +47,9 @@ namespace WELNEFEN.Tests
             Assert.True(UserSettings2.SetAppDefaultValuesAfterProvision(token, mdn, "device", "1.0"));
         }
 
-        private int Deliver(string from, string to, string body)
+        private int Deliver(string from, string to, string body, string attachment = null)
         {
-            _server.Append(from, Encoding.UTF8.GetBytes("From: " + from + "\r\nTo: " + to + "\r\nDate: " + DateTimeOffset.UtcNow.ToString("r") + "\r\nMessage-ID: <" + Guid.NewGuid() + "@test>\r\nContent-Type: text/plain\r\n\r\n" + body));
+            _server.Append(from, SyncTests.Mail(from, to, body, attachment));
             return _server.Folder(to, "INBOX").Max(m => m.Uid);
         }
 
@@ -85,12 +85,12 @@ namespace WELNEFEN.Tests
             throw new TimeoutException("no " + command);
         }
 
-        /// <summary>An outgoing message of A to B in A's store with its send event; returns the event id.</summary>
-        private static int QueueSend(string body)
+        /// <summary>An outgoing message of A to B in A's store with its send (or other) event; returns the event id.</summary>
+        private static int QueueSend(string body, EventActionType actionType = EventActionType.MessageSend)
         {
             var message = new MessageRecord { Body = body, Sender = A, ToAddress = B, LocalMessageId = "L-" + body, IgnoreProp_DisplayConversationId = "2015550102;", StatusType = MessageStatusType.LOCAL };
             int messageId = MessageDbOperation.TransInsertMessage(message, new MessageMappingRecord { LocalMessageId = message.LocalMessageId }, null, null, null);
-            return EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.MessageSend, MessageId = messageId, LocalMessageId = message.LocalMessageId });
+            return EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = actionType, MessageId = messageId, LocalMessageId = message.LocalMessageId });
         }
 
         [Fact]
@@ -153,10 +153,13 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
-        public async Task ProcessEventsWorksThePendingEvents()
+        public async Task ProcessEventsSendsTheSendsDeletesTheDeletesAndKeepsTheRest()
         {
             Provision(A, "tokenA");
             int eventId = QueueSend("queued by A");
+            int draftId = QueueSend("draft of A", EventActionType.SaveDraftMessage);
+            int uid = Deliver(B, A, "to be deleted");
+            int deleteId = EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.RubeDelete, UID = uid });
             AppServiceConnection connection = await Open(A, "tokenA");
 
             await Send(connection, "ProcessEvents");
@@ -164,6 +167,26 @@ namespace WELNEFEN.Tests
                 Thread.Sleep(100);
             Assert.Null(EventQueueQuery.GetEventById(eventId));
             Assert.Contains(_server.Folder(B, "INBOX"), mail => Encoding.UTF8.GetString(mail.Raw).Contains("queued by A"));
+            Assert.Null(EventQueueQuery.GetEventById(deleteId));
+            Assert.DoesNotContain(_server.Folder(A, "INBOX"), mail => mail.Uid == uid);
+            Assert.Equal(0, EventQueueQuery.GetEventById(draftId).RetryCount);
+            Assert.DoesNotContain(_server.Folder(B, "INBOX"), mail => Encoding.UTF8.GetString(mail.Raw).Contains("draft of A"));
+        }
+
+        [Fact]
+        public async Task ProcessEventsHandsTheFetchedAttachmentsToTheService()
+        {
+            Provision(B, "tokenB");
+            int uid = Deliver(A, B, "see the file", "plan.txt");
+            int messageId = MessageDbOperation.TransInsertMessage(new MessageRecord { Body = "see the file", Sender = A, UID = uid, IsIncoming = true, IgnoreProp_DisplayConversationId = "2015550101;" },
+                new MessageMappingRecord { UID = uid }, null, new List<AttachmentRecord> { new AttachmentRecord { FileName = "plan.txt" } }, null);
+            int eventId = EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.AttachmentFileDownload, MessageId = messageId, UID = uid });
+            AppServiceConnection connection = await Open(B, "tokenB");
+
+            await Send(connection, "ProcessEvents");
+            Assert.Equal("AttachmentSaved", Callbacks("MessageActionCallBack", c => c.Count == 1)[0]["MessageActionType"]);
+            Assert.True(AttachmentQuery.GetAttachmentByMessageId(messageId).Single().IsSaved);
+            Assert.Null(EventQueueQuery.GetEventById(eventId));
         }
 
         [Fact]
@@ -193,6 +216,9 @@ namespace WELNEFEN.Tests
             Assert.True(BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundWorker", new RawNotification("<data.uid>XUPDATE</data.uid>")).Wait(TimeSpan.FromSeconds(60)));
             Assert.Contains(NotificationLog.Shown, line => line.Contains("first news"));
             Assert.Contains(NotificationLog.Shown, line => line.Contains("second news"));
+
+            // a push with nothing new ends as soon as the XUPDATE is processed
+            Assert.True(BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundWorker", new RawNotification("<data.uid>XUPDATE</data.uid>")).Wait(TimeSpan.FromSeconds(30)));
         }
         private static async Task<ChatMessage> DeliverChatMessage(string body)
         {

@@ -48,14 +48,20 @@ namespace WELNEFEN.Tests
             return new WELNEFENSyncManager2(Host, _server.Port, mdn, token);
         }
 
-        /// <summary>A sends B a message on the server, with a text attachment when one is named.</summary>
-        private int Deliver(string body, string attachment = null)
+        /// <summary>A message of one user to another as the server files it, with a text attachment when one is named.</summary>
+        internal static byte[] Mail(string from, string to, string body, string attachment = null)
         {
-            string message = "From: " + A + "\r\nTo: " + B + "\r\nDate: " + DateTimeOffset.UtcNow.ToString("r") + "\r\nMessage-ID: <" + Guid.NewGuid() + "@test>\r\n";
+            string message = "From: " + from + "\r\nTo: " + to + "\r\nDate: " + DateTimeOffset.UtcNow.ToString("r") + "\r\nMessage-ID: <" + Guid.NewGuid() + "@test>\r\n";
             message += attachment == null ? "Content-Type: text/plain\r\n\r\n" + body
                 : "Content-Type: multipart/mixed; boundary=\"b\"\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\n" + body + "\r\n--b\r\nContent-Type: text/plain; name=\"" + attachment
                   + "\"\r\nContent-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(Encoding.UTF8.GetBytes("file " + attachment)) + "\r\n--b--\r\n";
-            _server.Append(A, Encoding.UTF8.GetBytes(message));
+            return Encoding.UTF8.GetBytes(message);
+        }
+
+        /// <summary>A sends B a message on the server, with a text attachment when one is named.</summary>
+        private int Deliver(string body, string attachment = null)
+        {
+            _server.Append(A, Mail(A, B, body, attachment));
             return _server.Folder(B, "INBOX").Max(m => m.Uid);
         }
 
@@ -223,7 +229,15 @@ namespace WELNEFEN.Tests
                 Assert.Equal(WELNEFENUserSettingsType.Mute, muted.SettingsType);
                 Assert.True(ConversationDBQuery2.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
 
+                // a request that the service refuses changes nothing
                 settings = new TaskCompletionSource<UserSettingsEventArgsImpl>();
+                _server.SetMuted(B, new[] { ConversationWithA });
+                UserSettings2.LoginToken = "refused";
+                Assert.Equal(0, manager.PerformSync());
+                Assert.False(settings.Task.Wait(TimeSpan.FromSeconds(3)));
+                Assert.True(ConversationDBQuery2.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
+
+                UserSettings2.LoginToken = "tokenB";
                 _server.SetMuted(B, new string[0]);
                 Assert.Equal(0, manager.PerformSync());
                 Assert.Equal(WELNEFENUserSettingsType.UnMute, Await(settings).SettingsType);

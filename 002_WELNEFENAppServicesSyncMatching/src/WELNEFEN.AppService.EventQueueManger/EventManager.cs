@@ -13,13 +13,15 @@ using WELNEFEN.Sync.Manager;
 namespace WELNEFEN.AppService.EventQueueManger
 {
     /// <summary>
-    /// Works the event queue through the sync manager: sends messages, fetches messages and attachments,
-    /// removes the events that are done, counts the retries of the others and reports the server's errors
+    /// Works the event queue through the sync manager: sends messages, fetches messages and attachments, deletes
+    /// messages, removes the events that are done, counts the retries of the others and reports the server's errors;
+    /// the other kinds of event stay in the queue
     /// </summary>
     public sealed class EventManager
     {
         private static Logger Log = new Logger(LoggerSessionType.BackgroundTask);
         private const int BatchSize = 50;
+        private static readonly EventActionType[] SendActionTypes = { EventActionType.MessageSend, EventActionType.MessageResend, EventActionType.DisconversationMessageSend, EventActionType.FilesTransferMessageSend, EventActionType.CustomSearchMessageSend };
 
         private readonly IVMAAppServices _appService;
         private readonly WELNEFENSyncManager2 _syncManager;
@@ -28,6 +30,7 @@ namespace WELNEFEN.AppService.EventQueueManger
         {
             _appService = appService;
             _syncManager = new WELNEFENSyncManager2(serverURL, serverPort, mdn, loginToken);
+            _appService.SubscribeToFetchEvents(_syncManager);
         }
 
         public void StartPersistSendSession()
@@ -47,15 +50,21 @@ namespace WELNEFEN.AppService.EventQueueManger
                 IEnumerable<EventQueueRecord> events = EventQueueQuery.GetOtherEvents(BatchSize).Concat(EventQueueQuery.GetMessageAndAttachmentFetchEvents(BatchSize));
                 foreach (EventQueueRecord eventQueueItem in events.Where(item => !item.IsOTTChannel).ToList())
                 {
+                    // the app service's handlers save what was fetched, then remove the event or count a retry
                     if (eventQueueItem.ActionType == EventActionType.AttachmentFileDownload)
                     {
-                        await Task.Run(() => Done(eventQueueItem, _syncManager.FetchAttachments(eventQueueItem.Id, eventQueueItem.UID)));
+                        if (!await Task.Run(() => _syncManager.FetchAttachments(eventQueueItem.Id, eventQueueItem.UID)))
+                            EventQueueOperations.IncrementRetryCount(eventQueueItem.Id);
                     }
                     else if (eventQueueItem.ActionType == EventActionType.OTTContentDownload)
                     {
                         await Task.Run(() => Done(eventQueueItem, _syncManager.FetchMessage(eventQueueItem.Id, eventQueueItem.UID)));
                     }
-                    else
+                    else if (eventQueueItem.ActionType == EventActionType.RubeDelete)
+                    {
+                        await Task.Run(() => Done(eventQueueItem, _syncManager.DeleteMessage(eventQueueItem.UID) == (int)PerformSyncStatusType.NoError));
+                    }
+                    else if (SendActionTypes.Contains(eventQueueItem.ActionType))
                     {
                         await ProcessSendMessage(eventQueueItem);
                     }

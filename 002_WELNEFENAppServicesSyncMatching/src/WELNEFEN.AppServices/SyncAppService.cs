@@ -22,9 +22,8 @@ namespace WELNEFEN.AppServices
                 if (_syncMgr == null)
                 {
                     _syncMgr = new WELNEFENSyncManager2(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
-                    _syncMgr.MessageFetchEvent += SyncMgr_MessageFetchEvent;
+                    SubscribeToFetchEvents(_syncMgr);
                     _syncMgr.ConversationFetchEvent += SyncMgr_ConversationFetchEvent;
-                    _syncMgr.AttachmentFetchEvent += SyncMgr_AttachmentFetchEvent;
                     _syncMgr.AutoReplyChangedEvent += SyncMgr_AutoReplyChangedEvent;
                 }
                 result = _syncMgr.PerformSync();
@@ -36,6 +35,15 @@ namespace WELNEFEN.AppServices
                 AppServiceLogger.Log.LogMessage(ex);
             }
             return result;
+        }
+
+        /// <summary>
+        /// The fetched messages and attachments of the manager reach this service's handlers (the full sync's and the event queue's)
+        /// </summary>
+        public void SubscribeToFetchEvents(WELNEFENSyncManager2 syncManager)
+        {
+            syncManager.MessageFetchEvent += SyncMgr_MessageFetchEvent;
+            syncManager.AttachmentFetchEvent += SyncMgr_AttachmentFetchEvent;
         }
     }
 }

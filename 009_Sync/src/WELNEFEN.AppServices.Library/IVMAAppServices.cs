@@ -1,5 +1,6 @@
 using Windows.Foundation;
 using WELNEFEN.DB.Manager.Tables;
+using WELNEFEN.Sync.Manager;
 
 namespace WELNEFEN.AppServices.Library
 {
@@ -11,5 +12,7 @@ namespace WELNEFEN.AppServices.Library
         Windows.ApplicationModel.AppService.AppServiceConnection WELNEFENAppServiceConnection { get; }
 
         IAsyncAction DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, EventQueueRecord eventQueueItem = null);
+
+        void SubscribeToFetchEvents(WELNEFENSyncManager2 syncManager);
     }
 }

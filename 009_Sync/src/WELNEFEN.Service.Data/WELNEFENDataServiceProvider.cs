@@ -26,7 +26,7 @@ namespace WELNEFEN.Service.Data
         static Logger Log = new Logger(LoggerSessionType.Sync);
 
         /// <summary>
-        /// The display conversation ids that the user muted on the network (null when the service fails).
+        /// The display conversation ids that the user muted on the network (throws when the service fails).
         /// </summary>
         public async Task<List<string>> GetMutedConversations()
         {
@@ -46,10 +46,7 @@ namespace WELNEFEN.Service.Data
                         response += reader.ReadString(reader.UnconsumedBufferLength);
 
                     if (!response.StartsWith("HTTP/1.0 200") && !response.StartsWith("HTTP/1.1 200"))
-                    {
-                        Log.LogMessage("GetMutedConversations failed: " + response.Split('\r')[0], LoggerType.Error);
-                        return null;
-                    }
+                        throw new InvalidOperationException("GetMutedConversations failed: " + response.Split('\r')[0]);
                     string body = response.Substring(response.IndexOf("\r\n\r\n") + 4);
                     return body.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 }
@@ -57,7 +54,7 @@ namespace WELNEFEN.Service.Data
             catch (Exception ex)
             {
                 Log.LogMessage(ex);
-                return null;
+                throw;
             }
         }
     }

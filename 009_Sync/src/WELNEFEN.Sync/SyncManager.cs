@@ -117,9 +117,8 @@ namespace WELNEFEN.Sync
             }
             if (status != 0)
                 return status;
-            // the listeners learn the new UIDs first, then get each message as it is fetched
-            if (xUpdate.uidList.Count > 0)
-                XUpdateEvent?.Invoke(this, xUpdate);
+            // the listeners learn the new UIDs (none when nothing is new) first, then get each message as it is fetched
+            XUpdateEvent?.Invoke(this, xUpdate);
             if ((status = Select("INBOX", out inboxModSequence)) != 0)
                 return status;
 

@@ -146,5 +146,27 @@ namespace WELNEFEN.Tests
             Assert.Equal(12, WELNEFENMediaDBQuery.GetWELNEFENMediaById(mediaId).MessageId);
             Assert.Single(WELNEFENMediaDBQuery.GetWELNEFENMediaByNotificationId("n1", AttachmentType.Video));
         }
+
+        [Fact]
+        public void LayerBCountsMediaUpdateAndEventHistoryRows()
+        {
+            StoreTests.FreshStore();
+            var heart = new UserComment { MessageId = 4, OTTMessageId = "m4", OTTProfileId = "p1", Emoticon = "<3" };
+            UserCommentDBOperation.TransInsertOrRemoveEmoticon(heart);
+            UserCommentDBOperation.TransInsertOrRemoveEmoticon(new UserComment { MessageId = 4, OTTMessageId = "m4", OTTProfileId = "p2", Emoticon = "<3" });
+            UserCommentDBOperation.TransInsertOrRemoveEmoticon(new UserComment { MessageId = 4, OTTMessageId = "m4", OTTProfileId = "p3", Emoticon = ":)" });
+            Assert.Equal(2, UserCommentDBQuery.GetCountGroupByEmotIcon(heart).Single(c => c.Emoticon == "<3").EmoticonCount);
+            Assert.Equal(1, UserCommentDBQuery.GetCountGroupByEmotIcon(4, "m4").Single(c => c.Emoticon == ":)").EmoticonCount);
+
+            var media = new WELNEFENMedia { NotificationId = "n2", MessageId = 7 };
+            Assert.Equal(0, WELNEFENMediaDBOperation.InsertWELNEFENMedia(media));
+            media.IsDownloaded = true;
+            Assert.True(WELNEFENMediaDBOperation.UpdateWELNEFENMedia(media));
+            Assert.True(WELNEFENMediaDBQuery.GetWELNEFENMediaById(media.RowID).IsDownloaded);
+
+            Assert.True(OTTEventsHistoryDBOperation.InsertOTTEventsHistory(new OTTEventsHistory { EventID = "e1" }));
+            Assert.True(OTTEventsHistoryDBOperation.InsertOTTEventsHistory(new OTTEventsHistory { EventID = "e2" }));
+            Assert.Equal(2, OTTEventsHistoryDBQuery.GetAllOTTEventHistory().Count);
+        }
     }
 }

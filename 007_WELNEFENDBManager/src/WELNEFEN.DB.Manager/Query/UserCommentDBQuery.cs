@@ -25,7 +25,7 @@ namespace WELNEFEN.DB.Manager.Query
                     Emoticon = u.Emoticon,
                     ProfileName = u.ProfileName,
                     OTTprofileId = u.OTTprofileId,
-                    Count = u.Count(),
+                    EmoticonCount = u.Count(),
                 }).Where(u => u.MessageId == userComment.MessageId && u.OTTMessageId == userComment.OTTMessageId && u.Emoticon != "" && u.Emoticon != null).GroupBy(u => u.Emoticon).ToString();
             IList<EmoticonCountItem> CountGroupByList = SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
             return CountGroupByList;
@@ -39,7 +39,7 @@ namespace WELNEFEN.DB.Manager.Query
                     Emoticon = u.Emoticon,
                     ProfileName = u.ProfileName,
                     OTTprofileId = u.OTTprofileId,
-                    Count = u.Count(),
+                    EmoticonCount = u.Count(),
                 }).Where(u => u.MessageId == messageId && u.OTTMessageId == oTTMessageId && u.Emoticon != "" && u.Emoticon != null).GroupBy(u => u.Emoticon).ToString();
             IList<EmoticonCountItem> CountGroupByList = SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
             return CountGroupByList;

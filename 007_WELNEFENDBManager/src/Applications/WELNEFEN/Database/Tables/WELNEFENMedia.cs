@@ -17,6 +17,7 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        [PrimaryKey, AutoIncrement, Column("Id")]
         public int RowID { get; set; }
         public string FilePath { get; set; }
         public string FileName { get; set; }

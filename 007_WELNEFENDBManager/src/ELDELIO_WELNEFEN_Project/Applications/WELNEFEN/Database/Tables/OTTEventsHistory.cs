@@ -14,6 +14,7 @@ namespace WELNEFEN.DB.Manager.Tables
 
         }
 
+        [PrimaryKey, AutoIncrement]
         public int ID { get; set; }
         public string Ph { get; set; }
         public string EventID { get; set; }

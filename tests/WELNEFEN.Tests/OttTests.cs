@@ -65,14 +65,19 @@ namespace WELNEFEN.Tests
             await Push();
             MessageRecord incoming = MessageQuery.GetMessageIdByOTTMessageId(server.Messages[0].Id);
             Assert.Equal(("hello", "+12015550102", true), (incoming.Body, incoming.Sender, incoming.IsIncoming));
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(AttachmentQuery.GetAttachmentByMessageId(incoming.Id).Single().FilePath));
+            string downloaded = AttachmentQuery.GetAttachmentByMessageId(incoming.Id).Single().FilePath;
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(downloaded));
             Assert.Equal(("p1", "hi back"), (server.Messages[1].Sender, server.Messages[1].Body));
             Assert.Equal(server.Messages[1].Id, MessageQuery.GetMessageById(outgoing).OTTMessageId);
             Assert.Empty(EventQueueQuery.GetAllOTTEvents(10));
             Assert.Equal(server.Messages[0].Time, UserSettings2.OTTSyncAnchor);
 
-            // the next push brings the sent message back: the snapshot moves on, no message is stored twice
+            // the next push brings the sent message back: the snapshot moves on, no message is stored twice;
+            // a download event of the same message again (as a retry) fetches no content twice
+            File.Delete(downloaded);
+            EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.OTTContentDownload, MessageId = incoming.Id, IsOTTChannel = true });
             await Push();
+            Assert.False(File.Exists(downloaded));
             Assert.Equal(server.Messages[1].Time, UserSettings2.OTTSyncAnchor);
             Assert.True(OTTSyncSnapshotDBQuery.GetOTTSyncSnapshot("g1", out DateTimeOffset maxTime, out _));
             Assert.Equal(server.Messages[1].Time, maxTime.ToUnixTimeMilliseconds());

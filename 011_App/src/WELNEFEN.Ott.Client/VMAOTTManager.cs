@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using WELNEFEN.DB.Manager.Helper;
 using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.DB.Manager.Tables;
+using WELNEFEN.DB.SQLiteWrapper;
 using WELNEFEN.Global.Common.Enums;
 using WELNEFEN.Global.Common.Notifications;
 using WELNEFEN.Global.Common.RTComponent;
@@ -259,7 +260,7 @@ namespace WELNEFEN.Ott.Client
 
         private async Task<bool> DownloadContents(int messageId)
         {
-            // the store keeps file paths in lower case (UpdateAttachmentByAttachmentId)
+            // the row is saved whole, so that its IsDownloaded mark is kept (UpdateAttachmentByAttachmentId does not write it)
             string folder = Path.Combine(ApplicationData.Current.LocalFolder.Path, "ott");
             Directory.CreateDirectory(folder);
             foreach (AttachmentRecord attachment in AttachmentQuery.GetAttachmentByMessageId(messageId).Where(a => !a.IsDownloaded && !string.IsNullOrEmpty(a.ServerAttachmentId)))
@@ -271,7 +272,10 @@ namespace WELNEFEN.Ott.Client
                     File.WriteAllBytes(attachment.FilePath, data);
                     attachment.Size = data.Length;
                     attachment.IsDownloaded = true;
-                    AttachmentOperations.UpdateAttachmentByAttachmentId(attachment);
+                    using (EntityManager<AttachmentRecord> manager = new EntityManager<AttachmentRecord>())
+                    {
+                        manager.Update(attachment);
+                    }
                 }
             }
             return true;

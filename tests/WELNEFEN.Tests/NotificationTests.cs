@@ -76,6 +76,24 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
+        public void NewMessageToastsNameSenderByProfileInAnyFormElseByNumber()
+        {
+            AddProfile("+12015550109", null, "Gil", "Hart");
+            MessageRecord[] messages = { Message("2015550109", "by profile"), Message("2015550102", "Hello") };
+            Notifications.DisplayNotification(messages, true);
+            Assert.Equal(new[]
+            {
+                $"TOAST [ops] New Message | Gil Hart: by profile | launch=ToastLaunch;MessageId:{messages[0].Id}",
+                $"TOAST [ops] New Message | 2015550102 : Hello | launch=ToastLaunch;MessageId:{messages[1].Id}"
+            }, Toasts());
+
+            NotificationLog.Clear();
+            Notifications.DisplayNotification(new[] { "a", "b", "c", "d" }.Select(body => Message("2015550102", body)).ToList(), true);
+            Notifications.DisplayNotification(new[] { "2015550102", "2015550103", "2015550102", "2015550102" }.Select(sender => Message(sender, "x")).ToList(), true);
+            Assert.Equal(new[] { "TOAST [ops] New Message | a b c d2015550102   | launch=ToastLaunch;MessageId:0", "TOAST New messages! | New messages!" }, Toasts());
+        }
+
+        [Fact]
         public void ManagerToastNamesSenderByProfileContactOrRawAndGroup()
         {
             AddProfile("2015550103", "Carol");
@@ -119,6 +137,15 @@ namespace WELNEFEN.Tests
                 "TOAST New Comment on Message From: Eve Moss | Eve Moss commented: yes | launch=ToastLaunch;MessageId:0",
                 "TILE 2015550108 | lunch? |  |  | ", "TILE Eve Moss", "TILE cleared", "BADGE cleared", "TOAST history cleared"
             }, NotificationLog.Shown);
+        }
+
+        [Fact]
+        public void CommentToastOfTheSignedInUserSaysYouCommented()
+        {
+            Profile me = AddProfile("2015550111", "Me", "Ida", "Cole");
+            UserSettings2.MDN = "+12015550111";
+            Notifications.ShowCommentToast(Message("2015550112", "done?"), new UserComment { UserId = me.Id, Comment = "yes" });
+            Assert.Equal("TOAST New Comment on Message From: 2015550112  | You commented: yes | launch=ToastLaunch;MessageId:0", Toasts().Single());
         }
     }
 }

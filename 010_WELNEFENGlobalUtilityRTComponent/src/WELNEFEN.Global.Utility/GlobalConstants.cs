@@ -1,3 +1,5 @@
+using WELNEFEN.DB.Manager;
+using WELNEFEN.DB.Manager.Helper;
 using Windows.Storage;
 
 namespace WELNEFEN.Global.Utility
@@ -13,8 +15,11 @@ namespace WELNEFEN.Global.Utility
         }
 
         /// <summary>
-        /// The Id of the signed-in user (their profile).
+        /// The Id of the signed-in user (their profile), found from their MDN as a sender's is.
         /// </summary>
-        public static int UserId { get; set; }
+        public static int UserId
+        {
+            get { return DatabaseHandler.GetUserIdByMdn(UserSettings2.MDN); }
+        }
     }
 }

@@ -136,9 +136,9 @@ namespace WELNEFEN.DB.Manager.Tables
         public ComposeMessageType IgnoreProp_ComposeMessageType { get; set; }
         [Ignore]
         public int AttachmentCount { get; set; }
-        /// <summary>The Id of the sender's profile (0 when the sender has none).</summary>
+        /// <summary>The Id of the sender as a user (DatabaseHandler.GetUserIdByMdn).</summary>
         [Ignore]
-        public int UserId => ProfileDbQueries.GetProfileByMdnOrEmail(Sender)?.Id ?? 0;
+        public int UserId => DatabaseHandler.GetUserIdByMdn(Sender);
         /// <summary>The Id of the message's first attachment (null when it has none).</summary>
         [Ignore]
         public int? AttachmentId => AttachmentQuery.GetAttachmentByMessageId(Id).FirstOrDefault()?.Id;

@@ -1,6 +1,8 @@
 // The start: does the host's part (what Windows does for the app) and no more. It registers the app
 // service and the background tasks with the Windows stand-in, then reads typed commands:
 //   provision MDN TOKEN                 the product's own provisioning (UserSettings2.SetAppDefaultValuesAfterProvision)
+//   ott PROFILEID HOST PORT             the foreground app's OTT provisioning: the OTT profile and this device (EnrollmentInfo), IsOTTProvisioned,
+//                                       OTTFullSyncBeginTime and the OTT server's host and port (plain HTTP) in the OTT settings
 //   Command=X Key=Value ...             an app-service message as the foreground app sends it, e.g.
 //                                       Command=InitAppService MDN=+12015550101 LOGIN_TOKEN=t1 SERVER_URL=messages.example SERVER_PORT=993
 //   compose TO TEXT...                  the foreground app stores an outgoing message and its send event (prints EventId)
@@ -51,6 +53,17 @@ namespace MessagePlusHost
                             return;
                         case "provision":
                             Console.WriteLine("provisioned: " + WELNEFEN.DB.Manager.Helper.UserSettings2.SetAppDefaultValuesAfterProvision(words[2], words[1], "host", "1.0"));
+                            break;
+                        case "ott":
+                            Console.WriteLine("ott provisioned: " + WELNEFEN.DB.Manager.Query.EnrollmentInfoDbOperations.TransInsertEnrollmentInfo(new WELNEFEN.DB.Manager.Tables.EnrollmentInfo
+                            {
+                                OTTProfileId = words[1], IgnoreProp_Devices = new[] { new WELNEFEN.DB.Manager.Tables.DeviceRecord { DeviceId = "host", OTTProfileId = words[1] } }
+                            }));
+                            WELNEFEN.DB.Manager.Helper.UserSettings2.IsOTTProvisioned = true;
+                            WELNEFEN.DB.Manager.Helper.UserSettings2.OTTFullSyncBeginTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                            WELNEFEN.DB.Manager.Helper.OttSettings.OTTAPIBrokerHostURI = words[2];
+                            WELNEFEN.DB.Manager.Helper.OttSettings.OTTBrokerHostPort = int.Parse(words[3]);
+                            WELNEFEN.DB.Manager.Helper.OttSettings.OTTIsBrokerChannelSecured = false;
                             break;
                         case "chat":
                             var message = new ChatMessage { From = words[1], Body = string.Join(" ", words.Skip(2)), IsIncoming = true, LocalTimestamp = DateTimeOffset.Now };

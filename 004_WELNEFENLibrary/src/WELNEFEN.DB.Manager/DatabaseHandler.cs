@@ -35,7 +35,7 @@ namespace WELNEFEN.DB.Manager
         }
 
         /// <summary>
-        /// The Id of the user with the number: its profile's (the numbers compared as ComponentUtility parses them),
+        /// The Id of the user with the number: its named profile's (the numbers compared as ComponentUtility parses them),
         /// else minus the Id of the number's first message, a user whom GetUserById names by the number.
         /// </summary>
         public static int GetUserIdByMdn(string mdn)
@@ -43,7 +43,7 @@ namespace WELNEFEN.DB.Manager
             try
             {
                 string parsedMdn = ComponentUtility.ParsePhoneNumbers(new List<string> { mdn }, "US").FirstOrDefault();
-                ProfileRecord profile = ProfileDbQueries.GetAllProfiles().FirstOrDefault(p => ComponentUtility.ParsePhoneNumbers(new List<string> { p.MDN }, "US").FirstOrDefault() == parsedMdn);
+                ProfileRecord profile = ProfileDbQueries.GetAllProfiles().FirstOrDefault(p => !string.IsNullOrEmpty(p.FirstName) && ComponentUtility.ParsePhoneNumbers(new List<string> { p.MDN }, "US").FirstOrDefault() == parsedMdn);
                 if (profile != null)
                 {
                     return profile.Id;

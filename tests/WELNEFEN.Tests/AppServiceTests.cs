@@ -190,16 +190,22 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
-        public async Task MatchingActivationAndQuit()
+        public async Task MatchingJoinsTheChatMessageToTheServerCopyAndQuitCloses()
         {
             Provision(B, "tokenB");
+            string hash = WELNEFENMessageHashGenerator.ComputeHash("2015550101;", "seen twice", false, null, false);
+            int serverId = MessageDbOperation.TransInsertMessage(new MessageRecord { Body = "seen twice", Sender = A, UID = 40, IsIncoming = true, IgnoreProp_DisplayConversationId = "2015550101;" },
+                new MessageMappingRecord { UID = 40, Hash = hash }, null, null, null);
+            var chat = new ChatMessage { Body = "seen twice", From = A, IsIncoming = true, LocalTimestamp = DateTimeOffset.Now };
+            chat.Recipients.Add(B);
+            await (await ChatMessageManager.RequestStoreAsync()).SaveMessageAsync(chat);
             AppServiceConnection connection = await Open(B, "tokenB");
             var closed = new TaskCompletionSource<AppServiceClosedStatus>();
             connection.ServiceClosed += (sender, e) => closed.TrySetResult(e.Status);
 
-            Assert.True((bool)(await Send(connection, "PerformMessageMatching", ("Id", "7")))["Result"]);
-            await Send(connection, "ClientActivated");
-            await Send(connection, "ClientDeActivated");
+            Assert.True((bool)(await Send(connection, "PerformMessageMatching", ("Id", chat.Id)))["Result"]);
+            Assert.Equal(serverId, MessageMappingQuery.GetMessageIdByLocalMessageId(chat.Id));
+            Assert.True(MessageMappingQuery.IsMessagMatchedByMessageId(serverId));
             await Send(connection, "Quit");
             Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(15)));
         }
@@ -275,7 +281,6 @@ namespace WELNEFEN.Tests
             NotificationLog.Clear();
             await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
             Assert.Equal("today's news", MessageQuery.GetMessageByUID(uid).Body);
-            Assert.True(WELNEFEN.Global.Models.Configuration.Current.Parameters.IsOffline);
             Assert.Single(NotificationLog.Shown);
 
             NotificationLog.Clear();

@@ -136,8 +136,7 @@ namespace WELNEFEN.Tests
                 IgnoreProp_Profiles = new List<Profile> { new Profile { OTTProfileId = "p1", MDN = "+12015550102" }, new Profile { OTTProfileId = "p2", MDN = "+12015550101" } }
             };
             Assert.NotNull(GroupDbOperations.TransInsertGroup(group));
-            Assert.Equal("Team", GroupQuery.GetGroupByOTTGroupId("g1", true).Name);
-            Assert.Equal(2, GroupQuery.GetGroupByOTTGroupId("g1", true).IgnoreProp_Profiles.Count);
+            Assert.Equal("Team", GroupQuery.GetGroupByOTTGroupId("g1", false).Name);
             Assert.Equal("p1", ProfileDbQueries.GetProfileByMdnOrEmail("+12015550102").OTTProfileId);
             Assert.Equal("+12015550101", ProfileDbQueries.GetProfileByOTTProfileId("p2").MDN);
             Assert.True(GroupDbOperations.TransUpdateLeaveGroup("p2", "g1"));

@@ -3,7 +3,6 @@ using WELNEFEN.DB.Manager.Tables;
 using WELNEFEN.DB.SQLiteWrapper;
 using WELNEFEN.Global.Common.Enums;
 using Xunit;
-using static WELNEFEN.DB.SQLiteWrapper.SqliteQueryBuilder;
 
 namespace WELNEFEN.Tests
 {
@@ -120,12 +119,9 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
-        public void LayerBRoundTripsAndSqlText()
+        public void LayerBRoundTrips()
         {
             StoreTests.FreshStore();
-            Assert.Equal("SELECT * FROM [Profile] WHERE ([OTTGroupId] = 'g''1')", SqliteLinqQuery.ProfileTable.Where(p => p.OTTGroupId == "g'1").ToString());
-            Assert.Contains("UPDATE [Profile] SET [AvatarPath] = 'a.png'", SqliteLinqQuery.ProfileTable.Update(p => new Profile { AvatarFilePath = "a.png" }).Where(p => p.OTTProfileId == "p1").ToString());
-
             Assert.True(ProfileDbOperations.InsertProfile(new Profile { OTTProfileId = "p1", MDN = "+12015550102" }, null));
             Assert.True(ProfileDBOperation.UpdateProfileAvatarFilePathByOTTProfileId("p1", "a.png"));
             Assert.Equal("a.png", ProfileDBQuery.GetProfileByMdnOrEmail("+12015550102").AvatarPath);

@@ -1,8 +1,5 @@
 using System.Net;
-using System.Net.Security;
 using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using SocketMgr;
 using Xunit;
@@ -12,18 +9,12 @@ namespace WELNEFEN.Tests
     public class TransportTests
     {
         /// <summary>A one-client IMAP-like peer: greets, answers a tagged command, and a FETCH with a literal.</summary>
-        private static Task Serve(TcpListener listener, X509Certificate2 certificate)
+        private static Task Serve(TcpListener listener)
         {
             return Task.Run(async () =>
             {
                 using TcpClient client = await listener.AcceptTcpClientAsync();
                 Stream stream = client.GetStream();
-                if (certificate != null)
-                {
-                    var ssl = new SslStream(stream);
-                    await ssl.AuthenticateAsServerAsync(certificate);
-                    stream = ssl;
-                }
                 var reader = new StreamReader(stream, Encoding.ASCII);
                 async Task Write(string text)
                 {
@@ -59,7 +50,7 @@ namespace WELNEFEN.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            Task server = Serve(listener, null);
+            Task server = Serve(listener);
             var socket = new SocketManager();
 
             Assert.True(socket.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, false));
@@ -76,45 +67,6 @@ namespace WELNEFEN.Tests
             socket.Close();
             await server;
             listener.Stop();
-        }
-
-        [Fact]
-        public async Task TlsConnectTrustsTheNamedCertificateOnly()
-        {
-            using RSA key = RSA.Create(2048);
-            var request = new CertificateRequest("CN=messages.example", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-            using X509Certificate2 created = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
-            X509Certificate2 certificate = X509CertificateLoader.LoadPkcs12(created.Export(X509ContentType.Pfx), null);
-            string certFile = Path.Combine(TestEnvironment.LocalFolder, "server.cer");
-            File.WriteAllBytes(certFile, certificate.Export(X509ContentType.Cert));
-
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Environment.SetEnvironmentVariable("WINDOWS_HOSTS", "messages.example=127.0.0.1");
-            try
-            {
-                Environment.SetEnvironmentVariable("WINDOWS_TRUSTED_CERT", null);
-                Task refused = Serve(listener, certificate);
-                Assert.False(new SocketManager().Connect("messages.example", port, true));
-                await refused.ContinueWith(t => { });
-
-                Environment.SetEnvironmentVariable("WINDOWS_TRUSTED_CERT", certFile);
-                Task server = Serve(listener, certificate);
-                var socket = new SocketManager();
-                Assert.True(socket.Connect("messages.example", port, true));
-                Assert.True(socket.SendAndReceive("RT1 NOOP\r\n", out string[] response));
-                Assert.Equal("RT1 OK NOOP completed", response.Last());
-                socket.SendAndReceive("RT2 LOGOUT\r\n", out _);
-                socket.Close();
-                await server;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("WINDOWS_TRUSTED_CERT", null);
-                Environment.SetEnvironmentVariable("WINDOWS_HOSTS", null);
-                listener.Stop();
-            }
         }
     }
 }

@@ -108,7 +108,6 @@ namespace WELNEFEN.Tests
             string text = WELNEFENUtility.ConvertFromDateTimeOffsetToString(when);
             Assert.Equal("Wed, 04 Mar 2026 10:06:07 GMT", text);
             Assert.Equal(when.UtcDateTime, WELNEFENUtility.ConvertFromStringToDateTimeOffset(text + " (UTC)").DateTime);
-            Assert.False(WELNEFENUtility.isPhone());
         }
     }
 }

@@ -11,7 +11,7 @@
 // IMAP (tags start with "RT"; a tagged NO carries the WELNEFEN error code in brackets, e.g. [401]):
 //   RTn LOGIN <mdn> <token>           RTn OK [XSETTINGS <time>] ... (time the user's settings last changed, 0: never)
 //                                     RTn NO [401] ... for a wrong token
-//   RTn CAPABILITY | NOOP | LOGOUT
+//   RTn CAPABILITY | LOGOUT
 //   RTn SELECT <folder> (CONDSTORE)   * <n> EXISTS, * OK [UIDNEXT u], * OK [HIGHESTMODSEQ m], RTn OK
 //   RTn UID FETCH <set> (FLAGS) (CHANGEDSINCE <m>)
 //                                     * <seq> FETCH (UID u MODSEQ (m) FLAGS (...)) for each message above m
@@ -30,7 +30,6 @@
 //                                     "* XTYPE <param>" to the idling sessions of the other participants
 // HTTP (settings service):
 //   GET /settings/muted?mdn=<mdn>&token=<token>   200, the muted display conversation ids, one a line
-//   PUT /settings/muted?mdn=<mdn>&token=<token>   the body (one id a line) becomes the muted list
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -301,9 +300,6 @@ namespace ImapServerStandIn
                     case "CAPABILITY":
                         reply.Append("* CAPABILITY IMAP4rev1 CONDSTORE IDLE UIDPLUS XTYPE XUPDATE\r\n" + tag + " OK CAPABILITY completed\r\n");
                         break;
-                    case "NOOP":
-                        reply.Append(tag + " OK NOOP completed\r\n");
-                        break;
                     case "LOGOUT":
                         session.Write("* BYE\r\n" + tag + " OK LOGOUT completed\r\n");
                         return false;
@@ -318,7 +314,6 @@ namespace ImapServerStandIn
                             reply.Append(tag + " NO [401] LOGIN failed\r\n");
                         break;
                     case "SELECT":
-                    case "EXAMINE":
                         string folder = words.Length > 2 ? words[2].ToUpperInvariant() : "";
                         if (!user.Folders.ContainsKey(folder))
                         {
@@ -356,10 +351,7 @@ namespace ImapServerStandIn
                         {
                             if (!InSet(words[3], mails[i].Uid))
                                 continue;
-                            if (words[4].StartsWith("-"))
-                                mails[i].Flags.ExceptWith(flags);
-                            else
-                                mails[i].Flags.UnionWith(flags);
+                            mails[i].Flags.UnionWith(flags);
                             mails[i].ModSeq = user.HighestModSeq[session.Folder] = ++_lastModSeq;
                             reply.Append("* " + (i + 1) + " FETCH (UID " + mails[i].Uid + " MODSEQ (" + mails[i].ModSeq + ") FLAGS (" + string.Join(" ", mails[i].Flags) + "))\r\n");
                         }
@@ -422,28 +414,21 @@ namespace ImapServerStandIn
 
         private void ServeHttp(Stream stream)
         {
-            string request = ReadLine(stream) ?? "", header;
-            int length = 0;
-            while (!string.IsNullOrEmpty(header = ReadLine(stream)))
+            string request = ReadLine(stream) ?? "";
+            while (!string.IsNullOrEmpty(ReadLine(stream)))
             {
-                if (header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
-                    length = int.Parse(header.Substring(15).Trim());
             }
-            byte[] body = new byte[length];
-            stream.ReadExactly(body);
 
-            Match match = Regex.Match(request, @"^(GET|PUT) /settings/muted\?mdn=([^& ]*)&token=([^& ]*) HTTP");
+            Match match = Regex.Match(request, @"^GET /settings/muted\?mdn=([^& ]*)&token=([^& ]*) HTTP");
             User user = null;
             string status = "404 Not Found", content = "";
             lock (_lock)
             {
-                if (match.Success && (!_users.TryGetValue(Key(Uri.UnescapeDataString(match.Groups[2].Value)), out user) || user.Token != Uri.UnescapeDataString(match.Groups[3].Value)))
+                if (match.Success && (!_users.TryGetValue(Key(Uri.UnescapeDataString(match.Groups[1].Value)), out user) || user.Token != Uri.UnescapeDataString(match.Groups[2].Value)))
                     status = "401 Unauthorized";
                 else if (match.Success)
                 {
                     status = "200 OK";
-                    if (match.Groups[1].Value == "PUT")
-                        SetMuted(Uri.UnescapeDataString(match.Groups[2].Value), Encoding.UTF8.GetString(body).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
                     content = string.Join("\r\n", user.Muted);
                 }
             }

@@ -54,7 +54,7 @@ namespace Windows.ApplicationModel.AppService
             server._peer = this;
             _peer = server;
 
-            BackgroundTaskInstance instance = new BackgroundTaskInstance(AppServiceName, new AppServiceTriggerDetails(AppServiceName, PackageFamilyName, server));
+            BackgroundTaskInstance instance = new BackgroundTaskInstance(AppServiceName, new AppServiceTriggerDetails(AppServiceName, server));
             try
             {
                 await instance.StartAsync(taskType);
@@ -138,16 +138,13 @@ namespace Windows.ApplicationModel.AppService
 
     public sealed class AppServiceTriggerDetails
     {
-        internal AppServiceTriggerDetails(string name, string callerPackageFamilyName, AppServiceConnection appServiceConnection)
+        internal AppServiceTriggerDetails(string name, AppServiceConnection appServiceConnection)
         {
             Name = name;
-            CallerPackageFamilyName = callerPackageFamilyName;
             AppServiceConnection = appServiceConnection;
         }
 
         public string Name { get; }
-
-        public string CallerPackageFamilyName { get; }
 
         public AppServiceConnection AppServiceConnection { get; }
     }

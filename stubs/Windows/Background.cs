@@ -21,8 +21,6 @@ namespace Windows.ApplicationModel.Background
 
     public interface IBackgroundTaskRegistration
     {
-        Guid TaskId { get; }
-
         string Name { get; }
     }
 
@@ -112,8 +110,6 @@ namespace Windows.ApplicationModel.Background
     internal sealed class BackgroundTaskRegistration : IBackgroundTaskRegistration
     {
         public BackgroundTaskRegistration(string name) { Name = name; }
-
-        public Guid TaskId { get; } = Guid.NewGuid();
 
         public string Name { get; }
     }

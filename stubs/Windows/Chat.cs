@@ -27,8 +27,6 @@ namespace Windows.ApplicationModel.Chat
         public bool IsRead { get; set; }
 
         public DateTimeOffset LocalTimestamp { get; set; }
-
-        public DateTimeOffset NetworkTimestamp { get; set; }
     }
 
     public sealed class ChatMessageNotificationTriggerDetails

@@ -17,8 +17,6 @@ namespace Windows.Networking.Connectivity
 
         public bool IsWlanConnectionProfile { get { return false; } }
 
-        public bool IsWwanConnectionProfile { get { return false; } }
-
         public NetworkConnectivityLevel GetNetworkConnectivityLevel() { return _level; }
     }
 

@@ -66,11 +66,6 @@ namespace Windows.ApplicationModel.Contacts
             }
         }
 
-        public static IAsyncOperation<ContactStore> RequestStoreAsync()
-        {
-            return Task.FromResult(_store).AsAsyncOperation();
-        }
-
         public static IAsyncOperation<ContactStore> RequestStoreAsync(ContactStoreAccessType accessType)
         {
             return Task.FromResult(_store).AsAsyncOperation();
@@ -89,11 +84,6 @@ namespace Windows.ApplicationModel.Contacts
     {
         internal ContactStore()
         {
-        }
-
-        public IAsyncOperation<IReadOnlyList<Contact>> FindContactsAsync()
-        {
-            return Task.FromResult((IReadOnlyList<Contact>)ContactManager.Snapshot()).AsAsyncOperation();
         }
 
         public IAsyncOperation<IReadOnlyList<Contact>> FindContactsAsync(string searchText)

@@ -21,8 +21,6 @@ namespace Windows.Networking
 
         public string DisplayName { get { return RawName; } }
 
-        public string CanonicalName { get { return RawName; } }
-
         /// <summary>The address and port this machine reaches the host at: WINDOWS_HOSTS first, where an entry
         /// "name=address:port" also names the port that the name is reached on, whatever port is asked for.</summary>
         internal Tuple<string, int> Resolve(string port)

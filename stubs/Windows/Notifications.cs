@@ -2,8 +2,6 @@
 // service. Every toast, tile or badge that is shown, updated or cleared is written as one line on the
 // console and kept in NotificationLog.Shown. The templates are Windows' own (version 1 markup).
 // NotificationLog.ShownXml keeps the markup of each toast and tile (its images).
-// BadgeUpdater.SetNotificationMode and BadgeNotificationMode are the product's own calls (real
-// Windows lacks them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -218,8 +216,6 @@ namespace Windows.UI.Notifications
 
     public enum BadgeTemplateType { BadgeNumber = 1 }
 
-    public enum BadgeNotificationMode { Numeric = 0 }
-
     public sealed class BadgeNotification
     {
         public BadgeNotification(XmlDocument content) { Content = content; }
@@ -230,10 +226,6 @@ namespace Windows.UI.Notifications
     public sealed class BadgeUpdater
     {
         internal BadgeUpdater()
-        {
-        }
-
-        public void SetNotificationMode(BadgeNotificationMode mode)
         {
         }
 

@@ -62,39 +62,6 @@ namespace Windows.Storage
             }).AsAsyncOperation();
         }
 
-        public IAsyncOperation<StorageFile> CreateFileAsync(string name)
-        {
-            return CreateFileAsync(name, CreationCollisionOption.FailIfExists);
-        }
-
-        public IAsyncOperation<StorageFile> CreateFileAsync(string name, CreationCollisionOption option)
-        {
-            return Task.Run(() =>
-            {
-                string path = Child(name);
-                if (File.Exists(path))
-                {
-                    if (option == CreationCollisionOption.FailIfExists)
-                    {
-                        throw new IOException("Cannot create a file when that file already exists.");
-                    }
-                    if (option == CreationCollisionOption.GenerateUniqueName)
-                    {
-                        string stem = global::System.IO.Path.GetFileNameWithoutExtension(path), ext = global::System.IO.Path.GetExtension(path);
-                        for (int i = 2; File.Exists(path); i++)
-                        {
-                            path = global::System.IO.Path.Combine(Path, stem + " (" + i + ")" + ext);
-                        }
-                    }
-                }
-                if (!File.Exists(path) || option == CreationCollisionOption.ReplaceExisting)
-                {
-                    File.WriteAllBytes(path, new byte[0]);
-                }
-                return new StorageFile(path);
-            }).AsAsyncOperation();
-        }
-
         public IAsyncOperation<StorageFolder> GetFolderAsync(string name)
         {
             return Task.Run(() =>

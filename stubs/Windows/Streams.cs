@@ -9,8 +9,6 @@ namespace Windows.Storage.Streams
 {
     public enum InputStreamOptions { None = 0, Partial = 1, ReadAhead = 2 }
 
-    public enum UnicodeEncoding { Utf8 = 0, Utf16LE = 1, Utf16BE = 2 }
-
     public interface IInputStream : IDisposable
     {
     }
@@ -54,8 +52,6 @@ namespace Windows.Storage.Streams
         }
 
         public InputStreamOptions InputStreamOptions { get; set; }
-
-        public UnicodeEncoding UnicodeEncoding { get; set; }
 
         public uint UnconsumedBufferLength { get { return (uint)(_buffer.Length - _position); } }
 

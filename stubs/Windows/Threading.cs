@@ -1,6 +1,6 @@
 // Stand-in for the Windows Runtime (the UWP host): Windows.System.Threading.ThreadPoolTimer over
-// System.Threading.Timer. As in Windows, a timer runs until it is cancelled (or, once, has elapsed)
-// whether or not the caller keeps it.
+// System.Threading.Timer. As in Windows, a periodic timer runs until it is cancelled, whether or not
+// the caller keeps it.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -15,31 +15,20 @@ namespace Windows.System.Threading
         private readonly Timer _timer;
         private readonly TimerElapsedHandler _handler;
 
-        private ThreadPoolTimer(TimerElapsedHandler handler, TimeSpan delay, TimeSpan period)
+        private ThreadPoolTimer(TimerElapsedHandler handler, TimeSpan period)
         {
             _handler = handler;
-            Delay = delay;
-            Period = period;
             lock (_running)
             {
                 _running.Add(this);
             }
             _timer = new Timer(Elapsed, null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-            _timer.Change(period == TimeSpan.Zero ? delay : period, period == TimeSpan.Zero ? Timeout.InfiniteTimeSpan : period);
-        }
-
-        public TimeSpan Delay { get; }
-
-        public TimeSpan Period { get; }
-
-        public static ThreadPoolTimer CreateTimer(TimerElapsedHandler handler, TimeSpan delay)
-        {
-            return new ThreadPoolTimer(handler, delay, TimeSpan.Zero);
+            _timer.Change(period, period);
         }
 
         public static ThreadPoolTimer CreatePeriodicTimer(TimerElapsedHandler handler, TimeSpan period)
         {
-            return new ThreadPoolTimer(handler, TimeSpan.Zero, period);
+            return new ThreadPoolTimer(handler, period);
         }
 
         public void Cancel()
@@ -53,10 +42,6 @@ namespace Windows.System.Threading
 
         private void Elapsed(object state)
         {
-            if (Period == TimeSpan.Zero)
-            {
-                Cancel();
-            }
             _handler(this);
         }
     }

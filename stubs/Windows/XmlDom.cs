@@ -1,6 +1,5 @@
 // Stand-in for the Windows Runtime (the UWP host): Windows.Data.Xml.Dom over System.Xml.
-// Each WinRT node wraps one System.Xml node; XmlDocument.SetXml is the product's own call
-// (real Windows lacks it) and loads the given markup like LoadXml.
+// Each WinRT node wraps one System.Xml node.
 using System.Collections;
 using System.Collections.Generic;
 using SysXml = System.Xml;
@@ -54,12 +53,6 @@ namespace Windows.Data.Xml.Dom
             _document = document;
         }
 
-        /// <summary>The product's call (real Windows lacks it): replaces the content, as LoadXml.</summary>
-        public void SetXml(string xml)
-        {
-            LoadXml(xml);
-        }
-
         public string GetXml() { return _document.OuterXml; }
 
         public XmlElement CreateElement(string tagName) { return new XmlElement(_document.CreateElement(tagName)); }
@@ -80,8 +73,6 @@ namespace Windows.Data.Xml.Dom
         internal XmlElement(SysXml.XmlElement node) { Node = node; }
 
         internal SysXml.XmlElement Node { get; }
-
-        public string TagName { get { return Node.Name; } }
 
         public string NodeName { get { return Node.Name; } }
 

@@ -22,7 +22,7 @@ namespace WELNEFEN.Sync.Matching
     /// Matches a message of the server with the same message of the device's chat store through the message hash
     /// and the mapping that the app's store keeps
     /// </summary>
-    public sealed partial class MessageMatching : IDisposable
+    public sealed class MessageMatching : IDisposable
     {
         private static Logger Log = new Logger(LoggerSessionType.Sync);
         private IMessageStore _messageStore;
@@ -76,13 +76,7 @@ namespace WELNEFEN.Sync.Matching
         {
             _messageStore = null;
         }
-    }
-}
 
-namespace WELNEFEN.Sync.Matching
-{
-    public sealed partial class MessageMatching
-    {
         /// <summary>
         /// A message fetched from the server: when the device's store already gave the app this message
         /// (same hash, no UID yet), the device's copy takes the server's UID and the second copy goes

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.Chat;
 using WELNEFEN.DB.Manager.Helper;
@@ -8,7 +6,6 @@ using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.DB.Manager.Tables;
 using WELNEFEN.Global.Common.Enums;
 using WELNEFEN.Global.Log;
-using WELNEFEN.Global.Utility.RTComponent;
 using WELNEFEN.Library.StoreInterface;
 using WELNEFEN.Sync.Matching;
 

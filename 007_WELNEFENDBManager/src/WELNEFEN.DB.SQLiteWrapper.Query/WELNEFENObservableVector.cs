@@ -9,10 +9,6 @@ namespace WELNEFEN.DB.SQLiteWrapper.Query
     /// </summary>
     public sealed class WELNEFENObservableVector<T> : ObservableCollection<T>, IVector<T>
     {
-        public WELNEFENObservableVector()
-        {
-        }
-
         public WELNEFENObservableVector(IEnumerable<T> items) : base(items)
         {
         }

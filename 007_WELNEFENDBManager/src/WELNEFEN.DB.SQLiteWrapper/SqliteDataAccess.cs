@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WELNEFEN.DB.Manager.Constants;
 using WELNEFEN.Global.Log;
 
 namespace WELNEFEN.DB.SQLiteWrapper
@@ -10,13 +11,10 @@ namespace WELNEFEN.DB.SQLiteWrapper
     /// Works on the store's file through ConnectionManager, as EntityManager does. Outside a
     /// transaction every call opens and closes a connection of its own; between BeginTrans and
     /// CommitTrans/RollbackTrans the calls share one connection and its transaction.
-    /// The writes answer SuccessCode or FailureCode (DataBaseManagerConstants.SUCCESS_CODE / FAILURE_CODE).
+    /// The writes answer DataBaseManagerConstants.SUCCESS_CODE or FAILURE_CODE.
     /// </summary>
     public sealed class SqliteDataAccess
     {
-        public const int SuccessCode = 0;
-        public const int FailureCode = -1;
-
         private readonly string _dbName;
         private SQLiteConnection _transactionConnection;
         private bool _transactionFailed;
@@ -72,7 +70,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         }
 
         /// <summary>
-        /// Updates the row of obj's primary key; FailureCode when there is no such row.
+        /// Updates the row of obj's primary key; FAILURE_CODE when there is no such row.
         /// </summary>
         public int Update<T>(T obj)
         {
@@ -80,7 +78,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         }
 
         /// <summary>
-        /// Deletes the row of obj's primary key; FailureCode when there is no such row.
+        /// Deletes the row of obj's primary key; FAILURE_CODE when there is no such row.
         /// </summary>
         public int Delete<T>(T obj)
         {
@@ -118,7 +116,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         }
 
         /// <summary>
-        /// Runs an SQL statement; SuccessCode when it ran, whatever number of rows it touched.
+        /// Runs an SQL statement; SUCCESS_CODE when it ran, whatever number of rows it touched.
         /// </summary>
         public int Execute(string sql)
         {
@@ -271,13 +269,13 @@ namespace WELNEFEN.DB.SQLiteWrapper
         }
 
         /// <summary>
-        /// SuccessCode when the call ran (and, for a call on one row, touched it), else FailureCode.
+        /// SUCCESS_CODE when the call ran (and, for a call on one row, touched it), else FAILURE_CODE.
         /// </summary>
         private int ToCode(int? rows, bool oneRow)
         {
             if (rows == null)
             {
-                return FailureCode;
+                return DataBaseManagerConstants.FAILURE_CODE;
             }
             if (oneRow && rows.Value == 0)
             {
@@ -285,9 +283,9 @@ namespace WELNEFEN.DB.SQLiteWrapper
                 {
                     _transactionFailed = true;
                 }
-                return FailureCode;
+                return DataBaseManagerConstants.FAILURE_CODE;
             }
-            return SuccessCode;
+            return DataBaseManagerConstants.SUCCESS_CODE;
         }
 
         /// <summary>

@@ -7,10 +7,6 @@ using WELNEFEN.DB.SQLiteWrapper.Utils;
 namespace WELNEFEN.DB.SQLiteWrapper
 {
     /// <summary>
-    /// SQL text from lambdas over the table classes: SqliteLinqQuery.XTable.Where(...).ToString().
-    /// The tables are listed in SqliteLinqQuery (the other part of this class).
-    /// </summary>
-    /// <summary>
     /// A statement over the table of T, built by chaining; ToString() is its SQL text.
     /// Without Select, Update or Delete it is SELECT * FROM the table.
     /// </summary>

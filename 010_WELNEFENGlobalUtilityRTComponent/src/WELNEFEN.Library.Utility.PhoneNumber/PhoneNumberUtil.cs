@@ -7,9 +7,7 @@ namespace WELNEFEN.Library.Utility.PhoneNumber
     {
         public enum PhoneNumberFormat
         {
-            E164 = PhoneNumbers.PhoneNumberFormat.E164,
-            INTERNATIONAL = PhoneNumbers.PhoneNumberFormat.INTERNATIONAL,
-            NATIONAL = PhoneNumbers.PhoneNumberFormat.NATIONAL
+            E164 = PhoneNumbers.PhoneNumberFormat.E164
         }
 
         public static PhoneNumberUtil Instance { get; } = new PhoneNumberUtil();

@@ -41,8 +41,6 @@ namespace WELNEFEN.Ott.Client
             OTTProvisioningInstance = new OTTProvisioning();
         }
 
-        public IVMAStore WELNEFENStore { get; private set; }
-
         public OTTProvisioning OTTProvisioningInstance { get; private set; }
 
         public static VMAOTTManager GetInstance(IVMAStore welnefenStore)
@@ -54,7 +52,6 @@ namespace WELNEFEN.Ott.Client
             {
                 if (instance == null)
                     instance = new VMAOTTManager();
-                instance.WELNEFENStore = welnefenStore;
                 return instance;
             }
         }

@@ -570,7 +570,6 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return isInsertedAtThumnail;
         }
-    
 
         /// <summary>
         /// Deletes the attachments of a message and their files
@@ -582,5 +581,5 @@ namespace WELNEFEN.DB.Manager.Query
             DeleteAttachmentFiles(lstOfAttachments);
             return true;
         }
-}
+    }
 }

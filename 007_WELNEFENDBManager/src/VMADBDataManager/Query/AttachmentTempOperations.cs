@@ -115,7 +115,6 @@ namespace WELNEFEN.DB.Manager.Query
                 }
             }
         }
-    
 
         /// <summary>
         /// Deletes the files kept for a message's temporary attachments, then their rows
@@ -139,5 +138,5 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return returnValue;
         }
-}
+    }
 }

@@ -55,8 +55,6 @@ namespace WELNEFEN.DB.Manager.Query
             return themes;
         }
 
-    
-
         public static ThemeRecord GetThemeByName(String themeName)
         {
             try
@@ -72,5 +70,5 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return null;
         }
-}
+    }
 }

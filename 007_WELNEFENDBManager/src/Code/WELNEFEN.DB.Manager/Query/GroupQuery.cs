@@ -71,10 +71,9 @@ namespace WELNEFEN.DB.Manager.Query
 
             return groupList;
         }
-    
 
         /// <summary>
-        /// The group of an OTT group id, with its profiles when withProfiles is set
+        /// The group of an OTT group id
         /// </summary>
         public static GroupRecord GetGroupByOTTGroupId(string oTTGroupId, bool withProfiles)
         {
@@ -85,10 +84,6 @@ namespace WELNEFEN.DB.Manager.Query
                 {
                     group = manager.FirstOrDefault("SELECT * FROM [Group] WHERE [OTTGroupId] = ?", oTTGroupId);
                 }
-                if (group != null && withProfiles)
-                {
-                    group.IgnoreProp_Profiles = ProfileDbQueries.GetAllProfilesByOTTGroupId(oTTGroupId);
-                }
             }
             catch (Exception ex)
             {
@@ -97,5 +92,5 @@ namespace WELNEFEN.DB.Manager.Query
 
             return group;
         }
-}
+    }
 }

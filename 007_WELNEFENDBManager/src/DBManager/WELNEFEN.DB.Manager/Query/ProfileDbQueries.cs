@@ -94,7 +94,6 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return retVal;
         }
-    
 
         public static ProfileRecord GetProfileByOTTProfileId([In]string oTTProfileId)
         {
@@ -117,5 +116,5 @@ namespace WELNEFEN.DB.Manager.Query
             }
             return profile;
         }
-}
+    }
 }

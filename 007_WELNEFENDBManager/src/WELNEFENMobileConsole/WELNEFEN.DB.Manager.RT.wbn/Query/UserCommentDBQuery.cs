@@ -163,7 +163,6 @@ public sealed class UserCommentDBQuery2
            );
             return lstUserComment;
         }
-    
 
         /// <summary>
         /// Whether the profile has already commented on the message
@@ -179,5 +178,5 @@ public sealed class UserCommentDBQuery2
                 }
             });
         }
-}
+    }
 }

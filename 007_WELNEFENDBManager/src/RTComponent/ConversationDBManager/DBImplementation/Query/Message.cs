@@ -775,7 +775,6 @@ namespace WELNEFEN.DB.Manager.Query
 
             return view.Select(x => x.Id).ToArray();
         }
-    
 
         public static Tables.MessageRecord GetMessageById(int messageId)
         {
@@ -815,5 +814,5 @@ namespace WELNEFEN.DB.Manager.Query
                 }
             }, 50);
         }
-}
+    }
 }

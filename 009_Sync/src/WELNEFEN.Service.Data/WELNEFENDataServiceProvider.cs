@@ -6,7 +6,6 @@ using Windows.Networking;
 using Windows.Networking.Sockets;
 using Windows.Storage.Streams;
 using WELNEFEN.DB.Manager.Helper;
-using WELNEFEN.Global.Log;
 
 namespace WELNEFEN.Service.Data
 {
@@ -23,38 +22,28 @@ namespace WELNEFEN.Service.Data
     /// </summary>
     public sealed class SettingsService
     {
-        static Logger Log = new Logger(LoggerSessionType.Sync);
-
         /// <summary>
-        /// The display conversation ids that the user muted on the network (throws when the service fails).
+        /// The display conversation ids that the user muted on the network (throws when the service fails, for the caller to log).
         /// </summary>
         public async Task<List<string>> GetMutedConversations()
         {
-            try
+            string request = "GET /settings/muted?mdn=" + Uri.EscapeDataString(UserSettings2.MDN) + "&token=" + Uri.EscapeDataString(UserSettings2.LoginToken) + " HTTP/1.0\r\nHost: " + UserSettings2.ServerURL + "\r\n\r\n";
+            using (StreamSocket socket = new StreamSocket())
             {
-                string request = "GET /settings/muted?mdn=" + Uri.EscapeDataString(UserSettings2.MDN) + "&token=" + Uri.EscapeDataString(UserSettings2.LoginToken) + " HTTP/1.0\r\nHost: " + UserSettings2.ServerURL + "\r\n\r\n";
-                using (StreamSocket socket = new StreamSocket())
-                {
-                    await socket.ConnectAsync(new HostName(UserSettings2.ServerURL), UserSettings2.ServerPort);
-                    DataWriter writer = new DataWriter(socket.OutputStream);
-                    writer.WriteString(request);
-                    await writer.StoreAsync();
-                    DataReader reader = new DataReader(socket.InputStream);
-                    reader.InputStreamOptions = InputStreamOptions.Partial;
-                    string response = "";
-                    while (await reader.LoadAsync(4096) > 0)
-                        response += reader.ReadString(reader.UnconsumedBufferLength);
+                await socket.ConnectAsync(new HostName(UserSettings2.ServerURL), UserSettings2.ServerPort);
+                DataWriter writer = new DataWriter(socket.OutputStream);
+                writer.WriteString(request);
+                await writer.StoreAsync();
+                DataReader reader = new DataReader(socket.InputStream);
+                reader.InputStreamOptions = InputStreamOptions.Partial;
+                string response = "";
+                while (await reader.LoadAsync(4096) > 0)
+                    response += reader.ReadString(reader.UnconsumedBufferLength);
 
-                    if (!response.StartsWith("HTTP/1.0 200") && !response.StartsWith("HTTP/1.1 200"))
-                        throw new InvalidOperationException("GetMutedConversations failed: " + response.Split('\r')[0]);
-                    string body = response.Substring(response.IndexOf("\r\n\r\n") + 4);
-                    return body.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.LogMessage(ex);
-                throw;
+                if (!response.StartsWith("HTTP/1.0 200") && !response.StartsWith("HTTP/1.1 200"))
+                    throw new InvalidOperationException("GetMutedConversations failed: " + response.Split('\r')[0]);
+                string body = response.Substring(response.IndexOf("\r\n\r\n") + 4);
+                return body.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
             }
         }
     }

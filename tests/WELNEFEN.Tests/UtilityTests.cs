@@ -60,6 +60,13 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
+        public void QuotedPrintableSoftBreakByLineFeedOrAtTheEnd()
+        {
+            Assert.Equal("café", ContentEncodeAndDecoder.DecodeFromQuotedPrintable("caf=\n=C3=A9"));
+            Assert.Equal("café", ContentEncodeAndDecoder.DecodeFromQuotedPrintable("caf=C3=A9="));
+        }
+
+        [Fact]
         public void NamedMutexIsHeldByOneHolderAtATime()
         {
             string name = "welnefen-test-" + Guid.NewGuid().ToString("N");

@@ -55,11 +55,15 @@ namespace WELNEFEN.Global.Common.RTComponent
 
             while (j < input.Length)
             {
-                if (input[j] == '=' && (input[j + 1] == '\r' && input[j + 2] == '\n'))
+                if (input[j] == '=' && (j + 1 == input.Length || input[j + 1] == '\n'))
+                {
+                    j = j + 2;
+                }
+                else if (input[j] == '=' && (input[j + 1] == '\r' && j + 2 < input.Length && input[j + 2] == '\n'))
                 {
                     j = j + 3;
                 }
-                else if (input[j] == '=')
+                else if (input[j] == '=' && j + 2 < input.Length)
                 {
                     byte b;
 

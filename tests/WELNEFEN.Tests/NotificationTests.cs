@@ -58,7 +58,7 @@ namespace WELNEFEN.Tests
 
             NotificationLog.Clear();
             Notifications.DisplayNotification(new[] { "a", "b", "c", "d" }.Select(body => Message("2015550101", body)).ToList(), true);
-            Assert.Equal("TOAST [ops] New Message | a b c dAnn Lee  | launch=ToastLaunch;MessageId:0", Toasts().Single());
+            Assert.Equal("TOAST [ops] New Message | Ann Lee: a b c d | launch=ToastLaunch;MessageId:0", Toasts().Single());
 
             NotificationLog.Clear();
             Notifications.DisplayNotification(new[] { "2015550101", "2015550102", "2015550101", "2015550101" }.Select(sender => Message(sender, "x")).ToList(), true);
@@ -76,6 +76,16 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
+        public void NewUserLoggedInToastsAWelcome()
+        {
+            AddProfile("2015550110", null, "Kim", "Low");
+            MessageRecord message = Message("2015550110", "joined");
+            message.ActionId = (int)MessageActionType.NewUserLoggedin;
+            Notifications.ShowToast(message, true);
+            Assert.Equal("TOAST Please welcome new Frontline User - Kim Low | Please welcome new Frontline User - Kim Low", Toasts().Single());
+        }
+
+        [Fact]
         public void NewMessageToastsNameSenderByProfileInAnyFormElseByNumber()
         {
             AddProfile("+12015550109", null, "Gil", "Hart");
@@ -90,7 +100,7 @@ namespace WELNEFEN.Tests
             NotificationLog.Clear();
             Notifications.DisplayNotification(new[] { "a", "b", "c", "d" }.Select(body => Message("2015550102", body)).ToList(), true);
             Notifications.DisplayNotification(new[] { "2015550102", "2015550103", "2015550102", "2015550102" }.Select(sender => Message(sender, "x")).ToList(), true);
-            Assert.Equal(new[] { "TOAST [ops] New Message | a b c d2015550102   | launch=ToastLaunch;MessageId:0", "TOAST New messages! | New messages!" }, Toasts());
+            Assert.Equal(new[] { "TOAST [ops] New Message | 2015550102 : a b c d | launch=ToastLaunch;MessageId:0", "TOAST New messages! | New messages!" }, Toasts());
         }
 
         [Fact]
@@ -103,6 +113,15 @@ namespace WELNEFEN.Tests
             WaitForBadges(4);
             string[] senders = { "Carol | p", "Dan Fox | c", "2015550105 | r", "Team - Carol | g" };
             Assert.Equal(senders.Select((s, i) => $"TOAST {s} | launch=ToastLaunch;MessageId:{messages[i].Id}"), Toasts());
+        }
+
+        [Fact]
+        public void ManagerToastDecodesAnEncodedBody()
+        {
+            MessageRecord message = Message("2015550105", "SGkgdGhlcmU=");
+            message.ContentEncodingType = (int)MessageContentEncodingType.BASE64;
+            NotificationManager.ShowToast(message, false);
+            Assert.Equal($"TOAST 2015550105 | Hi there | launch=ToastLaunch;MessageId:{message.Id}", Toasts().Single());
         }
 
         [Fact]

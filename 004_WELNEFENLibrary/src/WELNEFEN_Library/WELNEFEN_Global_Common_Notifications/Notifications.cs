@@ -30,6 +30,7 @@ namespace WELNEFEN.Global.Common.Notifications
             if (message.ActionId == (int)MessageActionType.NewUserLoggedin)
             {
                 combinedMessage = "Please welcome new Frontline User - " + messageUser.FirstName + " " + messageUser.LastName;
+                ShowToast1(combinedMessage);
             }
             else
             {
@@ -146,8 +147,8 @@ namespace WELNEFEN.Global.Common.Notifications
 
                         User messageUser1 = DatabaseHandler.GetUserById(firstUserId);
 
-                        string combi = string.Format($"{messageUser1.FirstName + " " + messageUser1.LastName} ");
-                        combinedMessage = combinedMessage + combi;
+                        string combi = string.Format("{0}: ", messageUser1.FirstName + " " + messageUser1.LastName);
+                        combinedMessage = combi + combinedMessage;
 
                         ToastNotificationHelper.PopToast($"[{lstNewMessages[0].AmiChannel}] New Message", $"{combinedMessage}", messageUser1.UserAvatarPath, String.Empty, playDefaultSound, 0);
                     }

@@ -630,6 +630,7 @@ namespace WELNEFEN.Global.Common.Notifications
                             }
                             catch (Exception)
                             {
+                                stream.Dispose();
                                 _mySendMessageSound = null;
                             }
                         }
@@ -643,8 +644,13 @@ namespace WELNEFEN.Global.Common.Notifications
                             }
                             catch (Exception)
                             {
+                                stream.Dispose();
                                 _myRecievedMessageSound = null;
                             }
+                        }
+                        else
+                        {
+                            stream.Dispose();
                         }
                     }
 
@@ -661,7 +667,7 @@ namespace WELNEFEN.Global.Common.Notifications
         private static String DecodeMessageBody(WELNEFEN.DB.Manager.Tables.MessageRecord msg)
         {
             String messageBody = "";
-            if (!String.IsNullOrEmpty(msg.Body))
+            if (String.IsNullOrEmpty(msg.Body))
                 return msg.Body;
 
             try

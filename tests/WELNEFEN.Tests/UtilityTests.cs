@@ -21,6 +21,7 @@ namespace WELNEFEN.Tests
             Assert.Equal(AttachmentType.AttachmentVCard, MIMEAssistant.GetMessageAttachmentType("text/x-vcard"));
             Assert.Equal(AttachmentType.AttachmentNone, MIMEAssistant.GetMessageAttachmentType(""));
             Assert.Equal("text/x-vcard", MIMEAssistant.GetMimeTypeFromMessageAttachmentType(AttachmentType.AttachVCard, "x"));
+            Assert.Equal("text/x-vcard", MIMEAssistant.GetMimeTypeFromMessageAttachmentType(MIMEAssistant.GetMessageAttachmentType("text/x-vcard"), "x"));
             Assert.Throws<ArgumentNullException>(() => MIMEAssistant.GetExtension(" "));
             Assert.Throws<ArgumentNullException>(() => MIMEAssistant.GetMimeType(null));
         }
@@ -108,6 +109,7 @@ namespace WELNEFEN.Tests
             string text = WELNEFENUtility.ConvertFromDateTimeOffsetToString(when);
             Assert.Equal("Wed, 04 Mar 2026 10:06:07 GMT", text);
             Assert.Equal(when.UtcDateTime, WELNEFENUtility.ConvertFromStringToDateTimeOffset(text + " (UTC)").DateTime);
+            Assert.Equal(when, WELNEFENUtility.ConvertFromStringToDateTimeOffset("Wed, 04 Mar 2026 05:06:07 -0500 (EST)"));
         }
     }
 }

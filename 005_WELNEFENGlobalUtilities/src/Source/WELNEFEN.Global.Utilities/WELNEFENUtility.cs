@@ -12,7 +12,7 @@ namespace WELNEFENUtilities
         public static System.DateTimeOffset ConvertFromStringToDateTimeOffset(string strDateTime)
         {
             strDateTime = strDateTime.Split('(')[0].Trim();
-            return (System.DateTimeOffset)System.DateTimeOffset.Parse(strDateTime).DateTime;
+            return System.DateTimeOffset.Parse(strDateTime);
         }
         public static bool isPhone()
         {

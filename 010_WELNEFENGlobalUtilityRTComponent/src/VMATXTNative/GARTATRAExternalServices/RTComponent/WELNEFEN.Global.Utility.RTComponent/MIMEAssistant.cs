@@ -64,6 +64,7 @@ namespace WELNEFEN.Global.Utility.RTComponent
             switch (item)
             {
                 case AttachmentType.AttachmentLocationMessage:
+                case AttachmentType.AttachmentVCard:
                 case AttachmentType.AttachVCard:
                     {
                         mimeTypeString = "text/x-vcard";
@@ -502,7 +503,8 @@ namespace WELNEFEN.Global.Utility.RTComponent
 				
 				var filename = System.IO.Path.GetFileNameWithoutExtension(fileName);
 
-				appendFileName = filename + strfileFormat;
+				if (!string.IsNullOrEmpty(strfileFormat))
+					appendFileName = filename + strfileFormat;
 			}
 
 			return appendFileName;

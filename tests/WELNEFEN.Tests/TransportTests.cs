@@ -8,7 +8,7 @@ namespace WELNEFEN.Tests
 {
     public class TransportTests
     {
-        /// <summary>A one-client IMAP-like peer: greets, answers a tagged command, and a FETCH with a literal.</summary>
+        /// <summary>A one-client IMAP-like peer: greets, answers a tagged command, and a FETCH with a literal; drops the connection in the middle of a SEARCH response.</summary>
         private static Task Serve(TcpListener listener)
         {
             return Task.Run(async () =>
@@ -35,6 +35,12 @@ namespace WELNEFEN.Tests
                     {
                         string body = "Subject: hi\r\n\r\nhello";
                         await Write("* 1 FETCH (UID 7 BODY[] {" + Encoding.UTF8.GetByteCount(body) + "}\r\n" + body + ")\r\n" + tag + " OK FETCH completed\r\n");
+                    }
+                    else if (line.Contains("SEARCH"))
+                    {
+                        await Write("* SEARCH 7\r\n");
+                        client.Client.Close(0);
+                        break;
                     }
                     else if (line.Contains("LOGOUT"))
                     {
@@ -65,6 +71,14 @@ namespace WELNEFEN.Tests
 
             socket.SendAndReceive("RT3 LOGOUT\r\n", out _);
             socket.Close();
+            Assert.False(socket.IsConnected());
+            Assert.False(socket.Send("RT4 NOOP\r\n"));
+            await server;
+
+            server = Serve(listener);
+            var dropped = new SocketManager();
+            Assert.True(dropped.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, false));
+            Assert.False(dropped.SendAndReceive("RT1 UID SEARCH ALL\r\n", out _));
             await server;
             listener.Stop();
         }

@@ -182,6 +182,7 @@ namespace SocketMgr
                 this.clientSocket.Dispose();
                 this.clientSocket = null;
             }
+            _bConnected = false;
         }
 
         public bool IsConnected()
@@ -215,7 +216,7 @@ namespace SocketMgr
 
                 ParseResponse(_response, ref arrResponse);
 
-                bStatus = true;
+                bStatus = _bConnected;
             }
             catch (Exception ex)
             {
@@ -274,7 +275,7 @@ namespace SocketMgr
 
                 ParseResponse(_response, ref arrResponse);
 
-                bStatus = true;
+                bStatus = _bConnected;
             }
             catch (Exception ex)
             {
@@ -325,7 +326,7 @@ namespace SocketMgr
                                                             }, TaskContinuationOptions.OnlyOnFaulted);
 
                     doneResetEvent.WaitOne();
-                    return(true);
+                    return(_bConnected);
                 }
                 else
                 {
@@ -340,7 +341,7 @@ namespace SocketMgr
                                                                         }
                                                                     }, TaskContinuationOptions.OnlyOnFaulted);
                     resetEvent.WaitOne();
-                    bStatus = true;
+                    bStatus = _bConnected;
                 }
             }
             catch (Exception ex)
@@ -412,7 +413,7 @@ namespace SocketMgr
 
                 ParseResponse(_response, ref arrResponse);
 
-                bStatus = true;
+                bStatus = _bConnected;
             }
             catch (Exception ex)
             {
@@ -472,7 +473,7 @@ namespace SocketMgr
                 ParseResponse(_response, ref arrResponse);
                 messageByteArray = _messageByteArray;
 
-                bStatus = true; 
+                bStatus = _bConnected;
             }
             catch (Exception ex)
             {

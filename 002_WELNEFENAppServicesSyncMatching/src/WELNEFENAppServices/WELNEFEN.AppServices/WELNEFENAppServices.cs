@@ -414,6 +414,7 @@ namespace WELNEFEN.AppServices
                     {
                         await InitializeMessageStore();
                         _messageMatching = new MessageMatching(MessageStoreObj);
+                        _messageMatching.MessageMatchingPerformed += MessageMatching_MessageMatchingPerformed;
                         await _messageMatching.PerformMatchingFromChatNotificationThread(id);
 
                         isMessageMatchingSuccess = true;
@@ -645,6 +646,7 @@ namespace WELNEFEN.AppServices
 
                 MessageActionType type = MessageActionType.AttachmentSaved;
                 var IsDataSaved = false;
+                var IsSaveFailed = false;
                 if (e.m_attachments != null && e.m_attachments.Count > 0)
                 {
                     if (!String.IsNullOrEmpty(e.m_uid))
@@ -704,9 +706,11 @@ namespace WELNEFEN.AppServices
                                             {
                                                 IsDataSaved = true;
                                             }
+                                            IsSaveFailed |= !IsDataSaved;
                                         }
                                         catch (Exception ex)
                                         {
+                                            IsSaveFailed = true;
                                             AppServiceLogger.Log.LogMessage(ex);
                                         }
                                     }
@@ -715,7 +719,7 @@ namespace WELNEFEN.AppServices
                             else
                                 AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Error While fetching attachment in AppService.", (LoggerType)(LoggerType.ERROR));
 
-                            if ((e.m_eventID > 0) & (IsDataSaved == true))
+                            if ((e.m_eventID > 0) & (IsDataSaved == true) & !IsSaveFailed)
                             {
                                 EventQueueOperations.DeleteEventFromEventId(e.m_eventID);
                                 AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid, (LoggerType)(LoggerType.ERROR));

@@ -40,6 +40,13 @@ namespace WELNEFEN.Tests
             Assert.True(VCardQueueDBOperation.TransDeleteVCardQueueAndUpdateVCardInfo(queue, stored));
             Assert.False(VCardQueueDbQuery.IsVCardQueueExist(5, "VCard\\jane.vcf"));
             Assert.Equal("Jane Doe", VCardDBQuery.GetVCardForId(stored.Id).ContactName);
+
+            // a property that fails to insert fails the whole transaction, though a later one inserts
+            var bobQueue = new VCardQueue { AttachmentId = 6, OriginFilePath = "VCard\\bob.vcf" };
+            Assert.True(VCardQueueDbOperations.InsertVCardQueue(bobQueue));
+            var bob = new VCard { AttachmentId = 6, IgnoreProp_VcardProperties = new List<VCardProperty> { new VCardProperty { Key = "TEL" }, new VCardProperty { VCardId = stored.Id, Key = "EMAIL" } } };
+            Assert.False(VCardQueueDbOperations.TransDeleteVCardQueueAndUpdateVCardInfo(bobQueue, bob));
+            Assert.Equal(6, Assert.Single(VCardQueueDbQuery.GetLast_N_VCardFromQueue(5)).AttachmentId);
         }
 
         [Fact]
@@ -54,6 +61,15 @@ namespace WELNEFEN.Tests
             // the same profile without an emoticon takes its reaction back
             UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p1", Emoticon = "" });
             Assert.Equal(1, Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(like)).EmoticonCount);
+
+            // the counts of message 3 under another external id are not those of m3
+            UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3b", OTTProfileId = "p3", Emoticon = ":)" });
+            Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(3, "m3"));
+
+            // updating p2's comment on message 3 leaves p2's comment on message 4
+            UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 4, OTTMessageId = "m4", OTTProfileId = "p2", Emoticon = ":(" });
+            Assert.True(UserCommentWriter.UpdateUserCommentByOTTProfileId("m3", "3", "p2", null, "<3", DateTimeOffset.UtcNow, null));
+            Assert.Equal(":(", Assert.Single(UserCommentDBQuery2.GetUserCommentByMessageAndProfile(4, "m4", "p2")).Emoticon);
         }
 
         [Fact]
@@ -69,6 +85,8 @@ namespace WELNEFEN.Tests
 
             Assert.True(ThemeRecipientDbOperations.SaveAllThemeRecipients(new List<ThemeRecipient> { new ThemeRecipient { ThemeId = theme.Id, IsOutgoing = true } }));
             Assert.True(Assert.Single(ThemeRecipientDBQuery.GetAllThemeRecipients(theme.Id)).IsOutgoing);
+            // a recipient without its theme is not saved, and the list says so
+            Assert.False(ThemeRecipientDbOperations.SaveAllThemeRecipients(new List<ThemeRecipient> { new ThemeRecipient { Id = 7, IsOutgoing = true } }));
             Assert.True(ThemeDBOperation.DeleteTheme(theme));
             Assert.False(ThemeDbQueries.IsThemeExists("Default"));
         }
@@ -133,6 +151,11 @@ namespace WELNEFEN.Tests
 
             Assert.Equal(0, UserCommentDBOperation.TransInsertOrRemoveEmoticon(new UserComment { MessageId = 2, OTTMessageId = "m2", OTTProfileId = "p1", Emoticon = ":(" }));
             Assert.Equal(":(", Assert.Single(UserCommentDBQuery.GetCountGroupByEmotIcon(2, "m2")).Emoticon);
+            // p1 reacts on message 5 too, then takes it back there: p1's reaction on message 2 stays
+            UserCommentDBOperation.TransInsertOrRemoveEmoticon(new UserComment { MessageId = 5, OTTMessageId = "m5", OTTProfileId = "p1", Emoticon = ":(" });
+            Assert.Single(UserCommentDBQuery.GetCountGroupByEmotIcon(5, "m5"));
+            UserCommentDBOperation.TransInsertOrRemoveEmoticon(new UserComment { MessageId = 5, OTTMessageId = "m5", OTTProfileId = "p1", Emoticon = ":(" });
+            Assert.Single(UserCommentDBQuery.GetCountGroupByEmotIcon(2, "m2"));
             Assert.True(VCardDBOperation.InsertVcard(new VCard { AttachmentId = 9, ContactName = "Zed" }));
             Assert.True(VCardDBQuery.IsVCardExist(9));
             Assert.Equal(0, WELNEFENContactsDBOperation.InsertOrUpdateWELNEFENContact(new WELNEFENContact { ContactStoreId = "c2", MDN = "+12015550103" }));
@@ -163,6 +186,13 @@ namespace WELNEFEN.Tests
             Assert.True(OTTEventsHistoryDBOperation.InsertOTTEventsHistory(new OTTEventsHistory { EventID = "e1" }));
             Assert.True(OTTEventsHistoryDBOperation.InsertOTTEventsHistory(new OTTEventsHistory { EventID = "e2" }));
             Assert.Equal(2, OTTEventsHistoryDBQuery.GetAllOTTEventHistory().Count);
+        }
+
+        [Fact]
+        public void DeliverySummaryOfAMessageWithoutStatusesIsUnknown()
+        {
+            StoreTests.FreshStore();
+            Assert.Equal(MessageStatusType.UNKNOWN, DeliveryStatusDbQuery.GetSummationMessageStatusTypeByMessageId(99));
         }
     }
 }

@@ -50,7 +50,7 @@ namespace WELNEFEN.DB.Manager.Query
                 list.Add(theme.ThemeType);
             }
 
-            if (theme.BackgroundColor != string.Empty)
+            if (!string.IsNullOrWhiteSpace(theme.BackgroundColor))
             {
                 qrybuilder.Append(",");
                 qrybuilder.Append(" [BackgroundColor]=? ");
@@ -256,6 +256,10 @@ namespace WELNEFEN.DB.Manager.Query
                 if (string.IsNullOrWhiteSpace(theme.HeaderForegroundColor2))
                 {
                     theme.HeaderForegroundColor2 = "";
+                }
+                if (string.IsNullOrWhiteSpace(theme.HeaderForegroundColor1))
+                {
+                    theme.HeaderForegroundColor1 = "";
                 }
                 if (string.IsNullOrWhiteSpace(theme.Name))
                 {

@@ -52,7 +52,7 @@ namespace WELNEFEN.DB.Manager.Query
             qrybuilder.Append(" [IsOutgoing]=? ");
             list.Add(themeRecipient.IsOutgoing);
 
-            if (themeRecipient.BackgroundColor != string.Empty)
+            if (!string.IsNullOrWhiteSpace(themeRecipient.BackgroundColor))
             {
                 qrybuilder.Append(",");
                 qrybuilder.Append(" [BackgroundColor]=? ");
@@ -123,11 +123,12 @@ namespace WELNEFEN.DB.Manager.Query
             if (themeRecipients.Count <= 0)
                 return false;
 
+            Boolean isSaveAll = true;
             foreach (var item in themeRecipients)
             {
-                SaveThemeRecipient(item);
+                isSaveAll &= SaveThemeRecipient(item);
             }
-            return true;
+            return isSaveAll;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace WELNEFEN.DB.Manager.Query
                 SqliteDataAccess.BeginTrans();
                 if (userComment != null)
                 {
-                    UserComment extUserComment = UserCommentDBQuery.GetUserCommentByOTTProfileId(userComment.OTTprofileId);
+                    UserComment extUserComment = UserCommentDBQuery.GetUserCommentByMessageAndProfile(userComment.MessageId, userComment.OTTMessageId, userComment.OTTprofileId).FirstOrDefault();
                     if (extUserComment == null)
                     {
                         SqliteDataAccess.Save<UserComment>(userComment);
@@ -34,8 +34,8 @@ namespace WELNEFEN.DB.Manager.Query
                         {
                             if (extUserComment.Emoticon == userComment.Emoticon)
                             {
-                                String DeleteUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(i => i.OTTprofileId == userComment.OTTprofileId
-                                                                                                         && i.Emoticon == userComment.Emoticon).Delete().ToString();
+                                String DeleteUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(i => i.MessageId == userComment.MessageId && i.OTTMessageId == userComment.OTTMessageId
+                                                                                                         && i.OTTprofileId == userComment.OTTprofileId && i.Emoticon == userComment.Emoticon).Delete().ToString();
                                 if (SqliteDataAccess.Execute(DeleteUserCommentQuery) != (int)DataBaseManagerConstants.SUCCESS_CODE)
                                 {
                                     SqliteDataAccess.RollbackTrans();

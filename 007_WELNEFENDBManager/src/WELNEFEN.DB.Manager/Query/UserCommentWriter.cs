@@ -121,7 +121,7 @@ namespace WELNEFEN.DB.Manager.Query
         }
 
         /// <summary>
-        /// This Method Update User Comment Based on OTT Profile Id.
+        /// This Method Update User Comment Based on Message Id and OTT Profile Id.
         /// </summary>
         /// <param name="oTTProfileId">OTT Profile Id of the comment to update</param>
         /// <param name="exitingEntity">EntityManager of UserCommentRecord</param>
@@ -131,14 +131,14 @@ namespace WELNEFEN.DB.Manager.Query
             bool isUpdated = false;
             string sql = @"UPDATE [UserComment] SET [OTTMessageId] = ? , [MessageId] = ?, [OTTProfileId] = ? ,
                                                         [Comment] = ?  , [Emoticon] = ? , [CreatedDateTime] =?
-                                                        WHERE OTTProfileId=?;";
+                                                        WHERE OTTProfileId=? AND MessageId=?;";
             try
             {
                 if (exitingEntity == null)
                 {
                     using (EntityManager<UserCommentRecord> EntityUserComment = new EntityManager<UserCommentRecord>(ConnectionBehavior.SeparateConnection))
                     {
-                        if (EntityUserComment.ExecuteNonQuery(sql, deliveryStatusId,messageId, oTTProfileId, comment, emoticon, createdDateTime, oTTProfileId) > 0)
+                        if (EntityUserComment.ExecuteNonQuery(sql, deliveryStatusId,messageId, oTTProfileId, comment, emoticon, createdDateTime, oTTProfileId, messageId) > 0)
                         {
                             isUpdated = true;
                         }
@@ -146,7 +146,7 @@ namespace WELNEFEN.DB.Manager.Query
                 }
                 else
                 {
-                    if (exitingEntity.ExecuteNonQuery(sql, deliveryStatusId, messageId, oTTProfileId, comment, emoticon, createdDateTime, oTTProfileId) > 0)
+                    if (exitingEntity.ExecuteNonQuery(sql, deliveryStatusId, messageId, oTTProfileId, comment, emoticon, createdDateTime, oTTProfileId, messageId) > 0)
                     {
                         isUpdated = true;
                     }

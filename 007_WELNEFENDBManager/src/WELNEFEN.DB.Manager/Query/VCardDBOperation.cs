@@ -34,6 +34,7 @@ namespace WELNEFEN.DB.Manager.Query
             }
             catch (Exception exp)
             {
+                Log.Debug("Insert VCard Details to db: Failed due to " + exp.Message);
             }
             return false;
         }

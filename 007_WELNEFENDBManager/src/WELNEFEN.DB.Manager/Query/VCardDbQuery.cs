@@ -32,7 +32,7 @@ namespace WELNEFEN.DB.Manager.Query
 
                     using (EntityManager<VCardRecord> entityManager = new EntityManager<VCardRecord>(ConnectionBehavior.StandAlone))
                     {
-                        int count = entityManager.ExecuteNonQuery(sqlQuery, attachmentId);
+                        int count = entityManager.ExecuteScalar<int>(sqlQuery, attachmentId);
 
                         if (count > 0)
                         {

@@ -50,9 +50,9 @@ namespace WELNEFEN.DB.Manager.Query
         /// <returns>true for success else false</returns>
         public static bool TransDeleteVCardQueueAndUpdateVCardInfo(VCardQueue vacardQueue, VCard vcard)
         {
+            SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             try
             {
-                SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
                 TransactionState transactionState = new TransactionState(SqliteDataAccess);
                 Log.Debug("Transaction TransDeleteVCardQueueAndUpdateVCardInfo Starts");
                 SqliteDataAccess.BeginTrans();
@@ -63,6 +63,7 @@ namespace WELNEFEN.DB.Manager.Query
                 if (vcard.Save() == false)
                 {
                     Log.Debug("Save VCard Details to db: Failed due to transaction state");
+                    SqliteDataAccess.RollbackTrans();
                     return false;
                 }
                 SqliteDataAccess.CommitTrans();
@@ -77,6 +78,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception exp)
             {
                 Log.Debug("Save VCard Details to db: Failed due to error in transaction state");
+                SqliteDataAccess.RollbackTrans();
             }
             return false;
         }

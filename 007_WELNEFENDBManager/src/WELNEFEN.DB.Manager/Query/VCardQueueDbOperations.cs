@@ -122,7 +122,7 @@ namespace WELNEFEN.DB.Manager.Query
                                 #endregion
                             }
 
-                            bResult = VCardPropertyDbOperations.InsertVCardProperty(vCardProperties, entityManagerVcardProp);
+                            bResult &= VCardPropertyDbOperations.InsertVCardProperty(vCardProperties, entityManagerVcardProp);
                         }
                     }
                     #endregion

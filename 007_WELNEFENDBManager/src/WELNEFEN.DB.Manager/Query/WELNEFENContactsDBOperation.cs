@@ -31,6 +31,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (transactionState.IsSuccess() == false)
             {
                 Log.Debug("Save WELNEFENContact Details to db: Failed due to transaction state");
+                resultCode = (int)DataBaseManagerConstants.FAILURE_CODE;
             }
             Log.Debug("Transaction InsertOrUpdateWELNEFENContact Ends");
             return resultCode;
@@ -43,9 +44,9 @@ namespace WELNEFEN.DB.Manager.Query
         /// <returns>true for success else false</returns>
         public static bool TransDeleteWELNEFENContactByContactStoreId(string ContactStoreId)
         {
+            SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             try
             {
-                SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
                 TransactionState transactionState = new TransactionState(SqliteDataAccess);
                 Log.Debug("Transaction TransDeleteWELNEFENContactByContactStoreId Starts");
                 SqliteDataAccess.BeginTrans();
@@ -62,6 +63,8 @@ namespace WELNEFEN.DB.Manager.Query
             }
             catch (Exception exp)
             {
+                Log.Debug("Delete WELNEFENContact Details to db: Failed due to " + exp.Message);
+                SqliteDataAccess.RollbackTrans();
             }
             return false;
         }

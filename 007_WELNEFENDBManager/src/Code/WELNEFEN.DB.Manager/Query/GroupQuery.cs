@@ -73,7 +73,7 @@ namespace WELNEFEN.DB.Manager.Query
         }
 
         /// <summary>
-        /// The group of an OTT group id
+        /// The group of an OTT group id, with its profiles when withProfiles is set
         /// </summary>
         public static GroupRecord GetGroupByOTTGroupId(string oTTGroupId, bool withProfiles)
         {
@@ -83,6 +83,10 @@ namespace WELNEFEN.DB.Manager.Query
                 using (EntityManager<GroupRecord> manager = new EntityManager<GroupRecord>(ConnectionBehavior.Default))
                 {
                     group = manager.FirstOrDefault("SELECT * FROM [Group] WHERE [OTTGroupId] = ?", oTTGroupId);
+                }
+                if (group != null && withProfiles)
+                {
+                    group.IgnoreProp_Profiles = ProfileDbQueries.GetAllProfilesByOTTGroupId(oTTGroupId);
                 }
             }
             catch (Exception ex)

@@ -211,6 +211,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception e)
             {
                 DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + e.ToString(), LoggerType.Error, true);
+                throw;
             }
             return list;
         }
@@ -241,6 +242,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception e)
             {
                 DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + e.ToString(), LoggerType.Error, true);
+                throw;
             }
             return list;
         }
@@ -271,6 +273,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception e)
             {
                 DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + e.ToString(), LoggerType.Error, true);
+                throw;
             }
             return list;
         }
@@ -300,6 +303,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception e)
             {
                 DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + e.ToString(), LoggerType.Error, true);
+                throw;
             }
             return list;
         }

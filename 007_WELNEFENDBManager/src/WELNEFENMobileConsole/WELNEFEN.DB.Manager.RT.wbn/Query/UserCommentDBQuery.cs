@@ -67,7 +67,7 @@ public sealed class UserCommentDBQuery2
                 try
                 {
                     string query = @"SELECT Emoticon, COUNT(Emoticon) AS [EmotIconCount], OTTProfileId
-                                    FROM UserComment  where [MessageId] =?  GROUP BY [OTTProfileId], [Emoticon]";
+                                    FROM UserComment  where [MessageId] =? AND [OTTMessageId] = ?  GROUP BY [OTTProfileId], [Emoticon]";
                     using (EntityManager<EmoticonCountItem> dbManager = new EntityManager<EmoticonCountItem>())
                     {
                         lstUserComment = dbManager.ExecuteCommand<EmoticonCountItem>(query, messageId, oTTMessageId);

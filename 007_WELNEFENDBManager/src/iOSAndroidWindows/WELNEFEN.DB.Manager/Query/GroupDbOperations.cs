@@ -152,7 +152,8 @@ namespace WELNEFEN.DB.Manager.Query
                         var commonProfilesForUpdate = dbProfiles
                             .Join(inputProfiles, db => db.OTTProfileId, ip => ip.OTTProfileId, (db, ip) => ip);
 
-                        UpdateProfiles(group, commonProfilesForUpdate, profileEntity, groupProfileEntity);
+                        if (UpdateProfiles(group, commonProfilesForUpdate, profileEntity, groupProfileEntity))
+                            return RollBack(cn);
 
                         var dbProfilesForDelete = dbProfiles.Where(p => !commonProfilesForUpdate.Any(p2 => p2.OTTProfileId == p.OTTProfileId));
 
@@ -424,15 +425,17 @@ namespace WELNEFEN.DB.Manager.Query
             return needtoRollback;
         }
 
-        private static void UpdateProfiles(tabx group, System.Collections.Generic.IEnumerable<tabx1> commonProfilesForUpdate, EntityManager<tabx1> profileEntity, EntityManager<tabx2> groupProfileEntity)
+        private static bool UpdateProfiles(tabx group, System.Collections.Generic.IEnumerable<tabx1> commonProfilesForUpdate, EntityManager<tabx1> profileEntity, EntityManager<tabx2> groupProfileEntity)
         {
             foreach (var p in commonProfilesForUpdate)
             {
-                if (MessageDbOperation.InsertOrUpdateProfile(profileEntity, p))
+                if (!MessageDbOperation.InsertOrUpdateProfile(profileEntity, p)
+                    || !MessageDbOperation.InsertOrUpdateGroupProfile(groupProfileEntity, group.OTTGroupId, p.IgnoreProp_IsAdmin, p.OTTProfileId))
                 {
-                    MessageDbOperation.InsertOrUpdateGroupProfile(groupProfileEntity, group.OTTGroupId, p.IgnoreProp_IsAdmin, p.OTTProfileId);
+                    return true;
                 }
             }
+            return false;
         }
 
 

@@ -718,6 +718,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception ex)
             {
                 WELNEFEN.DB.SQLiteWrapper.DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), WELNEFEN.Global.Log.LoggerType.RTCOMPONENT, true);
+                throw;
             }
             return message;
         }
@@ -741,6 +742,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception ex)
             {
                 WELNEFEN.DB.SQLiteWrapper.DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), WELNEFEN.Global.Log.LoggerType.RTCOMPONENT, true);
+                throw;
             }
 
             return view;
@@ -766,6 +768,7 @@ namespace WELNEFEN.DB.Manager.Query
             catch (Exception ex)
             {
                 WELNEFEN.DB.SQLiteWrapper.DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), WELNEFEN.Global.Log.LoggerType.RTCOMPONENT, true);
+                throw;
             }
 
             if (view == null)

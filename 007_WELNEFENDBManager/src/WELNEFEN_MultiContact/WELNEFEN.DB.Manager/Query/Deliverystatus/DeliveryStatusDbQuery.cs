@@ -28,7 +28,7 @@ namespace WELNEFEN.DB.Manager.Query
                 using (EntityManager<DeliveryStatusRecord> entity = new EntityManager<DeliveryStatusRecord>(ConnectionBehavior.Default))
                 {
                     List<DeliveryStatusRecord> DeliveryStatusList = entity.GetAll().Where(x => x.MessageId == MessageId).ToList();
-                    if (DeliveryStatusList != null)
+                    if (DeliveryStatusList != null && DeliveryStatusList.Count > 0)
                     {
                         int sendCount = 0;
                         int deliveryCount = 0;

@@ -17,6 +17,24 @@ namespace WELNEFEN.Tests
             Assert.True(DatabaseManager.DeleteAllDataFromAllTables());
         }
 
+        [Fact]
+        public void StoredTimesAndFeaturesAreReadFromTheStore()
+        {
+            FreshStore();
+            Assert.Equal(DateTimeOffset.MinValue, UserSettings2.AutoReplySetTime);
+            // values stored in an earlier run of the app, so never set in this one
+            var begin = new DateTimeOffset(2026, 1, 2, 3, 4, 5, TimeSpan.Zero);
+            SettingsDbOperations.SaveSettings(new Settings { Key = "FullSyncBeginTime", Value = begin.ToString() });
+            SettingsDbOperations.SaveSettings(new Settings { Key = "FullSyncEndTime", Value = begin.AddHours(1).ToString() });
+            Assert.Equal(begin, UserSettings2.FullSyncBeginTime);
+            Assert.Equal(begin.AddHours(1), UserSettings2.FullSyncEndTime);
+
+            SettingsDbOperations.SaveSettings(new Settings { Key = "FEATURESSUPPORTED", Value = "1" });
+            UserSettings2.FeatureSupported = "2";
+            Assert.Equal("3", SettingsDbQueries.GetSettingValueByKey("FEATURESSUPPORTED"));
+            Assert.Equal(1, SettingsDbOperations.DeleteSettings(new Settings { Key = "FEATURESSUPPORTED" }));
+        }
+
         private static List<string> TableNames()
         {
             using var connection = ConnectionManager.GetConnection();

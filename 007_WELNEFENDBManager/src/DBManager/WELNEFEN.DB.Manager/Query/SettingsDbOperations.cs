@@ -98,7 +98,7 @@ namespace WELNEFEN.DB.Manager.Query
             {
                 using (EntityManager<SettingsRecord> db = new EntityManager<SettingsRecord>())
                 {
-                    db.Delete(settings);
+                    result = db.Delete(settings);
                 }
             }
             catch (Exception ex)

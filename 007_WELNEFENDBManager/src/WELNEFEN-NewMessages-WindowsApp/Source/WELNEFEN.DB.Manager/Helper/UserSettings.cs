@@ -223,7 +223,7 @@ namespace WELNEFEN.DB.Manager.Helper
                     string value = SettingsDbQueries.GetSettingValueByKey("FullSyncBeginTime");
                     if (string.IsNullOrWhiteSpace(value))
                         fullSyncBeginTime = DateTimeOffset.MinValue;
-                    if (fullSyncBeginTime > DateTimeOffset.MinValue)
+                    else
                     {
                         fullSyncBeginTime = (Convert.ToDateTime(value));
                     }
@@ -262,7 +262,7 @@ namespace WELNEFEN.DB.Manager.Helper
                     string value = SettingsDbQueries.GetSettingValueByKey("FullSyncEndTime");
                     if (string.IsNullOrWhiteSpace(value))
                         fullSyncEndTime = DateTimeOffset.MinValue;
-                    if (fullSyncEndTime > DateTimeOffset.MinValue)
+                    else
                     {
                         fullSyncEndTime = Convert.ToDateTime(value);
                     }
@@ -2495,7 +2495,8 @@ namespace WELNEFEN.DB.Manager.Helper
             {
                 try
                 {
-                    autoReplySetTime = DateTime.Parse(SettingsDbQueries.GetSettingValueByKey("AUTOREPLYSETTIME"));
+                    string value = SettingsDbQueries.GetSettingValueByKey("AUTOREPLYSETTIME");
+                    autoReplySetTime = string.IsNullOrEmpty(value) ? DateTimeOffset.MinValue : DateTime.Parse(value);
                 }
                 catch (SQLiteException sqlException)
                 {
@@ -3097,7 +3098,7 @@ namespace WELNEFEN.DB.Manager.Helper
             }
             set
             {
-                featuresSupported = (Convert.ToUInt16(featuresSupported) | Convert.ToUInt16(value)).ToString();
+                featuresSupported = (Convert.ToUInt16(FeatureSupported) | Convert.ToUInt16(value)).ToString();
 
                 SettingsRecord appKeyValueList = new SettingsRecord();
                 appKeyValueList.Key = "FEATURESSUPPORTED";

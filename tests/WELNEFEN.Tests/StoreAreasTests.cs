@@ -25,6 +25,32 @@ namespace WELNEFEN.Tests
         }
 
         [Fact]
+        public void ProfileByEmailDocumentsAndMediaUpdates()
+        {
+            StoreTests.FreshStore();
+            Assert.True(ProfileDbOperations.InsertProfile(new Profile { OTTProfileId = "p1", MDN = "+12015550102", Email = "ann@example.com" }, null));
+            Assert.Equal("p1", ProfileDbQueries.GetProfileByMdnOrEmail("ann@example.com").OTTProfileId);
+
+            // audio and voice notes are the documents, of one conversation as of all
+            int messageId = MessageStoreTests.StoreIncoming(1, "files");
+            var audio = new AttachmentRecord { MessageId = messageId, AttachmentType = AttachmentType.AttachmentAudio, FilePath = "a.mp3" };
+            using (var attachments = new EntityManager<AttachmentRecord>())
+            {
+                attachments.Insert(audio);
+                attachments.Insert(new AttachmentRecord { MessageId = messageId, AttachmentType = AttachmentType.AttachVoice, FilePath = "v.amr" });
+            }
+            Assert.Equal(2, AttachmentQuery.GetAttachmentsForOthers(ConversationDBQuery2.GetConversationByMessageId(messageId).Id, AttachmentType.Document).Count);
+            Assert.Equal(2, AttachmentQuery.GetAttachmentsForOthersFullMSB(AttachmentType.Document).Count);
+
+            // the media of the audio, with no file yet; then updated by its id and message id
+            var media = new WelnefenMediaRecord { NotificationId = audio.Id.ToString(), AttachmentType = AttachmentType.Audio, MessageId = messageId };
+            MediaOperations.InsertWELNEFENMedia(media);
+            Assert.True(MediaOperations.TransUpdateWELNEFENMedia(media));
+            media.Size = 10;
+            Assert.True(MediaOperations.UpdateWELNEFENMedia(media, null));
+        }
+
+        [Fact]
         public void VCardWithPropertiesAndQueue()
         {
             StoreTests.FreshStore();

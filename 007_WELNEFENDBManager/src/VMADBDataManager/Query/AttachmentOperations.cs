@@ -141,7 +141,7 @@ namespace WELNEFEN.DB.Manager.Query
             valuesToInsert.Add(attachment.FileName);
             updateString.Append(",");
             updateString.Append(" [FilePath]=? ");
-            valuesToInsert.Add(attachment.FilePath.ToLower());
+            valuesToInsert.Add(attachment.FilePath?.ToLower());
             updateString.Append(",");
             updateString.Append(" [ThumbnailPath]=? ");
             valuesToInsert.Add(attachment.ThumbnailPath);

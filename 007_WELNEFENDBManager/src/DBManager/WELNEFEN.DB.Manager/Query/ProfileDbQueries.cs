@@ -56,12 +56,12 @@ namespace WELNEFEN.DB.Manager.Query
 
             string query = @"SELECT * 
                                    FROM PROFILE 
-                                   WHERE MDN = ?";
+                                   WHERE MDN = ? OR Email = ?";
             try
             {
                 using (EntityManager<ProfileRecord> profileEm = new EntityManager<ProfileRecord>())
                 {
-                    profile = profileEm.ExecuteCommand<ProfileRecord>(query, new object[] { mdnOrEmail }).FirstOrDefault();
+                    profile = profileEm.ExecuteCommand<ProfileRecord>(query, new object[] { mdnOrEmail, mdnOrEmail }).FirstOrDefault();
                 }
             }
             catch (Exception ex)

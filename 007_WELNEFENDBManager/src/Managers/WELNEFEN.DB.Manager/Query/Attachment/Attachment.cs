@@ -457,13 +457,13 @@ namespace WELNEFEN.DB.Manager.Query
 		                                INNER JOIN Conversation 
 			                                ON Message.ConversationId = Conversation.Id 
                                 WHERE 
-                                         Attachment.AttachmentType = ?
+                                         (Attachment.AttachmentType = ? OR (? AND Attachment.AttachmentType IN (2,8)))
                                          AND Message.IsDeleted = 0
                                          AND Message.StatusType IN (0, 2, 4, 5, 7, 13,10,16,20) --Delivered = 2, Sent = 7
                                          AND(Attachment.FilePath IS NOT NULL AND Attachment.FilePath != '') ORDER BY Message.CreatedOn DESC";
                     using (EntityManager<CompositeTables.AttachmentThumbnail> entitymanager = new EntityManager<CompositeTables.AttachmentThumbnail>())
                     {
-                        attachments = entitymanager.ExecuteCommand(query, attachementType);
+                        attachments = entitymanager.ExecuteCommand(query, attachementType, attachementType == AttachmentType.Document);
                     }
                 }
                 else

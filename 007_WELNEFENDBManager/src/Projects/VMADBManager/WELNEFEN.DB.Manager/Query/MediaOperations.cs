@@ -146,7 +146,7 @@ namespace WELNEFEN.DB.Manager.Query
                                     attachment.IsSaved = WELNEFENMedia.IsSaved;
                                     attachment.IsDownloaded = WELNEFENMedia.IsDownloaded;
                                     attachment.FilePath = WELNEFENMedia.FullyQualifiedFilePath;
-                                    if (WELNEFENMedia.FullyQualifiedFilePath.Contains('.') && WELNEFENMedia.FullyQualifiedFilePath.Contains('\\'))
+                                    if (WELNEFENMedia.FullyQualifiedFilePath != null && WELNEFENMedia.FullyQualifiedFilePath.Contains('.') && WELNEFENMedia.FullyQualifiedFilePath.Contains('\\'))
                                     {
                                         attachment.FileName = WELNEFENMedia.FullyQualifiedFilePath.Split('\\').LastOrDefault();
                                     }
@@ -368,7 +368,7 @@ namespace WELNEFEN.DB.Manager.Query
 
             if (WELNEFENMedia.MessageId > 0)
             {
-                sbBuildQuery.Append(" WHERE MessageId=? ");
+                sbBuildQuery.Append(isParam ? " AND MessageId=? " : " WHERE MessageId=? ");
                 lstInputParam.Add(WELNEFENMedia.MessageId);
                 isParam = true;
             }

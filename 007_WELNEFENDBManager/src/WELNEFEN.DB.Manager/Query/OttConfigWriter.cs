@@ -82,6 +82,10 @@ namespace WELNEFEN.DB.Manager.Query
                                     break;
                                 }
                             }
+                            if (!isInserted)
+                            {
+                                break;
+                            }
                         }
 
                         //insert the config itself.
@@ -100,6 +104,7 @@ namespace WELNEFEN.DB.Manager.Query
                     else
                     {
                         connection.Rollback();
+                        affectedRow = -1;
                     }
 
                     return affectedRow;

@@ -35,8 +35,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             Logging.Log.Debug("InsertOTTEventsHistory");
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
-            SqliteDataAccess.Insert(ottEventsHistory);
-            return true;
+            return SqliteDataAccess.Insert(ottEventsHistory) == DataBaseManagerConstants.SUCCESS_CODE;
         }
     }
 }

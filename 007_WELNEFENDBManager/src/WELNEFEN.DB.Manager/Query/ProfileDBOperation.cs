@@ -43,8 +43,7 @@ namespace WELNEFEN.DB.Manager.Query
                 Signature = profile.Signature,
                 AvatarFilePath = profile.AvatarFilePath,
             }).Where(io => io.OTTProfileId == profile.OTTProfileId).ToString();
-            SqliteDataAccess.Execute(profileNewData);
-            status = true;
+            status = SqliteDataAccess.Execute(profileNewData) == DataBaseManagerConstants.SUCCESS_CODE;
             return status;
         }
 
@@ -62,8 +61,7 @@ namespace WELNEFEN.DB.Manager.Query
             {
                 AvatarFilePath = avatarNewFilePath,
             }).Where(io => io.OTTProfileId == OTTProfileId).ToString();
-            SqliteDataAccess.Execute(profileNewData);
-            status = true;
+            status = SqliteDataAccess.Execute(profileNewData) == DataBaseManagerConstants.SUCCESS_CODE;
             return status;
         }
     }

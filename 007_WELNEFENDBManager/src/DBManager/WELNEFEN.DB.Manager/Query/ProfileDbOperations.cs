@@ -190,6 +190,7 @@ namespace WELNEFEN.DB.Manager.Query
                 catch (Exception ex)
                 {
                     DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.ERROR);
+                    throw;
                 }
             }
 

@@ -47,6 +47,8 @@ namespace WELNEFEN.DB.Manager.Helper
                         reset = true;
                     }
                 }
+                if (reset)
+                    ottAPIBrokerHostURI = "";
 
                 return ottAPIBrokerHostURI;
             }
@@ -90,6 +92,8 @@ namespace WELNEFEN.DB.Manager.Helper
                         reset = true;
                     }
                 }
+                if (reset)
+                    ottBrokerHostName = "";
 
                 return ottBrokerHostName;
             }
@@ -133,6 +137,8 @@ namespace WELNEFEN.DB.Manager.Helper
                         reset = true;
                     }
                 }
+                if (reset)
+                    ottAddressBookURI = "";
 
                 return ottAddressBookURI;
             }
@@ -224,6 +230,8 @@ namespace WELNEFEN.DB.Manager.Helper
                         reset = true;
                     }
                 }
+                if (reset)
+                    mqttSSLProtocolType = "";
 
                 return mqttSSLProtocolType;
             }

@@ -56,6 +56,34 @@ namespace WELNEFEN.Tests
             Assert.Equal(2, ConversationDBQuery2.TotalUnReadCount());
         }
 
+        /// <summary>An incoming OTT message of group g1, stored as the OTT sync stores it.</summary>
+        private static int StoreCloud(string clientMessageId, DateTimeOffset createdOn)
+        {
+            var message = new MessageRecord
+            {
+                Body = clientMessageId, Sender = "+12015550102", IsIncoming = true, SourceType = MessageSourceType.CloudMessage,
+                MessageType = MessageType.SMS, ClientMessageId = clientMessageId, CreatedOn = createdOn
+            };
+            return MessageDbOperation.TransInsertMessage(message, null, null, null, new GroupRecord { OTTGroupId = "g1", Name = "Team" });
+        }
+
+        [Fact]
+        public void OlderCloudMessagesJoinTheGroupConversation()
+        {
+            StoreTests.FreshStore();
+            DateTimeOffset now = DateTimeOffset.Now;
+            int conversationId = MessageQuery.GetMessageById(StoreCloud("c1", now)).ConversationId;
+            // an older unread message still counts on the conversation
+            StoreCloud("c2", now.AddHours(-1));
+            Assert.Equal(2, ConversationDBQuery2.GetConversationByConversationId(conversationId).UnreadCount);
+            // one sent before the conversation was read on another device arrives read
+            Assert.True(ConversationOperations.UpdateConversationLastOTTMessageReadDateTime(now.AddMinutes(-30), conversationId));
+            Assert.True(MessageQuery.GetMessageById(StoreCloud("c3", now.AddHours(-2))).IsRead);
+
+            int otherId = MessageDbOperation.TryInsertConversation(new ConversationRecord { DisplayConversationId = "2015550109" });
+            Assert.Equal(ConversationDBQuery2.GetConversationIdByDisplayConversationId("2015550109"), otherId);
+        }
+
         [Fact]
         public void ReadDeleteAndStatusOfMessages()
         {

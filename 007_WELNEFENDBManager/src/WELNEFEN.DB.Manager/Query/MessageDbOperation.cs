@@ -207,10 +207,10 @@ namespace WELNEFEN.DB.Manager.Query
                         //Mark IsRead, based on the lastOTTMessageReadDateTime and current message createdOnn
                         if (message.IsIncoming && message.SourceType == MessageSourceType.CloudMessage)
                         {
-                            DateTimeOffset lastOttReadTime = conversation.LastOTTMessageReadDateTime;
-                            if (conversation.LastOTTMessageReadDateTime != DateTimeOffset.MinValue)
+                            DateTimeOffset lastOttReadTime = existingConversation.LastOTTMessageReadDateTime;
+                            if (existingConversation.LastOTTMessageReadDateTime != DateTimeOffset.MinValue)
                             {
-                                if (lastOttReadTime.Ticks <= currentMessageCreatedOn.Ticks)
+                                if (currentMessageCreatedOn.Ticks <= lastOttReadTime.Ticks)
                                     message.IsRead = true;
                             }
                         }
@@ -297,6 +297,7 @@ namespace WELNEFEN.DB.Manager.Query
                     else if (isNonZeroUnReadCount) //also update the unReadCount
                     {
                         conversationEntity = new EntityManager<ConversationRecord>(connection);
+                        conversation.Id = conversationId;
                         ConversationOperations.UpdateConversationWithUnReadCount(conversation, conversationEntity);
                     }
 
@@ -443,7 +444,10 @@ namespace WELNEFEN.DB.Manager.Query
                 {
                     using (EntityManager<ConversationRecord> conversationEntity = new EntityManager<ConversationRecord>(ConnectionBehavior.Default))
                     {
-                        conversationId = conversationEntity.Insert(conversation);
+                        if (conversationEntity.Insert(conversation) > 0)
+                        {
+                            conversationId = conversation.Id;
+                        }
                     }
                 }
             }

@@ -151,6 +151,11 @@ namespace WELNEFEN.Tests
             Assert.Equal(6, Assert.Single(EventQueueQuery.GetAllOTTEvents(10)).MessageId);
             Assert.True(EventQueueOperations.DeleteEventFromEventId(id));
             Assert.Null(EventQueueQuery.GetEventById(id));
+
+            // a batch whose second event has no row to update saves nothing
+            var batched = new EventQueueRecord { ActionType = EventActionType.MessageSend, MessageId = 7 };
+            Assert.False(EventQueueOperations.BatchSaveEvents(new List<EventQueueRecord> { batched, new EventQueueRecord { Id = 999, MessageId = 8 } }));
+            Assert.Null(EventQueueQuery.GetEventById(batched.Id));
         }
 
         [Fact]

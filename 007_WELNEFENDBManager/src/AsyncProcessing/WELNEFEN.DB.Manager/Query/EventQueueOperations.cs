@@ -197,7 +197,7 @@ namespace WELNEFEN.DB.Manager.Query
                     queryParameters.Add(messageEvent.ErrorType);
                 }
 
-                if (!String.IsNullOrWhiteSpace(messageEvent.ErrorType))
+                if (!String.IsNullOrWhiteSpace(messageEvent.ErrorCode))
                 {
                     queryString.Append(",");
                     queryString.Append(" [ErrorCode]=? ");
@@ -696,7 +696,7 @@ namespace WELNEFEN.DB.Manager.Query
 
 
                 conn = ConnectionManager.GetConnection();
-                using (WELNEFEN.DB.SQLiteWrapper.EntityManager<WELNEFEN.DB.Manager.Tables.EventQueueRecord> db = new WELNEFEN.DB.SQLiteWrapper.EntityManager<WELNEFEN.DB.Manager.Tables.EventQueueRecord>(WELNEFEN.DB.SQLiteWrapper.ConnectionBehavior.DEFAULT))
+                using (WELNEFEN.DB.SQLiteWrapper.EntityManager<WELNEFEN.DB.Manager.Tables.EventQueueRecord> db = new WELNEFEN.DB.SQLiteWrapper.EntityManager<WELNEFEN.DB.Manager.Tables.EventQueueRecord>(conn))
                 {
                     conn.BeginTransaction();
 
@@ -735,6 +735,13 @@ namespace WELNEFEN.DB.Manager.Query
                     conn.Rollback();
                 }
                 WELNEFEN.DB.SQLiteWrapper.DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.ERROR);
+            }
+            finally
+            {
+                if (conn != null)
+                {
+                    conn.Close();
+                }
             }
             return success;
         }
@@ -783,6 +790,13 @@ namespace WELNEFEN.DB.Manager.Query
                     conn.Rollback();
                 }
                 WELNEFEN.DB.SQLiteWrapper.DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.ERROR);
+            }
+            finally
+            {
+                if (conn != null)
+                {
+                    conn.Close();
+                }
             }
             return success;
         }

@@ -513,6 +513,7 @@ namespace WELNEFEN.DB.Manager.Query
 
                     foreach (var WELNEFENConversationId in WELNEFENConversationIds)
                     {
+                        bReturn = false;
                         if (existingEntity.ExecuteNonQuery(strQuery, isMute, WELNEFENConversationId) == 1)
                         {
                             bReturn = true;
@@ -611,6 +612,7 @@ namespace WELNEFEN.DB.Manager.Query
                                     messageEntity.ExecuteNonQuery(strSQLQuery, message.Id);
 
                                     con.Commit();
+                                    con.Close();
 
                                     bReturn = true;
 
@@ -623,6 +625,7 @@ namespace WELNEFEN.DB.Manager.Query
                             catch (Exception ex)
                             {
                                 DBLogger.Log.LogMessage("Exception at WELNEFEN.DB.Manager Layer: " + ex.ToString(), LoggerType.Error);
+                                throw;
                             }
                         }
                     }

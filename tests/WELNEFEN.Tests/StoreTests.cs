@@ -1,4 +1,5 @@
 using WELNEFEN.DB.Manager;
+using WELNEFEN.DB.Manager.Constants;
 using WELNEFEN.DB.Manager.Helper;
 using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.DB.Manager.SchemaChange;
@@ -60,6 +61,48 @@ namespace WELNEFEN.Tests
             Assert.NotEqual("token-1", stored);
             Assert.True(UserSettings2.IsLoginTokenEncrypted);
             Assert.Equal("+12015550101", DatabaseManager.GetSavedMDNAsync().AsTask().Result);
+        }
+
+        [Fact]
+        public void AFailedCallOfAJoinedTransactionRollsItBack()
+        {
+            FreshStore();
+            var owner = new SqliteDataAccess(LocalConstants.DB_NAME);
+            owner.BeginTrans();
+            owner.Insert(new Settings { Key = "NICKNAME", Value = "Bo" });
+            var joined = new SqliteDataAccess(LocalConstants.DB_NAME);
+            joined.BeginTrans();
+            // no such row: the call fails
+            Assert.Equal(DataBaseManagerConstants.FAILURE_CODE, joined.Update(new Settings { Key = "NO_SUCH_KEY", Value = "x" }));
+            joined.CommitTrans();
+            owner.CommitTrans();
+            Assert.False(owner.IsTransactionCommitted);
+            Assert.Empty(SettingsDBQuery.GetSettingValueByKey("NICKNAME"));
+        }
+
+        [SQLite.Table("PrepareProbe")]
+        public sealed class PrepareProbe
+        {
+            [SQLite.PrimaryKey]
+            public string Key { get; set; }
+        }
+
+        [Fact]
+        public void ATableThatCouldNotBePreparedIsPreparedAgain()
+        {
+            FreshStore();
+            using (var connection = ConnectionManager.GetConnection())
+            {
+                // the name is taken, so the table cannot be made this time
+                connection.Execute("CREATE VIEW IF NOT EXISTS PrepareProbe AS SELECT 1 AS Other");
+            }
+            var store = new SqliteDataAccess(LocalConstants.DB_NAME);
+            Assert.Equal(DataBaseManagerConstants.FAILURE_CODE, store.Insert(new PrepareProbe { Key = "a" }));
+            using (var connection = ConnectionManager.GetConnection())
+            {
+                connection.Execute("DROP VIEW PrepareProbe");
+            }
+            Assert.Equal(DataBaseManagerConstants.SUCCESS_CODE, store.Insert(new PrepareProbe { Key = "a" }));
         }
 
         [Fact]

@@ -17,7 +17,6 @@ namespace WELNEFEN.DB.SQLiteWrapper
     {
         private readonly string _dbName;
         private SQLiteConnection _transactionConnection;
-        private bool _transactionFailed;
         private bool _joinedTransaction;
 
         /// <summary>
@@ -25,6 +24,12 @@ namespace WELNEFEN.DB.SQLiteWrapper
         /// </summary>
         [ThreadStatic]
         private static SQLiteConnection ambientTransactionConnection;
+
+        /// <summary>
+        /// True when a call in the open transaction of this thread failed, whichever instance made it.
+        /// </summary>
+        [ThreadStatic]
+        private static bool ambientTransactionFailed;
 
         /// <summary>
         /// The table classes whose table has been given their columns in this process.
@@ -38,7 +43,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
         }
 
         /// <summary>
-        /// True when the last transaction of this instance was committed with all its calls done.
+        /// True when the last transaction of this instance was committed with all the transaction's calls done.
         /// </summary>
         internal bool IsTransactionCommitted { get; private set; }
 
@@ -136,13 +141,13 @@ namespace WELNEFEN.DB.SQLiteWrapper
                 return;
             }
             IsTransactionCommitted = false;
-            _transactionFailed = false;
             if (ambientTransactionConnection != null)
             {
                 _transactionConnection = ambientTransactionConnection;
                 _joinedTransaction = true;
                 return;
             }
+            ambientTransactionFailed = false;
             SQLiteConnection connection = ConnectionManager.GetConnection();
             try
             {
@@ -169,7 +174,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
             }
             _joinedTransaction = false;
             _transactionConnection = null;
-            IsTransactionCommitted = committed && !_transactionFailed;
+            IsTransactionCommitted = committed && !ambientTransactionFailed;
             return true;
         }
 
@@ -187,7 +192,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
             ambientTransactionConnection = null;
             try
             {
-                if (_transactionFailed)
+                if (ambientTransactionFailed)
                 {
                     DBLogger.Log.LogMessage("SqliteDataAccess(" + _dbName + "): a call of the transaction failed, rolled back", LoggerType.Error);
                     connection.Rollback();
@@ -254,7 +259,7 @@ namespace WELNEFEN.DB.SQLiteWrapper
             {
                 if (!ownsConnection)
                 {
-                    _transactionFailed = true;
+                    ambientTransactionFailed = true;
                 }
                 DBLogger.Log.LogMessage("SqliteDataAccess(" + _dbName + "): " + what + " failed: " + ex.Message, LoggerType.Error);
                 return default(TResult);
@@ -279,9 +284,9 @@ namespace WELNEFEN.DB.SQLiteWrapper
             }
             if (oneRow && rows.Value == 0)
             {
-                if (_transactionConnection != null)
+                if ((_transactionConnection ?? ambientTransactionConnection) != null)
                 {
-                    _transactionFailed = true;
+                    ambientTransactionFailed = true;
                 }
                 return DataBaseManagerConstants.FAILURE_CODE;
             }
@@ -300,9 +305,10 @@ namespace WELNEFEN.DB.SQLiteWrapper
             }
             lock (preparedTables)
             {
-                if (preparedTables.Add(table))
+                if (!preparedTables.Contains(table))
                 {
                     connection.CreateTable(table);
+                    preparedTables.Add(table);
                 }
             }
         }

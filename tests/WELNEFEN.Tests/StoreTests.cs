@@ -80,6 +80,20 @@ namespace WELNEFEN.Tests
             Assert.Empty(SettingsDBQuery.GetSettingValueByKey("NICKNAME"));
         }
 
+        [Fact]
+        public void SnapshotAndCheckPointAreUpdatedInPlace()
+        {
+            FreshStore();
+            // a conversation synced from its first UID (0) on
+            Assert.True(SyncSnapshotDbOperations.SaveSyncSnapshot("c1", 90, 0, null));
+            Assert.True(SyncSnapshotDbOperations.SaveSyncSnapshot("c1", 95, 0, null));
+            Assert.True(SyncSnapshotDBQuery.GetSyncSnapshot("c1", out int maxUid, out _));
+            Assert.Equal(95, maxUid);
+
+            BackupStoreCheckPointOperations.InsertBackupStoreCheckPoint(new BackupStoreCheckPointRecord { StoreConversationId = "s1", LastRecordedMessageId = 11 });
+            Assert.Equal(1, BackupStoreCheckPointOperations.UpdateBackupStoreCheckPoint(new BackupStoreCheckPointRecord { StoreConversationId = "s1", LastRecordedMessageId = 12 }));
+        }
+
         [SQLite.Table("PrepareProbe")]
         public sealed class PrepareProbe
         {

@@ -184,6 +184,7 @@ namespace WELNEFEN.DB.Manager.Query
             query.Append(" SET ");
             query.Append(" [LastRecordedMessageId]=? ");
             paramList.Add(backupStoreCheckPoint.LastRecordedMessageId);
+            isDataModified = true;
             query.Append(",");
             query.Append(" [IsInitialBackupDone]=? ");
             paramList.Add(backupStoreCheckPoint.IsInitialBackupDone);

@@ -51,8 +51,7 @@ namespace WELNEFEN.DB.Manager.Query
             bool status = false;
             int MaxUid;
             int MinUid;
-            GetSyncSnapshot(ConversationID, out MaxUid, out MinUid);
-            if (MaxUid != 0 && MinUid != 0)
+            if (GetSyncSnapshot(ConversationID, out MaxUid, out MinUid))
             {
                 status = true;
             }

@@ -122,6 +122,7 @@ namespace WELNEFEN.DB.Manager.Query
                 {
                     linkQueuemanager?.Dispose();
                     linkPriviewmanager?.Dispose();
+                    myConnection?.Close();
                 }
 
                 return bTransResult;

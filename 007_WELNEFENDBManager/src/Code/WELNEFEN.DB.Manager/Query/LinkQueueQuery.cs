@@ -94,7 +94,7 @@ namespace WELNEFEN.DB.Manager.Query
                     string strQueryCMD = @"SELECT *, (CASE WHEN LinkText == ? THEN 1 ELSE 0 END) AS 'bLinkTextMatches'
                                         FROM [LinkQueue]
                                         WHERE MessageId=?
-                                        ORDER BY LinkText Desc
+                                        ORDER BY bLinkTextMatches Desc
                                         LIMIT 50";
                     using (EntityManager<LinkQueueRecord> manager = new EntityManager<LinkQueueRecord>(ConnectionBehavior.Default))
                     {

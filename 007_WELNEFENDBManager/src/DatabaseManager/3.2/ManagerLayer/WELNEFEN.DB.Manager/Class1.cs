@@ -320,7 +320,7 @@ namespace WELNEFEN.DB.Manager
         {
             try
             {
-                var connection = new SQLiteConnection(ConnectionManager.DBFilePath, storeDateTimeAsTicks: false);
+                using var connection = new SQLiteConnection(ConnectionManager.DBFilePath, storeDateTimeAsTicks: false);
                 connection.DeleteAll<SettingsRecord>();
                 connection.DeleteAll<ThemeRecipientRecord>();
                 connection.DeleteAll<ThemeRecord>();
@@ -332,6 +332,7 @@ namespace WELNEFEN.DB.Manager
                 connection.DeleteAll<DeliveryStatusRecord>();
                 connection.DeleteAll<EventQueueRecord>();
                 connection.DeleteAll<SyncSnapshotRecord>();
+                connection.DeleteAll<BackupStoreCheckPointRecord>();
                 connection.DeleteAll<VCardRecord>();
                 connection.DeleteAll<VCardPropertyRecord>();
                 connection.DeleteAll<LinkPreviewRecord>();

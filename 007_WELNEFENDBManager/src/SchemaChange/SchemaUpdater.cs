@@ -276,7 +276,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                      }
                      catch (Exception)
                      {
-                         if (db != null)
+                         if (db != null && db.Handle != null)
                              db.Rollback();
 
                          DBLogger.Log.LogMessage("Info at WELNEFEN.DB.Manager Layer: SchemaUpdate() ", LoggerType.Write);
@@ -324,7 +324,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                                 try
                                 {
                                     MessageRecord objMessage = message;
-                                    objMessage.CreatedOn = message.CreatedOn.Subtract(DateTimeOffset.Now.Offset);
+                                    objMessage.CreatedOn = message.CreatedOn.Subtract(TimeZoneInfo.Local.GetUtcOffset(message.CreatedOn.DateTime));
                                     db.Update(message);
                                 }
                                 catch (Exception ex)
@@ -365,7 +365,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                         foreach (ConversationRecord objconversation in conversations)
                         {
                             ConversationRecord conversation = objconversation;
-                            conversation.CreatedOn = objconversation.CreatedOn.Subtract(DateTimeOffset.Now.Offset);
+                            conversation.CreatedOn = objconversation.CreatedOn.Subtract(TimeZoneInfo.Local.GetUtcOffset(objconversation.CreatedOn.DateTime));
                             db.Update(objconversation);
                         }
                         db.Commit();

@@ -1,4 +1,5 @@
 using WELNEFEN.DB.Manager;
+using WELNEFEN.DB.Manager.Constants;
 using WELNEFEN.DB.Manager.Helper;
 using WELNEFEN.DB.Manager.Query;
 using WELNEFEN.DB.Manager.SchemaChange;
@@ -78,6 +79,62 @@ namespace WELNEFEN.Tests
             Assert.NotEqual("token-1", stored);
             Assert.True(UserSettings2.IsLoginTokenEncrypted);
             Assert.Equal("+12015550101", DatabaseManager.GetSavedMDNAsync().AsTask().Result);
+        }
+
+        [Fact]
+        public void AFailedCallOfAJoinedTransactionRollsItBack()
+        {
+            FreshStore();
+            var owner = new SqliteDataAccess(LocalConstants.DB_NAME);
+            owner.BeginTrans();
+            owner.Insert(new Settings { Key = "NICKNAME", Value = "Bo" });
+            var joined = new SqliteDataAccess(LocalConstants.DB_NAME);
+            joined.BeginTrans();
+            // no such row: the call fails
+            Assert.Equal(DataBaseManagerConstants.FAILURE_CODE, joined.Update(new Settings { Key = "NO_SUCH_KEY", Value = "x" }));
+            joined.CommitTrans();
+            owner.CommitTrans();
+            Assert.False(owner.IsTransactionCommitted);
+            Assert.Empty(SettingsDBQuery.GetSettingValueByKey("NICKNAME"));
+        }
+
+        [Fact]
+        public void SnapshotAndCheckPointAreUpdatedInPlace()
+        {
+            FreshStore();
+            // a conversation synced from its first UID (0) on
+            Assert.True(SyncSnapshotDbOperations.SaveSyncSnapshot("c1", 90, 0, null));
+            Assert.True(SyncSnapshotDbOperations.SaveSyncSnapshot("c1", 95, 0, null));
+            Assert.True(SyncSnapshotDBQuery.GetSyncSnapshot("c1", out int maxUid, out _));
+            Assert.Equal(95, maxUid);
+
+            BackupStoreCheckPointOperations.InsertBackupStoreCheckPoint(new BackupStoreCheckPointRecord { StoreConversationId = "s1", LastRecordedMessageId = 11 });
+            Assert.Equal(1, BackupStoreCheckPointOperations.UpdateBackupStoreCheckPoint(new BackupStoreCheckPointRecord { StoreConversationId = "s1", LastRecordedMessageId = 12 }));
+        }
+
+        [SQLite.Table("PrepareProbe")]
+        public sealed class PrepareProbe
+        {
+            [SQLite.PrimaryKey]
+            public string Key { get; set; }
+        }
+
+        [Fact]
+        public void ATableThatCouldNotBePreparedIsPreparedAgain()
+        {
+            FreshStore();
+            using (var connection = ConnectionManager.GetConnection())
+            {
+                // the name is taken, so the table cannot be made this time
+                connection.Execute("CREATE VIEW IF NOT EXISTS PrepareProbe AS SELECT 1 AS Other");
+            }
+            var store = new SqliteDataAccess(LocalConstants.DB_NAME);
+            Assert.Equal(DataBaseManagerConstants.FAILURE_CODE, store.Insert(new PrepareProbe { Key = "a" }));
+            using (var connection = ConnectionManager.GetConnection())
+            {
+                connection.Execute("DROP VIEW PrepareProbe");
+            }
+            Assert.Equal(DataBaseManagerConstants.SUCCESS_CODE, store.Insert(new PrepareProbe { Key = "a" }));
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace WELNEFEN.Tests
             StoreTests.FreshStore();
             Assert.True(ProfileDbOperations.InsertProfile(new Profile { OTTProfileId = "p1", MDN = "+12015550102", Email = "ann@example.com" }, null));
             Assert.Equal("p1", ProfileDbQueries.GetProfileByMdnOrEmail("ann@example.com").OTTProfileId);
+            Assert.Equal("p1", ProfileDBQuery.GetProfileByMdnOrEmail("ann@example.com").OTTProfileId);
 
             // audio and voice notes are the documents, of one conversation as of all
             int messageId = MessageStoreTests.StoreIncoming(1, "files");

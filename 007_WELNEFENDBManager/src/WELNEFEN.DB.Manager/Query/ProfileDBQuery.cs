@@ -50,7 +50,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             Profile profile = null;
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
-            String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(i => i.ProfileMDN == mdnOrEmail).ToString();
+            String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(i => i.ProfileMDN == mdnOrEmail || i.Email == mdnOrEmail).ToString();
             IList<Profile> Profiles = SqliteDataAccess.Query<Profile>(SQLiteQuery);
             if (Profiles != null && Profiles.Count() > 0)
             {

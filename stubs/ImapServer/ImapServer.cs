@@ -3,8 +3,8 @@
 //   dotnet run --project stubs/ImapServer -- <port> <certificate file> <mdn:token>... | @<file of mdn:token lines>
 // It writes its self-signed certificate (DER) to the certificate file (for WINDOWS_TRUSTED_CERT).
 //
-// One port, told apart by the first byte the client sends: a TLS handshake is an IMAP session,
-// anything else is an HTTP request of the settings service.
+// One port, TLS only, told apart by who speaks first: a client that sends at once (within half a second)
+// is an HTTP request of the settings service, a client that waits for the greeting an IMAP session.
 // Users are MDNs (matched on their last ten digits) with a login token; each has the folders INBOX
 // and XINBOX. UIDs come from one counter and mod sequences from another (both server-wide).
 //
@@ -219,17 +219,14 @@ namespace ImapServerStandIn
             {
                 try
                 {
-                    byte[] first = new byte[1];
-                    if (client.Client.Receive(first, SocketFlags.Peek) == 0)
-                        return;
-                    if (first[0] != 0x16)
-                    {
-                        ServeHttp(client.GetStream());
-                        return;
-                    }
                     SslStream ssl = new SslStream(client.GetStream());
                     ssl.AuthenticateAsServer(_certificate);
-                    ServeImap(new Session { Stream = ssl });
+                    // a client of the settings service speaks first; an IMAP client waits for the greeting
+                    Task<int> spoken = ssl.ReadAsync(new byte[0], 0, 0);
+                    if (spoken.Wait(500))
+                        ServeHttp(ssl);
+                    else
+                        ServeImap(new Session { Stream = ssl }, spoken);
                 }
                 catch (Exception)
                 {
@@ -237,13 +234,14 @@ namespace ImapServerStandIn
             }
         }
 
-        private void ServeImap(Session session)
+        private void ServeImap(Session session, Task spoken)
         {
             lock (_lock)
                 _sessions.Add(session);
             try
             {
                 session.Write("* OK WELNEFEN IMAP stand-in ready\r\n");
+                spoken.Wait();
                 string line;
                 while ((line = ReadLine(session.Stream)) != null)
                 {

@@ -163,25 +163,36 @@ namespace WELNEFEN.Tests
         public void IdlingClientHearsTypingAndNewMessages()
         {
             var idle = new XIdleClient(null, B, "tokenB", Host, _server.Port);
-            var typing = new TaskCompletionSource<XTypeEventArgs>();
-            var updated = new TaskCompletionSource<string>();
+            TaskCompletionSource<XTypeEventArgs> typing = null;
+            TaskCompletionSource<string> updated = null;
             idle.XTypeEvent += (s, e) => typing.TrySetResult(e);
             idle.XUpdateEvent += (s, e) => updated.TrySetResult(e);
             idle.StartIDLE();
             try
             {
                 WELNEFENSyncManager2 sender = Manager(A, "tokenA");
-                for (int i = 0; i < 50 && !typing.Task.IsCompleted; i++)
+                for (int round = 0; round < 3; round++)
                 {
-                    Assert.Equal(0, sender.XType("2015550101", "2015550102", true));
-                    typing.Task.Wait(200);
-                }
-                XTypeEventArgs typed = Await(typing);
-                Assert.Equal("2015550101", typed.conversationID);
-                Assert.True(typed.bTyping);
+                    // stopped and started again, the client idles on, round after round
+                    if (round == 1)
+                    {
+                        idle.StopIDLE();
+                        idle.StartIDLE();
+                    }
+                    typing = new TaskCompletionSource<XTypeEventArgs>();
+                    updated = new TaskCompletionSource<string>();
+                    for (int i = 0; i < 50 && !typing.Task.IsCompleted; i++)
+                    {
+                        Assert.Equal(0, sender.XType("2015550101", "2015550102", true));
+                        typing.Task.Wait(200);
+                    }
+                    XTypeEventArgs typed = Await(typing);
+                    Assert.Equal("2015550101", typed.conversationID);
+                    Assert.True(typed.bTyping);
 
-                Deliver("are you there?");
-                Await(updated);
+                    Deliver("are you there?");
+                    Await(updated);
+                }
             }
             finally
             {

@@ -18,7 +18,7 @@ namespace WELNEFEN.Service.Data
     }
 
     /// <summary>
-    /// The settings web service: plain HTTP on the messaging server's host and port (ServerURL, ServerPort).
+    /// The settings web service: HTTP over TLS on the messaging server's host and port (ServerURL, ServerPort).
     /// </summary>
     public sealed class SettingsService
     {
@@ -30,7 +30,7 @@ namespace WELNEFEN.Service.Data
             string request = "GET /settings/muted?mdn=" + Uri.EscapeDataString(UserSettings2.MDN) + "&token=" + Uri.EscapeDataString(UserSettings2.LoginToken) + " HTTP/1.0\r\nHost: " + UserSettings2.ServerURL + "\r\n\r\n";
             using (StreamSocket socket = new StreamSocket())
             {
-                await socket.ConnectAsync(new HostName(UserSettings2.ServerURL), UserSettings2.ServerPort);
+                await socket.ConnectAsync(new HostName(UserSettings2.ServerURL), UserSettings2.ServerPort, SocketProtectionLevel.Tls12);
                 DataWriter writer = new DataWriter(socket.OutputStream);
                 writer.WriteString(request);
                 await writer.StoreAsync();

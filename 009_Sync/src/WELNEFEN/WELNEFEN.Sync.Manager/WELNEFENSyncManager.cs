@@ -145,6 +145,8 @@ namespace WELNEFEN.Sync.Manager
                         status = (int)PerformSyncStatusType.UnknownError;
                         Log.LogMessage("Error while Performing Sync => Unmanaged exception", WELNEFEN.Global.Log.LoggerType.Fatal);
                     }
+                    if (++RetryCount >= 3)
+                        break;
                     Log.LogMessage("Retrying PerformSync....Retrycount = " + RetryCount, WELNEFEN.Global.Log.LoggerType.Info);
                     Task.Delay(30000).Wait();
                    
@@ -209,7 +211,7 @@ namespace WELNEFEN.Sync.Manager
                 if (!bHoldingMutex)
                 {
                     Log.LogMessage("ProcessXUPDATE=>Failed to acquire lock. Timed out", WELNEFEN.Global.Log.LoggerType.Info);
-                    return status;
+                    return (int)PerformSyncStatusType.PerformSyncInProgress;
                 }
 
                 if (!IsConnectedToInternet())

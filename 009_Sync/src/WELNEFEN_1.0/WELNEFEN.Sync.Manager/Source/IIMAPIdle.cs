@@ -68,9 +68,11 @@ namespace WELNEFEN.Sync.Manager
                 if (!_isIDLERunning)
                 {
                     _isIDLERunning = true;
-                    
+                    cTokenSource = new CancellationTokenSource();
+                    cToken = cTokenSource.Token;
+
                     Task xidleTask = Task.Factory.StartNew(() => { StartXIDLE(); }, cToken);
-                    Task xAbortTask = Task.Factory.StartNew(() => { StartXIDLEAbortTimer(); });
+                    StartXIDLEAbortTimer();
                 }
             }
             catch (Exception ex)
@@ -91,6 +93,9 @@ namespace WELNEFEN.Sync.Manager
 
                 _isIDLERunning = false;
                 cTokenSource.Cancel();
+                _abortXIdleLock.Wait();
+                ReleasXIDLESyncManager();
+                _abortXIdleLock.ReleaseMutex();
 
                 if (_AbortIdleTimer != null)
                 {
@@ -154,6 +159,7 @@ namespace WELNEFEN.Sync.Manager
         {
             Log.LogMessage("XIDLE started");
 
+            CancellationToken token = cToken;
             int idleStatus = -1;
             while (true)
             {
@@ -263,7 +269,7 @@ namespace WELNEFEN.Sync.Manager
                         }
                     }
 
-                    if (cToken.IsCancellationRequested)
+                    if (token.IsCancellationRequested)
                     {
                         Log.LogMessage("Stopping XIDLE");
                         break;

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using App.SyncBackgroundTask2;
 using Stubs;
 using WELNEFEN.DB.Manager.Helper;
@@ -82,6 +83,21 @@ namespace WELNEFEN.Tests
             Assert.True(OTTSyncSnapshotDBQuery.GetOTTSyncSnapshot("g1", out DateTimeOffset maxTime, out _));
             Assert.Equal(server.Messages[1].Time, maxTime.ToUnixTimeMilliseconds());
             Assert.Equal(2, MessageQuery.GetTotalMessageCount());
+
+            // each push leaves the sync lock as it found it: free, once
+            var syncLock = (SemaphoreSlim)typeof(SyncBackgroundWorker).GetField("_syncLock", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal(1, syncLock.CurrentCount);
+        }
+
+        [Fact]
+        public async Task PushWorksTheOttEventsBehindAFullBatchThatFails()
+        {
+            for (int i = 0; i < 10; i++)
+                EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.MessageSend, MessageId = 1000 + i, IsOTTChannel = true });
+            StoreOutgoingWithSendEvent();
+
+            await Push();
+            Assert.Equal("hi back", server.Messages.Single().Body);
         }
 
         [Fact]

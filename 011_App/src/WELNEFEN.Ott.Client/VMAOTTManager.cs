@@ -164,7 +164,7 @@ namespace WELNEFEN.Ott.Client
             {
                 HashSet<int> triedEvents = new HashSet<int>();
                 List<EventQueueRecord> ottEvents;
-                while ((ottEvents = EventQueueQuery.GetAllOTTEvents(ottEventsBatchSize).Where(e => triedEvents.Add(e.Id)).ToList()).Count > 0)
+                while ((ottEvents = EventQueueQuery.GetAllOTTEvents(ottEventsBatchSize + triedEvents.Count).Where(e => triedEvents.Add(e.Id)).ToList()).Count > 0)
                 {
                     foreach (EventQueueRecord ottEvent in ottEvents)
                     {

@@ -112,9 +112,6 @@ namespace App.SyncBackgroundTask2
             {
                 // make sure you release the welnefenMutex
                 welnefenMutex.Dispose();
-
-                // make sure you release the syncLock
-                _syncLock?.Release();
             }
             finally
             {
@@ -358,7 +355,7 @@ namespace App.SyncBackgroundTask2
                             Log.LogMessage("Background task=> ProcessMessagesEventQueue", LoggerType.TRACE);
                             vmaottmanager.ProcessMessagesEventQueue(true, true, welnefenMutex);
 
-                            RenewOttToken(vmaottmanager);
+                            await RenewOttToken(vmaottmanager);
                         }
                         catch (Exception ex)
                         {
@@ -376,7 +373,7 @@ namespace App.SyncBackgroundTask2
             }
         }
 
-        private async void RenewOttToken(VMAOTTManager vmaottmanager)
+        private async Task RenewOttToken(VMAOTTManager vmaottmanager)
         {
             if ((DateTime.UtcNow.Ticks >= DateTimeOffset.FromUnixTimeMilliseconds(UserSettings2.PasswordRenewAfterTime).Ticks) &&
                             (DateTime.UtcNow.Ticks < DateTimeOffset.FromUnixTimeMilliseconds(UserSettings2.PasswordRenewAfterTime).AddDays(35).Ticks))

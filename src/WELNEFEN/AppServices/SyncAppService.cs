@@ -334,7 +334,7 @@ namespace WELNEFEN.AppServices
                     }
                     else
                     {
-                        AppServiceLogger.Log.LogMessage("Could not Process SendMessage - Invalid EventID", (LoggerType)(LoggerType.ERROR));
+                        AppServiceLogger.Log.LogMessage("Could not Process SendMessage - Invalid EventID", LoggerType.ERROR);
                     }
                 }
 
@@ -358,7 +358,7 @@ namespace WELNEFEN.AppServices
 
         private async Task _DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, WELNEFEN.DB.Manager.Tables.EventQueueRecord eventQueueItem)
         {
-            if (welnefenServerResult != 0)
+            if (welnefenServerResult != (int)PerformSyncStatusType.NoError)
             {
                 if (sender != null)
                 {
@@ -370,7 +370,7 @@ namespace WELNEFEN.AppServices
 
                     values.Add("MessageId", eventQueueItem?.MessageId);
                     
-                    AppServiceLogger.Log.LogMessage("SyncAppServiceTask=>WELNEFENErrors: ErrorCode = " + welnefenServerResult.ToString() + " for given MessageId - " + eventQueueItem?.MessageId + " ActionType= " + eventQueueItem?.ActionType.ToString(), (LoggerType)(LoggerType.ERROR));
+                    AppServiceLogger.Log.LogMessage("SyncAppServiceTask=>WELNEFENErrors: ErrorCode = " + welnefenServerResult.ToString() + " for given MessageId - " + eventQueueItem?.MessageId + " ActionType= " + eventQueueItem?.ActionType.ToString(), LoggerType.ERROR);
                     
                     if ((welnefenServerResult == -2) || (welnefenServerResult == 450) || (welnefenServerResult == 459))
                     {
@@ -455,13 +455,10 @@ namespace WELNEFEN.AppServices
                 {
                     AppServiceLogger.Log.LogMessage("MessageMatching_MessageMatchingPerformed Event");
 
-                    var messageActionType = e.messageActionType;
-
-                    var UID = e.MessageId;
                     ValueSet values = new Windows.Foundation.Collections.ValueSet();
                     values.Add("Command", "MessageActionCallBack");
-                    values.Add("MessageActionType", messageActionType.ToString());
-                    values.Add("UID", UID);
+                    values.Add("MessageActionType", e.messageActionType.ToString());
+                    values.Add("UID", e.MessageId);
                     values.Add("MessageId", e.MessageId);
 
                     await WELNEFENAppServiceConnection.SendMessageAsync(values);
@@ -477,7 +474,7 @@ namespace WELNEFEN.AppServices
         {
             try
             {
-                if (result == 4)
+                if (result == (int)PerformSyncStatusType.PerformSyncInProgress)
                     return;
 
                 AppServiceLogger.Log.LogMessage("SyncCompletedCallback");
@@ -651,8 +648,7 @@ namespace WELNEFEN.AppServices
                 {
                     if (!String.IsNullOrEmpty(e.m_uid))
                     {
-                        var mUID = Convert.ToInt32(e.m_uid);
-                        var message = MessageQuery.GetMessageByUID(mUID);
+                        var message = MessageQuery.GetMessageByUID(Convert.ToInt32(e.m_uid));
                         if (message != null)
                         {
                             var attachments = AttachmentQuery.GetAttachmentByMessageId(message.Id);
@@ -672,10 +668,8 @@ namespace WELNEFEN.AppServices
                                             attachment.put_AttachmentType(MIMEAssistant.GetMessageAttachmentType(e.m_attachments[i].m_mimeType));
                                             if (attachment.AttachmentType == AttachmentType.Contact)
                                             {
-                                                var location = WELNEFEN.Global.Utility.GlobalConstants.WELNEFENRootFolder;
-                                                StorageFolder folder = await location.CreateFolderAsync("VCard", CreationCollisionOption.OpenIfExists);
-                                                var b = await VCardUtility.IsDalradexeLocationVCard(e.m_attachments[i].m_fileName, folder);
-                                                attachment.put_IsLocation(b);
+                                                StorageFolder folder = await WELNEFEN.Global.Utility.GlobalConstants.WELNEFENRootFolder.CreateFolderAsync("VCard", CreationCollisionOption.OpenIfExists);
+                                                attachment.put_IsLocation(await VCardUtility.IsDalradexeLocationVCard(e.m_attachments[i].m_fileName, folder));
 
                                                 if (attachment.IsLocation) { attachment.put_AttachmentType(AttachmentType.Location); }
                                                 else { attachment.put_AttachmentType(AttachmentType.VCard); }
@@ -717,17 +711,17 @@ namespace WELNEFEN.AppServices
                                 }
                             }
                             else
-                                AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Error While fetching attachment in AppService.", (LoggerType)(LoggerType.ERROR));
+                                AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Error While fetching attachment in AppService.", LoggerType.ERROR);
 
                             if ((e.m_eventID > 0) & (IsDataSaved == true) & !IsSaveFailed)
                             {
                                 EventQueueOperations.DeleteEventFromEventId(e.m_eventID);
-                                AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid, (LoggerType)(LoggerType.ERROR));
+                                AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid, LoggerType.ERROR);
                             }
                             else
                             {
                                 EventQueueOperations.IncrementRetryCount(e.m_eventID);
-                                AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Not able to Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid + " due to DB or Operation error. So incrementign retry count.", (LoggerType)(LoggerType.ERROR));
+                                AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Not able to Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid + " due to DB or Operation error. So incrementign retry count.", LoggerType.ERROR);
                             }
 
                             var values = new ValueSet();
@@ -740,7 +734,7 @@ namespace WELNEFEN.AppServices
                         else
                         {
                             EventQueueOperations.IncrementRetryCount(e.m_eventID);
-                            AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Not able to Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid + " due to UID not found in Message Table. So incrementign retry count.", (LoggerType)(LoggerType.ERROR));
+                            AppServiceLogger.Log.LogMessage("SyncMgr_AttachmentFetchEvent() => Not able to Remove from EventQueue after fetching message in AppService for UID: " + e.m_uid + " due to UID not found in Message Table. So incrementign retry count.", LoggerType.ERROR);
                         }
                     }
                 }
@@ -912,24 +906,24 @@ namespace WELNEFEN.AppServices
             {
                 if (MessageStoreObj == null)
                 {
-                    AppServiceLogger.Log.LogMessage("Trying to initialize MessageStore inside AppService.", (LoggerType)(LoggerType.INFO));
+                    AppServiceLogger.Log.LogMessage("Trying to initialize MessageStore inside AppService.", LoggerType.INFO);
                     var storeObjs = await MessageStoreFactory.Init();
                     if(storeObjs != null)
                     {
                         this.MessageStoreObj = storeObjs.MessageStoreInstance;
                         this.WELNEFENStoreObj = storeObjs.WELNEFENStoreInstance;
-                        AppServiceLogger.Log.LogMessage("Initialized MessageStore inside AppService sucessfully.", (LoggerType)(LoggerType.INFO));
+                        AppServiceLogger.Log.LogMessage("Initialized MessageStore inside AppService sucessfully.", LoggerType.INFO);
                     }
                     else
                     {
-                        AppServiceLogger.Log.LogMessage("Initializing MessageStore inside AppService Failed.", (LoggerType)(LoggerType.INFO));
+                        AppServiceLogger.Log.LogMessage("Initializing MessageStore inside AppService Failed.", LoggerType.INFO);
                     }
                 }
             }
             catch (Exception ex)
             {
                 AppServiceLogger.Log.LogMessage(ex);
-                AppServiceLogger.Log.LogMessage("Initializing MessageStore inside AppService Failed.", (LoggerType)(LoggerType.INFO));
+                AppServiceLogger.Log.LogMessage("Initializing MessageStore inside AppService Failed.", LoggerType.INFO);
             }
         }
     }

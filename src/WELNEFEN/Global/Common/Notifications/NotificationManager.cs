@@ -108,12 +108,12 @@ namespace WELNEFEN.Global.Common.Notifications
                     }
                 }
 
-                Windows.Data.Xml.Dom.IXmlNode squareTileNode = tileXml.SelectSingleNode("/tile/visual");
+                Windows.Data.Xml.Dom.IXmlNode visualNode = tileXml.SelectSingleNode("/tile/visual");
 
-                Windows.Data.Xml.Dom.IXmlNode node = squareTileXml.SelectSingleNode("/tile/visual/binding");
-                squareTileNode.AppendChild(tileXml.ImportNode(node, true));
+                Windows.Data.Xml.Dom.IXmlNode squareBindingNode = squareTileXml.SelectSingleNode("/tile/visual/binding");
+                visualNode.AppendChild(tileXml.ImportNode(squareBindingNode, true));
 
-                String asd = tileXml.GetXml();
+                String tileXmlString = tileXml.GetXml();
 
 
                 // Create a tile notification for the wide and square tiles, and send the updates.

@@ -145,12 +145,11 @@ namespace WELNEFEN.Global.Common.Notifications
 
                         int firstUserId = lstNewMessages[0].UserId;
 
-                        User messageUser1 = DatabaseHandler.GetUserById(firstUserId);
+                        User firstUser = DatabaseHandler.GetUserById(firstUserId);
 
-                        string combi = string.Format("{0}: ", messageUser1.FirstName + " " + messageUser1.LastName);
-                        combinedMessage = combi + combinedMessage;
+                        combinedMessage = string.Format("{0}: ", firstUser.FirstName + " " + firstUser.LastName) + combinedMessage;
 
-                        ToastNotificationHelper.PopToast($"[{lstNewMessages[0].AmiChannel}] New Message", $"{combinedMessage}", messageUser1.UserAvatarPath, String.Empty, playDefaultSound, 0);
+                        ToastNotificationHelper.PopToast($"[{lstNewMessages[0].AmiChannel}] New Message", $"{combinedMessage}", firstUser.UserAvatarPath, String.Empty, playDefaultSound, 0);
                     }
                     else
                     {
@@ -181,10 +180,10 @@ namespace WELNEFEN.Global.Common.Notifications
             XmlNodeList imageElements = toastXml.GetElementsByTagName("image");
             imageElements[0].Attributes[1].NodeValue = GlobalConstants.WELNEFENRootFolder.Path + "\\Assets\\AppLogo\\Square44x44Logo.scale-100.png";
 
-            IXmlNode xNode = toastXml.SelectSingleNode("//toast");
-            var xElement2 = toastXml.CreateElement("audio");
-            xElement2.SetAttribute("src", "ms-winsoundevent:Notification.Default");
-            xNode.AppendChild(xElement2);
+            IXmlNode toastNode = toastXml.SelectSingleNode("//toast");
+            var audioElement = toastXml.CreateElement("audio");
+            audioElement.SetAttribute("src", "ms-winsoundevent:Notification.Default");
+            toastNode.AppendChild(audioElement);
 
             // Create the toast
             ToastNotification toast = new ToastNotification(toastXml);

@@ -4,9 +4,7 @@ namespace WELNEFEN.DB.Manager.Query
     using WELNEFEN.DB.SQLiteWrapper;
     using WELNEFEN.Global.Common.Enums;
     using WELNEFEN.Global.Log;
-    using tabx = WELNEFEN.DB.Manager.Tables.GroupRecord;
-    using tabx1 = ProfileRecord;
-    using tabx2 = WELNEFEN.DB.Manager.Tables.GroupProfileRecord;
+    using WELNEFEN.DB.Manager.Tables;
 #if COMPONENT
     using WELNEFEN.Global.Utility.RTComponent;
 #else   
@@ -17,14 +15,14 @@ namespace WELNEFEN.DB.Manager.Query
     {
 
 
-        internal static bool InsertGroup(tabx group, EntityManager<tabx> exitingEntity)
+        internal static bool InsertGroup(GroupRecord group, EntityManager<GroupRecord> exitingEntity)
         {
             var returnValue = false;
             try
             {
                 if (exitingEntity == null)
                 {
-                    using (var entity = new EntityManager<tabx>(ConnectionBehavior.CreateNewPerOperation))
+                    using (var entity = new EntityManager<GroupRecord>(ConnectionBehavior.CreateNewPerOperation))
                     {
                         entity.Insert(group);
                         returnValue = true;
@@ -45,7 +43,7 @@ namespace WELNEFEN.DB.Manager.Query
         }
     
 
-        internal static bool UpdateGroupByOTTGroupId(System.DateTimeOffset updatedOn, string oTTGroupId, EntityManager<tabx> exitingEntity)
+        internal static bool UpdateGroupByOTTGroupId(System.DateTimeOffset updatedOn, string oTTGroupId, EntityManager<GroupRecord> exitingEntity)
         {
             var returnValue = false;
             var sqlRaw = "UPDATE [Group] SET [UpdatedOn] = ? WHERE OTTGroupId=?;";
@@ -54,7 +52,7 @@ namespace WELNEFEN.DB.Manager.Query
             {
                 if (exitingEntity == null)
                 {
-                    using (var entity = new EntityManager<tabx>(ConnectionBehavior.CreateNewPerOperation))
+                    using (var entity = new EntityManager<GroupRecord>(ConnectionBehavior.CreateNewPerOperation))
                     {
                         var result = entity.ExecuteNonQuery(sqlRaw, updatedOn, oTTGroupId);
                         if (result > 0)
@@ -82,7 +80,7 @@ namespace WELNEFEN.DB.Manager.Query
         }
 
 
-        internal static bool UpdateGroupByGroupStatusType(GroupStatusType groupStatusType, string oTTGroupId, EntityManager<tabx> exitingEntity)
+        internal static bool UpdateGroupByGroupStatusType(GroupStatusType groupStatusType, string oTTGroupId, EntityManager<GroupRecord> exitingEntity)
         {
             var returnValue = false;
             var sqlRaw = "UPDATE [Group] SET [GroupStatusType] = ? WHERE OTTGroupId=?;";
@@ -91,7 +89,7 @@ namespace WELNEFEN.DB.Manager.Query
             {
                 if (exitingEntity == null)
                 {
-                    using (var entity = new EntityManager<tabx>(ConnectionBehavior.CreateNewPerOperation))
+                    using (var entity = new EntityManager<GroupRecord>(ConnectionBehavior.CreateNewPerOperation))
                     {
                         var result = entity.ExecuteNonQuery(sqlRaw, groupStatusType, oTTGroupId);
                         if (result > 0)
@@ -118,30 +116,30 @@ namespace WELNEFEN.DB.Manager.Query
             return returnValue;
         }
 
-        public static tabx TransUpdateGroupByOTTGroupId([System.Runtime.InteropServices.In] tabx group)
+        public static GroupRecord TransUpdateGroupByOTTGroupId([System.Runtime.InteropServices.In] GroupRecord group)
         {
             if (group != null && group.CreatedType == GroupCreatedType.CreatedByAdmin && group.IgnoreProp_Profiles != null)
             {
-                var admins = group.IgnoreProp_Profiles.Cast<tabx1>()
+                var admins = group.IgnoreProp_Profiles.Cast<ProfileRecord>()
                     .Where(pro => pro.IgnoreProp_IsAdmin).Count();
             }
             return RetryMethodOperation.RetryMethod(() => {
-                tabx returnValue = null;
+                GroupRecord returnValue = null;
                 if (group == null || string.IsNullOrEmpty(group.OTTGroupId))
                 {
                     return returnValue;
                 }
-                EntityManager<tabx> groupEntity = null;
-                EntityManager<tabx1> profileEntity = null;
-                EntityManager<tabx2> groupProfileEntity = null;
+                EntityManager<GroupRecord> groupEntity = null;
+                EntityManager<ProfileRecord> profileEntity = null;
+                EntityManager<GroupProfileRecord> groupProfileEntity = null;
                 SQLiteConnection cn = null;
                 try
                 {
                     cn = ConnectionManager.GetConnection();
                     cn.BeginTransaction();
-                    groupEntity = new EntityManager<tabx>(cn);
-                    profileEntity = new EntityManager<tabx1>(cn);
-                    groupProfileEntity = new EntityManager<tabx2>(cn);
+                    groupEntity = new EntityManager<GroupRecord>(cn);
+                    profileEntity = new EntityManager<ProfileRecord>(cn);
+                    groupProfileEntity = new EntityManager<GroupProfileRecord>(cn);
                     if (!UpdateGroupByOTTGroupId(group, groupEntity)) return RollBack(cn);
 
                     if (group.IgnoreProp_Profiles != null)
@@ -200,26 +198,26 @@ namespace WELNEFEN.DB.Manager.Query
             }, 50);
         }
 
-        public static tabx TransInsertGroup([System.Runtime.InteropServices.In] tabx group)
+        public static GroupRecord TransInsertGroup([System.Runtime.InteropServices.In] GroupRecord group)
         {
             return RetryMethodOperation.RetryMethod(() => {
-                tabx returnValue = null;
+                GroupRecord returnValue = null;
                 if (group == null || string.IsNullOrEmpty(group.OTTGroupId))
                 {
                     return returnValue;
                 }
-                EntityManager<tabx> groupEntity = null;
-                EntityManager<tabx1> profileEntity = null;
-                EntityManager<tabx2> groupProfileEntity = null;
+                EntityManager<GroupRecord> groupEntity = null;
+                EntityManager<ProfileRecord> profileEntity = null;
+                EntityManager<GroupProfileRecord> groupProfileEntity = null;
                 SQLiteConnection cn = null;
                 try
                 {
                     cn = ConnectionManager.GetConnection();
                     cn.BeginTransaction();
                     var methodName = string.Empty;
-                    groupEntity = new EntityManager<tabx>(cn);
-                    profileEntity = new EntityManager<tabx1>(cn);
-                    groupProfileEntity = new EntityManager<tabx2>(cn);
+                    groupEntity = new EntityManager<GroupRecord>(cn);
+                    profileEntity = new EntityManager<ProfileRecord>(cn);
+                    groupProfileEntity = new EntityManager<GroupProfileRecord>(cn);
                     if (group != null)
                     {
                         var isSucess = false; var groupId = string.Empty;
@@ -231,7 +229,7 @@ namespace WELNEFEN.DB.Manager.Query
                         }
                         if (group.IgnoreProp_Profiles != null && group.IgnoreProp_Profiles.Count!= 0)
                         {
-                            profileEntity = new EntityManager<tabx1>(cn);
+                            profileEntity = new EntityManager<ProfileRecord>(cn);
                             foreach (var p in group.IgnoreProp_Profiles)
                             {
                                 if (!MessageDbOperation.InsertOrUpdateProfile(profileEntity, p))
@@ -241,7 +239,7 @@ namespace WELNEFEN.DB.Manager.Query
                                 }
                                 else
                                 {
-                                    groupProfileEntity = new EntityManager<tabx2>(cn);
+                                    groupProfileEntity = new EntityManager<GroupProfileRecord>(cn);
                                     if (!MessageDbOperation.InsertOrUpdateGroupProfile(groupProfileEntity, groupId, p.IgnoreProp_IsAdmin, p.OTTProfileId))
                                     {
                                         methodName = "InsertOrUpdateGroupProfile";
@@ -297,15 +295,15 @@ namespace WELNEFEN.DB.Manager.Query
             {
                 return returnValue;
             }
-            EntityManager<tabx> groupEntity = null;
-            EntityManager<tabx2> groupProfileEntity = null;
+            EntityManager<GroupRecord> groupEntity = null;
+            EntityManager<GroupProfileRecord> groupProfileEntity = null;
             SQLiteConnection cn = null;
             try
             {
                 cn = ConnectionManager.GetConnection();
                 cn.BeginTransaction();                       
-                groupEntity = new EntityManager<tabx>(cn);                       
-                groupProfileEntity = new EntityManager<tabx2>(cn);                      
+                groupEntity = new EntityManager<GroupRecord>(cn);                       
+                groupProfileEntity = new EntityManager<GroupProfileRecord>(cn);                      
 
                 if (!UpdateGroupByGroupStatusType(GroupStatusType.LeaveGroup, oTTGroupId, groupEntity))
                         if (RollBack(cn) == null)
@@ -345,7 +343,7 @@ namespace WELNEFEN.DB.Manager.Query
             }), 50);
         }
 
-        private static tabx LogAndRollBack(SQLiteConnection connection, string methodName)
+        private static GroupRecord LogAndRollBack(SQLiteConnection connection, string methodName)
         {
             connection.Rollback();
             connection.Close();
@@ -353,7 +351,7 @@ namespace WELNEFEN.DB.Manager.Query
             return null;
         }
 
-        private static tabx RollBack(SQLiteConnection connection)
+        private static GroupRecord RollBack(SQLiteConnection connection)
         {
             if (connection != null)
             {
@@ -365,7 +363,7 @@ namespace WELNEFEN.DB.Manager.Query
             return null;
         }
 
-        private static bool InsertProfile(tabx group, System.Collections.Generic.IEnumerable<tabx1> inputProfilesForInsert, EntityManager<tabx1> profileEntity, EntityManager<tabx2> groupProfileEntity)
+        private static bool InsertProfile(GroupRecord group, System.Collections.Generic.IEnumerable<ProfileRecord> inputProfilesForInsert, EntityManager<ProfileRecord> profileEntity, EntityManager<GroupProfileRecord> groupProfileEntity)
         {
             var needtoRollback = false;
             var isProfileSucess = false;
@@ -401,7 +399,7 @@ namespace WELNEFEN.DB.Manager.Query
             return needtoRollback;
         }
 
-        private static bool DeleteProfile(tabx group, System.Collections.Generic.IEnumerable<tabx1> dbProfilesForDelete, EntityManager<tabx1> profileEntity, EntityManager<tabx2> groupProfileEntity)
+        private static bool DeleteProfile(GroupRecord group, System.Collections.Generic.IEnumerable<ProfileRecord> dbProfilesForDelete, EntityManager<ProfileRecord> profileEntity, EntityManager<GroupProfileRecord> groupProfileEntity)
         {
             var needtoRollback = false;
             // remove from Profile, GroupProfile
@@ -425,7 +423,7 @@ namespace WELNEFEN.DB.Manager.Query
             return needtoRollback;
         }
 
-        private static bool UpdateProfiles(tabx group, System.Collections.Generic.IEnumerable<tabx1> commonProfilesForUpdate, EntityManager<tabx1> profileEntity, EntityManager<tabx2> groupProfileEntity)
+        private static bool UpdateProfiles(GroupRecord group, System.Collections.Generic.IEnumerable<ProfileRecord> commonProfilesForUpdate, EntityManager<ProfileRecord> profileEntity, EntityManager<GroupProfileRecord> groupProfileEntity)
         {
             foreach (var p in commonProfilesForUpdate)
             {
@@ -440,7 +438,7 @@ namespace WELNEFEN.DB.Manager.Query
 
 
 
-        private static bool InsertOrUpdateGroupProfile(tabx group, EntityManager<tabx2> groupProfileEntity, string oTTProfileId,
+        private static bool InsertOrUpdateGroupProfile(GroupRecord group, EntityManager<GroupProfileRecord> groupProfileEntity, string oTTProfileId,
     bool isAdmin, out bool isGroupProfileSucess)
         {
             isGroupProfileSucess = false;
@@ -448,8 +446,7 @@ namespace WELNEFEN.DB.Manager.Query
 
             if (dbGroupProfile == null)
             {
-                var gp = new tabx2() { OTTGroupId = group.OTTGroupId, OTTProfileId = oTTProfileId, IsAdmin = isAdmin };
-                dbGroupProfile = gp;
+                dbGroupProfile = new GroupProfileRecord() { OTTGroupId = group.OTTGroupId, OTTProfileId = oTTProfileId, IsAdmin = isAdmin };
                 isGroupProfileSucess = GroupProfileOperation.InsertGroupProfile(dbGroupProfile, groupProfileEntity);
             }
             else
@@ -462,7 +459,7 @@ namespace WELNEFEN.DB.Manager.Query
             return isGroupProfileSucess;
         }
 
-        internal static bool UpdateGroupByOTTGroupId(tabx group, EntityManager<tabx> existingEntity)
+        internal static bool UpdateGroupByOTTGroupId(GroupRecord group, EntityManager<GroupRecord> existingEntity)
         {
             if (group == null)
                 return false;
@@ -509,7 +506,7 @@ namespace WELNEFEN.DB.Manager.Query
                     }
                     else
                     {
-                        using (var db = new EntityManager<tabx>(ConnectionBehavior.CreateNewPerOperation))
+                        using (var db = new EntityManager<GroupRecord>(ConnectionBehavior.CreateNewPerOperation))
                         {
                             result = db.ExecuteNonQuery(sqlRaw, parameters.ToArray());
                         }
@@ -530,7 +527,7 @@ namespace WELNEFEN.DB.Manager.Query
 
         }
 
-        internal static bool DeleteGroupByOTTGroupId(string oTTGroupId, EntityManager<tabx> exitingEntity)
+        internal static bool DeleteGroupByOTTGroupId(string oTTGroupId, EntityManager<GroupRecord> exitingEntity)
         {
             var returnValue = false;
             var sqlRaw = "DELETE FROM [Group] WHERE OTTGroupId=? ;";
@@ -539,7 +536,7 @@ namespace WELNEFEN.DB.Manager.Query
             {
                 if (exitingEntity == null)
                 {
-                    using (var entity = new EntityManager<tabx>(ConnectionBehavior.CreateNewPerOperation))
+                    using (var entity = new EntityManager<GroupRecord>(ConnectionBehavior.CreateNewPerOperation))
                     {
                         entity.ExecuteNonQuery(sqlRaw, oTTGroupId);
                         returnValue = true;

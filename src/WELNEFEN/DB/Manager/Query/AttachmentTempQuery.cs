@@ -20,12 +20,12 @@ namespace WELNEFEN.DB.Manager.Query
         public static IList<int> GetAttachment()
         {
             IList<int> lstOfAttachments = new List<int>();
-            string sqlInsertQuery = "SELECT DISTINCT MessageId From AttachmentTemp";
+            string selectQuery = "SELECT DISTINCT MessageId From AttachmentTemp";
             try
             {
                 using (EntityManager<AttachmentTempRecord> manager = new EntityManager<AttachmentTempRecord>())
                 {
-                    lstOfAttachments = manager.ExecuteCommand<AttachmentTempRecord>(sqlInsertQuery).Select(e => e.MessageId).ToList();
+                    lstOfAttachments = manager.ExecuteCommand<AttachmentTempRecord>(selectQuery).Select(e => e.MessageId).ToList();
                 }
             }
             catch (Exception ex)

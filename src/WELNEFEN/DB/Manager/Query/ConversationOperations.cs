@@ -404,7 +404,7 @@ namespace WELNEFEN.DB.Manager.Query
 
         internal static int DecrementConversationUnreadCount(int conversationId, EntityManager<ConversationRecord> existingEntity)
         {
-            int rowAffected = 0;
+            int unreadCount = 0;
             int retval = -1;
 
             if (conversationId <= 0)
@@ -418,11 +418,11 @@ namespace WELNEFEN.DB.Manager.Query
 
             try
             {
-                rowAffected = conversation.UnreadCount - 1;
-                if (rowAffected < 0)
-                    rowAffected = 0;
+                unreadCount = conversation.UnreadCount - 1;
+                if (unreadCount < 0)
+                    unreadCount = 0;
 
-                retval = existingEntity.ExecuteNonQuery(strSQL, rowAffected, conversationId);
+                retval = existingEntity.ExecuteNonQuery(strSQL, unreadCount, conversationId);
             }
             catch (Exception ex)
             {

@@ -151,7 +151,7 @@ namespace WELNEFEN.DB.Manager.Query
             {
 
 
-                string whereClause = string.Empty;
+                string updateQuery = string.Empty;
 
 
                 List<object> queryParameters = new List<object>();
@@ -257,15 +257,15 @@ namespace WELNEFEN.DB.Manager.Query
                     queryString.Append(" WHERE MessageID=? ");
                     queryParameters.Add(messageEvent.MessageId);
                 }
-                whereClause = queryString.ToString();
+                updateQuery = queryString.ToString();
 
-                if (!string.IsNullOrWhiteSpace(whereClause) && whereClause.Contains("WHERE"))
+                if (!string.IsNullOrWhiteSpace(updateQuery) && updateQuery.Contains("WHERE"))
                 {
                     try
                     {
                         if (existingEntity != null)
                         {
-                            updated = existingEntity.ExecuteNonQuery(whereClause, queryParameters.ToArray());
+                            updated = existingEntity.ExecuteNonQuery(updateQuery, queryParameters.ToArray());
                             if (updated == 1)
                             {
                                 WELNEFEN.DB.Manager.Tables.EventQueueRecord updatedEvent = EventQueueQuery.GetEventId(messageEvent);
@@ -279,7 +279,7 @@ namespace WELNEFEN.DB.Manager.Query
                         {
                             using (WELNEFEN.DB.SQLiteWrapper.EntityManager<WELNEFEN.DB.Manager.Tables.EventQueueRecord> db = new WELNEFEN.DB.SQLiteWrapper.EntityManager<WELNEFEN.DB.Manager.Tables.EventQueueRecord>(WELNEFEN.DB.SQLiteWrapper.ConnectionBehavior.DEFAULT))
                             {
-                                updated = db.ExecuteNonQuery(whereClause, queryParameters.ToArray());
+                                updated = db.ExecuteNonQuery(updateQuery, queryParameters.ToArray());
                                 if (updated == 1)
                                 {
                                     WELNEFEN.DB.Manager.Tables.EventQueueRecord updatedEvent = EventQueueQuery.GetEventId(messageEvent);

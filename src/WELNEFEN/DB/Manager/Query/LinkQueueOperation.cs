@@ -67,7 +67,7 @@ namespace WELNEFEN.DB.Manager.Query
 
         public static bool TransDeleteLinkQueueAndUpdateLinkPreview(LinkQueueRecord linkQueue, LinkPreviewRecord linkPreview)
         {
-            bool bResult = RetryMethodOperation.RetryMethod<bool>(() =>
+            return RetryMethodOperation.RetryMethod<bool>(() =>
             {
                 bool bTransResult = false;
                 if (linkQueue != null && linkQueue.MessageId < 0)
@@ -127,8 +127,6 @@ namespace WELNEFEN.DB.Manager.Query
 
                 return bTransResult;
             }, 50, 0);
-
-            return bResult;
         }
     }
 }

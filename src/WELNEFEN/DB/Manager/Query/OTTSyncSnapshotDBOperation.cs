@@ -26,7 +26,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             OTTSyncSnapshot oTTSyncSnapshot = new OTTSyncSnapshot { OTTGroupId = OTTGroupId, MaxTime = MaxTime, MinTime = MinTime };
             int ResultValue = SqliteDataAccess.Save<OTTSyncSnapshot>(oTTSyncSnapshot);
-            if (ResultValue == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (ResultValue == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }

@@ -24,7 +24,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Insert<Theme>(theme));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -42,7 +42,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Update<Theme>(theme));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -60,7 +60,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Save<Theme>(theme));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -78,7 +78,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Delete<Theme>(theme));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }

@@ -26,7 +26,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Insert<ThemeRecipient>(themeRecipient));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -45,7 +45,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Update<ThemeRecipient>(themeRecipient));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -64,7 +64,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Save<ThemeRecipient>(themeRecipient));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -83,7 +83,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Save(themeRecipients));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }
@@ -102,7 +102,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             int result = (SqliteDataAccess.Delete<ThemeRecipient>(themeRecipient));
 
-            if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+            if (result == DataBaseManagerConstants.SUCCESS_CODE)
             {
                 status = true;
             }

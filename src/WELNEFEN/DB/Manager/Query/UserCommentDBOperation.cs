@@ -26,7 +26,7 @@ namespace WELNEFEN.DB.Manager.Query
                     {
                         SqliteDataAccess.Save<UserComment>(userComment);
                         SqliteDataAccess.CommitTrans();
-                        return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                        return DataBaseManagerConstants.SUCCESS_CODE;
                     }
                     else
                     {
@@ -36,15 +36,15 @@ namespace WELNEFEN.DB.Manager.Query
                             {
                                 String DeleteUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(i => i.MessageId == userComment.MessageId && i.OTTMessageId == userComment.OTTMessageId
                                                                                                          && i.OTTprofileId == userComment.OTTprofileId && i.Emoticon == userComment.Emoticon).Delete().ToString();
-                                if (SqliteDataAccess.Execute(DeleteUserCommentQuery) != (int)DataBaseManagerConstants.SUCCESS_CODE)
+                                if (SqliteDataAccess.Execute(DeleteUserCommentQuery) != DataBaseManagerConstants.SUCCESS_CODE)
                                 {
                                     SqliteDataAccess.RollbackTrans();
-                                    return (int)DataBaseManagerConstants.FAILURE_CODE;
+                                    return DataBaseManagerConstants.FAILURE_CODE;
                                 }
                                 else
                                 {
                                     SqliteDataAccess.CommitTrans();
-                                    return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                                    return DataBaseManagerConstants.SUCCESS_CODE;
                                 }
                             }
                             else
@@ -53,23 +53,23 @@ namespace WELNEFEN.DB.Manager.Query
                                 extUserComment.LastModifiedDate = DateTime.UtcNow;
                                 SqliteDataAccess.Save<UserComment>(extUserComment);
                                 SqliteDataAccess.CommitTrans();
-                                return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                                return DataBaseManagerConstants.SUCCESS_CODE;
                             }
                         }
                         else
                         {
                             SqliteDataAccess.RollbackTrans();
-                            return (int)DataBaseManagerConstants.FAILURE_CODE;
+                            return DataBaseManagerConstants.FAILURE_CODE;
                         }
                     }
                 }
                 SqliteDataAccess.CommitTrans();
-                return (int)DataBaseManagerConstants.SUCCESS_CODE;
+                return DataBaseManagerConstants.SUCCESS_CODE;
             }
             catch (Exception ex)
             {
                 SqliteDataAccess.RollbackTrans();
-                return (int)DataBaseManagerConstants.FAILURE_CODE;
+                return DataBaseManagerConstants.FAILURE_CODE;
             }
         }
     }

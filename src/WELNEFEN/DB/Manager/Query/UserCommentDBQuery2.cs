@@ -19,7 +19,7 @@ public sealed class UserCommentDBQuery2
                     string query = "SELECT COUNT(*) FROM [UserComment] WHERE MessageId= ? AND OTTMessageId = ?;";
                     using (EntityManager<UserCommentRecord> userCommentManager = new EntityManager<UserCommentRecord>())
                     {
-                        count = userCommentManager.ExecuteScalar<int>(query, (object)userComment.MessageId, (object)userComment.OTTMessageId);
+                        count = userCommentManager.ExecuteScalar<int>(query, userComment.MessageId, userComment.OTTMessageId);
                     }
                 }
                 catch (System.Exception ex)
@@ -174,7 +174,7 @@ public sealed class UserCommentDBQuery2
                 string query = "SELECT COUNT(*) FROM [UserComment] WHERE MessageId= ? AND OTTProfileId = ?;";
                 using (EntityManager<UserCommentRecord> userCommentManager = new EntityManager<UserCommentRecord>())
                 {
-                    return userCommentManager.ExecuteScalar<int>(query, (object)userComment.MessageId, (object)userComment.OTTProfileId) > 0;
+                    return userCommentManager.ExecuteScalar<int>(query, userComment.MessageId, userComment.OTTProfileId) > 0;
                 }
             });
         }

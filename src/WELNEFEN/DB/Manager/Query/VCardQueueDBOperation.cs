@@ -31,7 +31,7 @@ namespace WELNEFEN.DB.Manager.Query
                 }
                 SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
                 int result = SqliteDataAccess.Insert(vcardQueue);
-                if (result == (int)DataBaseManagerConstants.SUCCESS_CODE)
+                if (result == DataBaseManagerConstants.SUCCESS_CODE)
                 {
                     return true;
                 }

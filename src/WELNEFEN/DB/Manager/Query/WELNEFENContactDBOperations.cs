@@ -33,7 +33,7 @@ namespace WELNEFEN.DB.Manager.Query
                     EntityManager<WELNEFENContactRecord> entity = new EntityManager<WELNEFENContactRecord>(dbConnection);
                     string sQuery = "DELETE FROM [WELNEFENContact] WHERE ContactStoreId=?;";
                    
-                    int result = entity.ExecuteNonQuery(sQuery, (object)ContactStoreId);
+                    int result = entity.ExecuteNonQuery(sQuery, ContactStoreId);
                     if (result > 0) { retVal = true; }
 
                     if (retVal) { dbConnection.Commit(); }

@@ -31,7 +31,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (transactionState.IsSuccess() == false)
             {
                 Log.Debug("Save WELNEFENContact Details to db: Failed due to transaction state");
-                resultCode = (int)DataBaseManagerConstants.FAILURE_CODE;
+                resultCode = DataBaseManagerConstants.FAILURE_CODE;
             }
             Log.Debug("Transaction InsertOrUpdateWELNEFENContact Ends");
             return resultCode;

@@ -22,8 +22,7 @@ namespace WELNEFEN.DB.Manager.Query
             Logging.Log.Debug("GetAllOTTEventHistory");
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             string FetchAllOTTEventHistoryQuery = SqliteLinqQuery.OTTEventsHistoryTable.ToString();
-            IList<OTTEventsHistory> OTTEventsHistories = SqliteDataAccess.Query<OTTEventsHistory>(FetchAllOTTEventHistoryQuery);
-            return OTTEventsHistories;
+            return SqliteDataAccess.Query<OTTEventsHistory>(FetchAllOTTEventHistoryQuery);
         }
     }
 }

@@ -23,7 +23,6 @@ namespace WELNEFEN.DB.Manager.Query
         /// <returns>true or false for success or failure transaction</returns>
         public static bool UpdateProfileByOTTProfileId(Profile profile)
         {
-            bool status = false;
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             var profileNewData = SqliteLinqQuery.ProfileTable.Update(io => new Profile
             {
@@ -43,8 +42,7 @@ namespace WELNEFEN.DB.Manager.Query
                 Signature = profile.Signature,
                 AvatarFilePath = profile.AvatarFilePath,
             }).Where(io => io.OTTProfileId == profile.OTTProfileId).ToString();
-            status = SqliteDataAccess.Execute(profileNewData) == DataBaseManagerConstants.SUCCESS_CODE;
-            return status;
+            return SqliteDataAccess.Execute(profileNewData) == DataBaseManagerConstants.SUCCESS_CODE;
         }
 
         /// <summary>
@@ -55,14 +53,12 @@ namespace WELNEFEN.DB.Manager.Query
         /// <returns>true or false for success or failure transaction</returns>
         public static bool UpdateProfileAvatarFilePathByOTTProfileId(string OTTProfileId, string avatarNewFilePath)
         {
-            bool status = false;
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             var profileNewData = SqliteLinqQuery.ProfileTable.Update(io => new Profile
             {
                 AvatarFilePath = avatarNewFilePath,
             }).Where(io => io.OTTProfileId == OTTProfileId).ToString();
-            status = SqliteDataAccess.Execute(profileNewData) == DataBaseManagerConstants.SUCCESS_CODE;
-            return status;
+            return SqliteDataAccess.Execute(profileNewData) == DataBaseManagerConstants.SUCCESS_CODE;
         }
     }
 }

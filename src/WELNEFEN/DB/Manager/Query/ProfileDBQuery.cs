@@ -25,8 +25,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchAllMessagesQuery = SqliteLinqQuery.ProfileTable.Where(i => i.OTTGroupId == oTTGroupId).ToString();
-            IList<Profile> Profiles = SqliteDataAccess.Query<Profile>(FetchAllMessagesQuery);
-            return Profiles;
+            return SqliteDataAccess.Query<Profile>(FetchAllMessagesQuery);
         }
 
         /// <summary>
@@ -37,8 +36,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchAllMessagesQuery = SqliteLinqQuery.ProfileTable.ToString();
-            IList<Profile> Profiles = SqliteDataAccess.Query<Profile>(FetchAllMessagesQuery);
-            return Profiles;
+            return SqliteDataAccess.Query<Profile>(FetchAllMessagesQuery);
         }
 
         /// <summary>
@@ -68,8 +66,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String SQLiteQuery = SqliteLinqQuery.ProfileTable.Where(e => e.ProfileMDN.StartsWith(searchString)).ToString();
-            IList<Profile> Profiles = SqliteDataAccess.Query<Profile>(SQLiteQuery);
-            return Profiles;
+            return SqliteDataAccess.Query<Profile>(SQLiteQuery);
         }
 
         /// <summary>

@@ -23,8 +23,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchAllThemes = SqliteLinqQuery.ThemeTable.ToString();
-            IList<Theme> ThemeList = SqliteDataAccess.Query<Theme>(FetchAllThemes);
-            return ThemeList;
+            return SqliteDataAccess.Query<Theme>(FetchAllThemes);
         }
 
         /// <summary>

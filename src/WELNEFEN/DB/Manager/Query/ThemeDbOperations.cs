@@ -281,9 +281,7 @@ namespace WELNEFEN.DB.Manager.Query
 
         public static Boolean DeleteTheme(ThemeRecord theme)
         {
-            Boolean isDelete = false;
-
-            return isDelete;
+            return false;
         }
     }
 }

@@ -24,8 +24,7 @@ namespace WELNEFEN.DB.Manager.Query
             Log.Debug(" GetAllThemeRecipients");
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchAllThemeRecipients = SqliteLinqQuery.ThemeRecipientTable.ToString();
-            IList<ThemeRecipient> ThemeRecipientList = SqliteDataAccess.Query<ThemeRecipient>(FetchAllThemeRecipients);
-            return ThemeRecipientList;
+            return SqliteDataAccess.Query<ThemeRecipient>(FetchAllThemeRecipients);
         }
 
         /// <summary>
@@ -38,8 +37,7 @@ namespace WELNEFEN.DB.Manager.Query
             Log.Debug(" GetAllThemeRecipients");
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchAllThemeRecipients = SqliteLinqQuery.ThemeRecipientTable.Where(i => i.ThemeId == ThemeId).ToString();
-            IList<ThemeRecipient> ThemeRecipientList = SqliteDataAccess.Query<ThemeRecipient>(FetchAllThemeRecipients);
-            return ThemeRecipientList;
+            return SqliteDataAccess.Query<ThemeRecipient>(FetchAllThemeRecipients);
         }
 
 

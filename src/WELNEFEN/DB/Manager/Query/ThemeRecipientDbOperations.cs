@@ -13,9 +13,7 @@ namespace WELNEFEN.DB.Manager.Query
     {
         public static Boolean DeleteThemeRecipient(ThemeRecipientRecord themeRecipient)
         {
-            Boolean isDelete = false;
-
-            return isDelete;
+            return false;
         }
 
         public static Boolean SaveThemeRecipient(ThemeRecipientRecord themeRecipient)

@@ -27,8 +27,7 @@ namespace WELNEFEN.DB.Manager.Query
                     OTTprofileId = u.OTTprofileId,
                     EmoticonCount = u.Count(),
                 }).Where(u => u.MessageId == userComment.MessageId && u.OTTMessageId == userComment.OTTMessageId && u.Emoticon != "" && u.Emoticon != null).GroupBy(u => u.Emoticon).ToString();
-            IList<EmoticonCountItem> CountGroupByList = SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
-            return CountGroupByList;
+            return SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
         }
         public static IList<EmoticonCountItem> GetCountGroupByEmotIcon(int messageId, string oTTMessageId)
         {
@@ -41,32 +40,27 @@ namespace WELNEFEN.DB.Manager.Query
                     OTTprofileId = u.OTTprofileId,
                     EmoticonCount = u.Count(),
                 }).Where(u => u.MessageId == messageId && u.OTTMessageId == oTTMessageId && u.Emoticon != "" && u.Emoticon != null).GroupBy(u => u.Emoticon).ToString();
-            IList<EmoticonCountItem> CountGroupByList = SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
-            return CountGroupByList;
+            return SqliteDataAccess.Query<EmoticonCountItem>(FetchCountGroupByEmotIconQuery);
         }
         public static IList<UserComment> GetUserCommentByOTTMessageId(int messageId, string oTTMessageId, string emoticon)
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(sp => sp.MessageId == messageId && sp.OTTMessageId == oTTMessageId && sp.Emoticon == emoticon).ToString();
-            IList<UserComment> userCommentList = SqliteDataAccess.Query<UserComment>(FetchUserCommentQuery);
-            return userCommentList;
+            return SqliteDataAccess.Query<UserComment>(FetchUserCommentQuery);
         }
 
         public static IList<UserComment> GetUserCommentByOTTMessageId(int messageId, string oTTMessageId)
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(sp => sp.MessageId == messageId && sp.OTTMessageId == oTTMessageId).ToString();
-            IList<UserComment> userCommentList = SqliteDataAccess.Query<UserComment>(FetchUserCommentQuery);
-            return userCommentList;
+            return SqliteDataAccess.Query<UserComment>(FetchUserCommentQuery);
         }
 
         public static IList<UserComment> GetUserCommentByMessageAndProfile(int messageId, string oTTMessageId, string oTTProfileId)
         {
-            IList<UserComment> userCommentList;
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             String FetchUserCommentQuery = SqliteLinqQuery.UserCommentTable.Where(sp => sp.MessageId == messageId && sp.OTTMessageId == oTTMessageId && sp.OTTprofileId == oTTProfileId).ToString();
-            userCommentList = SqliteDataAccess.Query<UserComment>(FetchUserCommentQuery);
-            return userCommentList;
+            return SqliteDataAccess.Query<UserComment>(FetchUserCommentQuery);
         }
 
         public static UserComment GetUserCommentByOTTProfileId(string oTTProfileId)

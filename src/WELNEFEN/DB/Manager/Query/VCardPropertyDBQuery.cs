@@ -33,9 +33,7 @@ namespace WELNEFEN.DB.Manager.Query
                     name = i.Name,
                   }).Where(i => i.VCardID == VcardId && i.Name == "N").ToString();
 
-                IList<VCardProperty> VcardProperties = SqliteDataAccess.Query<VCardProperty>(VcardPropQuery);
-
-                return VcardProperties;
+                return SqliteDataAccess.Query<VCardProperty>(VcardPropQuery);
 
             }
             catch (Exception exp)

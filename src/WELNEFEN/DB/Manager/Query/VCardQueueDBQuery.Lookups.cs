@@ -46,8 +46,7 @@ namespace WELNEFEN.DB.Manager.Query
             VCardQueueQuery = String.Concat("SELECT * FROM ( ", VCardQueueQuery);
             VCardQueueQuery = String.Concat(VCardQueueQuery, string.Format(" LIMIT {0}", lastNIndex));
             VCardQueueQuery = String.Concat(VCardQueueQuery, " ) AS A ORDER BY Id ASC");
-            IList<VCardQueue> VCardQueueList = SqliteDataAccess.Query<VCardQueue>(VCardQueueQuery);
-            return VCardQueueList;
+            return SqliteDataAccess.Query<VCardQueue>(VCardQueueQuery);
         }
     }
 }

@@ -72,8 +72,7 @@ namespace WELNEFEN.DB.Manager.Query
         {
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             string WelnefenContactQuery = SqliteLinqQuery.WELNEFENContactsTable.OrderByDescending(e => e.Timestamp).ToString();
-            IList<WELNEFENContact> WELNEFENContacts = SqliteDataAccess.Query<WELNEFENContact>(WelnefenContactQuery);
-            return WELNEFENContacts;
+            return SqliteDataAccess.Query<WELNEFENContact>(WelnefenContactQuery);
         }
 
         /// <summary>
@@ -85,8 +84,7 @@ namespace WELNEFEN.DB.Manager.Query
             SqliteDataAccess SqliteDataAccess = new SqliteDataAccess(LocalConstants.DB_NAME);
             string WelnefenContactQuery = SqliteLinqQuery.WELNEFENContactsTable
                .Select(p => new WELNEFENContactData { ContactStoreId = p.ContactStoreId }).ToString();
-            IList<string> allWELNEFENContactStoreIds = SqliteDataAccess.Query<string>(WelnefenContactQuery);
-            return allWELNEFENContactStoreIds;
+            return SqliteDataAccess.Query<string>(WelnefenContactQuery);
         }
     }
 }

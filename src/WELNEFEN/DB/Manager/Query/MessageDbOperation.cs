@@ -473,7 +473,7 @@ namespace WELNEFEN.DB.Manager.Query
             try
             {
                 //get joined user
-                var joinedUser = group.IgnoreProp_Profiles.Cast<ProfileRecord>().Where((profileInfo) =>
+                var joinedUser = group.IgnoreProp_Profiles.Where((profileInfo) =>
                 {
                     return profileInfo.OTTProfileId == group.CreatorOTTProfileId;
                 }).Select((profileInfo) => profileInfo.MDN).FirstOrDefault();

@@ -215,7 +215,7 @@ namespace WELNEFEN.DB.Manager.Query
                     string queryGetsMessages = @"SELECT Id FROM [MESSAGE] WHERE [IsDeleted] = 0 AND  [ConversationId] =? ORDER BY CreatedOn DESC;";
 
                     messageList = manager.ExecuteCommand<Tables.MessageRecord>(queryGetsMessages, conversationId);
-                    Tables.MessageRecord back = messageList.Cast<Tables.MessageRecord>().Where(msg => msg.Id == messageId).SingleOrDefault();
+                    Tables.MessageRecord back = messageList.Where(msg => msg.Id == messageId).SingleOrDefault();
 
                     if (back != null)
                     {

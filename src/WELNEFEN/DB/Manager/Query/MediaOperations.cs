@@ -90,7 +90,7 @@ namespace WELNEFEN.DB.Manager.Query
         }
 
         /// <summary>
-        /// Update WELNEFENMedia in Table 'WELNEFENMedía' inside transactions
+        /// Update WELNEFENMedia in Table 'WELNEFENMedia' inside transactions
         /// </summary>
         /// <param name="WELNEFENMedia">type of WELNEFENMedia</param>
         /// <returns>On Success returns true; otherwise false</returns>
@@ -501,10 +501,9 @@ namespace WELNEFEN.DB.Manager.Query
         /// <returns>Always returns true</returns>
         private static Boolean InsertIntoAttachmentTempTable(WelnefenMediaRecord WELNEFENMedia, Boolean isInsertedAtThumnail)
         {
-            AttachmentType aType = WELNEFENMedia.AttachmentType;
             AttachmentTempRecord attachment = new AttachmentTempRecord()
             {
-                AttachmentType = aType,
+                AttachmentType = WELNEFENMedia.AttachmentType,
                 FilePath = WELNEFENMedia.FullyQualifiedFilePath,
                 GroupId = WELNEFENMedia.GroupId.ToString(),
                 IsSaved = WELNEFENMedia.IsSaved,

@@ -57,8 +57,8 @@ namespace WELNEFEN.DB.Manager.Query
                 TransactionState transactionState = new TransactionState(SqliteDataAccess);
                 Log.Debug("Transaction DeleteVcard Starts");
                 SqliteDataAccess.BeginTrans();
-                string VCardProperty = SqliteLinqQuery.VCardPropertyTable.Where(i => i.VCardID == vCard.Id).Delete().ToString();
-                SqliteDataAccess.Execute(VCardProperty);
+                string deletePropertiesQuery = SqliteLinqQuery.VCardPropertyTable.Where(i => i.VCardID == vCard.Id).Delete().ToString();
+                SqliteDataAccess.Execute(deletePropertiesQuery);
                 SqliteDataAccess.Delete(vCard);
                 SqliteDataAccess.CommitTrans();
                 if (transactionState.IsSuccess() == false)

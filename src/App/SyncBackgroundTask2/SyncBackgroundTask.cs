@@ -39,8 +39,7 @@ namespace App.SyncBackgroundTask2
             if (!Configuration.Current.Store.IsConfigure())
                 return;
 
-            byte offset = 1;
-            DateTime filterDate = DateTime.Now.AddDays(-offset);
+            DateTime filterDate = DateTime.Now.AddDays(-1);
 
             FileLogger.Info(String.Format("SyncBackgroundTask : try update record after {0}", filterDate));
 

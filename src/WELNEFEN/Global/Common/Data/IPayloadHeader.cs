@@ -3,7 +3,7 @@ using Windows.Foundation.Metadata;
 
 namespace WELNEFEN.Global.Common.Data
 {
-    [Guid(1239623639u, (ushort)33708, (ushort)21633, (byte)90, (byte)160, (byte)134, (byte)243, (byte)39, (byte)43, (byte)192, (byte)166)]
+    [Guid(1239623639u, 33708, 21633, 90, 160, 134, 243, 39, 43, 192, 166)]
     [Version(16777216u)]
     public interface IPayloadHeader
     {

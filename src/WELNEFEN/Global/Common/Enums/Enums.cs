@@ -24,7 +24,6 @@ namespace WELNEFEN.Global.Common.Enums
         Location = AttachmentLocationMessage,
         Contact = AttachmentVCard,
         VCard = AttachmentVCard,
-        // Attachment.cs: link previews are selected as "4 AS AttachmentType"
         URL = 4,
         Doodle = 10,
         Link,
@@ -73,7 +72,6 @@ namespace WELNEFEN.Global.Common.Enums
     {
         Default = 0,
         SENDING = 1,
-        // Attachment.cs: StatusType IN (0,2,4,5,7,13,10,16,20) --Delivered = 2
         DELIVERED = 2,
         SEND_FAILED = 3,
         IS_READ = 4,
@@ -81,7 +79,6 @@ namespace WELNEFEN.Global.Common.Enums
         PENDING = 6,
         PROCCESSING = 8,
         Failed = 9,
-        // Message.cs: the message counts leave out [StatusType] != 10
         LOCAL = 10,
         Deleted = 11,
         EXPIRED = 12,
@@ -114,7 +111,6 @@ namespace WELNEFEN.Global.Common.Enums
 
     public enum MessageSourceType
     {
-        // Message.cs: the latest WELNEFEN message is the one with SourceType != 4
         CloudMessage = 4
     }
 
@@ -142,7 +138,6 @@ namespace WELNEFEN.Global.Common.Enums
 
     public enum ConversationType
     {
-        // ConversationDBOperation.cs: SET [OTTGroupId]= ? , [ConversationType]= 2
         Group = 2
     }
 
@@ -175,7 +170,6 @@ namespace WELNEFEN.Global.Common.Enums
         MessageSend = 1,
         MessageResend = 2,
         OTTContentDownload = 3,
-        // br.cs: fetch events are [ActionType]=3 OR [ActionType]=4 with [IsOTTChannel] = 0
         AttachmentFileDownload = 4,
         AttachmentUpload = 5,
         OTTContentUpload = 6,
@@ -185,7 +179,6 @@ namespace WELNEFEN.Global.Common.Enums
         DisconversationMessageSend = 10,
         EUDFileMediaUpload = 11,
         FilesTransferMessageSend = 12,
-        // EventQueueOperations.cs: ActionType=13 with AdditionalInfo1 = QUESTIONNAIREREPLYPAYLOAD (a media upload)
         MediaUpload = 13,
         CustomSearchMessageSend = 14
     }

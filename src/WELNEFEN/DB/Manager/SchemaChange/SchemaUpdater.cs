@@ -323,8 +323,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                             {
                                 try
                                 {
-                                    MessageRecord objMessage = message;
-                                    objMessage.CreatedOn = message.CreatedOn.Subtract(TimeZoneInfo.Local.GetUtcOffset(message.CreatedOn.DateTime));
+                                    message.CreatedOn = message.CreatedOn.Subtract(TimeZoneInfo.Local.GetUtcOffset(message.CreatedOn.DateTime));
                                     db.Update(message);
                                 }
                                 catch (Exception ex)
@@ -364,8 +363,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                         db.BeginTransaction();
                         foreach (ConversationRecord objconversation in conversations)
                         {
-                            ConversationRecord conversation = objconversation;
-                            conversation.CreatedOn = objconversation.CreatedOn.Subtract(TimeZoneInfo.Local.GetUtcOffset(objconversation.CreatedOn.DateTime));
+                            objconversation.CreatedOn = objconversation.CreatedOn.Subtract(TimeZoneInfo.Local.GetUtcOffset(objconversation.CreatedOn.DateTime));
                             db.Update(objconversation);
                         }
                         db.Commit();

@@ -440,7 +440,7 @@ namespace WELNEFEN.DB.Manager.Helper
                             if (string.IsNullOrWhiteSpace(obj.Value))
                                 ottProvisionAfterDate = DateTimeOffset.MinValue;
                             else
-                                ottProvisionAfterDate = (DateTimeOffset)DateTime.Parse(obj.Value);
+                                ottProvisionAfterDate = DateTime.Parse(obj.Value);
                         }
                     }
                 }

@@ -1,4 +1,4 @@
-// The WinRT projection's class and static interfaces of the 007 shells; nothing calls through them.
+// The WinRT projection's class and static interfaces of the DB manager's shells; nothing calls through them.
 namespace WELNEFEN.DB.Manager
 {
     internal interface IVMADBManagerClass

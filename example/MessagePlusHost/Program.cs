@@ -1,6 +1,6 @@
 // The start: does the host's part (what Windows does for the app) and no more. It registers the app
 // service and the background tasks with the Windows stand-in, then reads typed commands:
-//   provision MDN TOKEN                 the product's own provisioning (UserSettings2.SetAppDefaultValuesAfterProvision)
+//   provision MDN TOKEN                 the product's own provisioning (UserSettingsImpl.SetAppDefaultValuesAfterProvision)
 //   ott PROFILEID HOST PORT             the foreground app's OTT provisioning: the OTT profile and this device (EnrollmentInfo), IsOTTProvisioned,
 //                                       OTTFullSyncBeginTime and the OTT server's host and port (plain HTTP) in the OTT settings
 //   Command=X Key=Value ...             an app-service message as the foreground app sends it, e.g.
@@ -52,22 +52,22 @@ namespace MessagePlusHost
                         case "quit":
                             return;
                         case "provision":
-                            Console.WriteLine("provisioned: " + WELNEFEN.DB.Manager.Helper.UserSettings2.SetAppDefaultValuesAfterProvision(words[2], words[1], "host", "1.0"));
+                            Console.WriteLine("provisioned: " + WELNEFEN.DB.Manager.Helper.UserSettingsImpl.SetAppDefaultValuesAfterProvision(words[2], words[1], "host", "1.0"));
                             break;
                         case "ott":
                             Console.WriteLine("ott provisioned: " + WELNEFEN.DB.Manager.Query.EnrollmentInfoDbOperations.TransInsertEnrollmentInfo(new WELNEFEN.DB.Manager.Tables.EnrollmentInfo
                             {
                                 OTTProfileId = words[1], IgnoreProp_Devices = new[] { new WELNEFEN.DB.Manager.Tables.DeviceRecord { DeviceId = "host", OTTProfileId = words[1] } }
                             }));
-                            WELNEFEN.DB.Manager.Helper.UserSettings2.IsOTTProvisioned = true;
-                            WELNEFEN.DB.Manager.Helper.UserSettings2.OTTFullSyncBeginTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                            WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsOTTProvisioned = true;
+                            WELNEFEN.DB.Manager.Helper.UserSettingsImpl.OTTFullSyncBeginTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                             WELNEFEN.DB.Manager.Helper.OttSettings.OTTAPIBrokerHostURI = words[2];
                             WELNEFEN.DB.Manager.Helper.OttSettings.OTTBrokerHostPort = int.Parse(words[3]);
                             WELNEFEN.DB.Manager.Helper.OttSettings.OTTIsBrokerChannelSecured = false;
                             break;
                         case "chat":
                             var message = new ChatMessage { From = words[1], Body = string.Join(" ", words.Skip(2)), IsIncoming = true, LocalTimestamp = DateTimeOffset.Now };
-                            message.Recipients.Add(WELNEFEN.DB.Manager.Helper.UserSettings2.MDN);
+                            message.Recipients.Add(WELNEFEN.DB.Manager.Helper.UserSettingsImpl.MDN);
                             await (await ChatMessageManager.RequestStoreAsync()).SaveMessageAsync(message);
                             await BackgroundTaskRegistry.RunAsync("WELNEFEN.BT.ElraRo.ChatMessageNotificationTask", new ChatMessageNotificationTriggerDetails(message));
                             Console.WriteLine("chat message " + message.Id + " delivered");
@@ -75,8 +75,8 @@ namespace MessagePlusHost
                         case "compose":
                             var outgoing = new WELNEFEN.DB.Manager.Tables.MessageRecord
                             {
-                                Body = string.Join(" ", words.Skip(2)), Sender = WELNEFEN.DB.Manager.Helper.UserSettings2.MDN, ToAddress = words[1], LocalMessageId = Guid.NewGuid().ToString("N"),
-                                CreatedOn = DateTimeOffset.Now, IgnoreProp_DisplayConversationId = WELNEFEN.Global.Utility.RTComponent.ComponentUtility.BuildConversationID(WELNEFEN.DB.Manager.Helper.UserSettings2.MDN, WELNEFEN.DB.Manager.Helper.UserSettings2.MDN, new[] { words[1] })
+                                Body = string.Join(" ", words.Skip(2)), Sender = WELNEFEN.DB.Manager.Helper.UserSettingsImpl.MDN, ToAddress = words[1], LocalMessageId = Guid.NewGuid().ToString("N"),
+                                CreatedOn = DateTimeOffset.Now, IgnoreProp_DisplayConversationId = WELNEFEN.Global.Utility.RTComponent.ComponentUtility.BuildConversationID(WELNEFEN.DB.Manager.Helper.UserSettingsImpl.MDN, WELNEFEN.DB.Manager.Helper.UserSettingsImpl.MDN, new[] { words[1] })
                             };
                             int messageId = WELNEFEN.DB.Manager.Query.MessageDbOperation.TransInsertMessage(outgoing, new WELNEFEN.DB.Manager.Tables.MessageMappingRecord { LocalMessageId = outgoing.LocalMessageId }, null, null, null);
                             Console.WriteLine("EventId=" + WELNEFEN.DB.Manager.Query.EventQueueOperations.InsertEvent(new WELNEFEN.DB.Manager.Tables.EventQueueRecord { ActionType = WELNEFEN.Global.Common.Enums.EventActionType.MessageSend, MessageId = messageId, LocalMessageId = outgoing.LocalMessageId }));

@@ -44,7 +44,7 @@ namespace WELNEFEN.Tests
         private static void Provision(string mdn, string token)
         {
             StoreTests.FreshStore();
-            Assert.True(UserSettings2.SetAppDefaultValuesAfterProvision(token, mdn, "device", "1.0"));
+            Assert.True(UserSettingsImpl.SetAppDefaultValuesAfterProvision(token, mdn, "device", "1.0"));
         }
 
         private int Deliver(string from, string to, string body, string attachment = null)
@@ -240,7 +240,7 @@ namespace WELNEFEN.Tests
         public async Task ChatMessageIsStoredOrMatchedWithTheServerCopy()
         {
             StoreTests.FreshStore();
-            UserSettings2.MDN = "+12015550101";
+            UserSettingsImpl.MDN = "+12015550101";
 
             ChatMessage alone = await DeliverChatMessage("only on the device");
             int storedId = MessageMappingQuery.GetMessageIdByLocalMessageId(alone.Id);
@@ -273,11 +273,11 @@ namespace WELNEFEN.Tests
             Assert.Null(MessageQuery.GetMessageByUID(uid));
 
             Provision(B, "tokenB");
-            UserSettings2.ServerURL = "";
+            UserSettingsImpl.ServerURL = "";
             await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
             Assert.Null(MessageQuery.GetMessageByUID(uid));
 
-            UserSettings2.ServerURL = "messages.example";
+            UserSettingsImpl.ServerURL = "messages.example";
             NotificationLog.Clear();
             await BackgroundTaskRegistry.RunAsync("App.SyncBackgroundTask2.SyncBackgroundTask", null);
             Assert.Equal("today's news", MessageQuery.GetMessageByUID(uid).Body);

@@ -41,7 +41,7 @@ namespace WELNEFEN.Tests
 
             MessageRecord message = MessageQuery.GetMessageByUID(7);
             Assert.Equal("hello", message.Body);
-            ConversationRecord conversation = ConversationDBQuery2.GetConversationByMessageId(id);
+            ConversationRecord conversation = ConversationDBQuery.GetConversationByMessageId(id);
             Assert.Equal("2015550102;2015550103;", conversation.DisplayConversationId);
             Assert.Equal(1, conversation.UnreadCount);
             Assert.Single(MessageQuery.GetMessagesByConversationId(conversation.Id, 0, 10));
@@ -52,8 +52,8 @@ namespace WELNEFEN.Tests
 
             // a second message of the same conversation joins it
             StoreIncoming(8, "again");
-            Assert.Equal(2, ConversationDBQuery2.GetConversationByConversationId(conversation.Id).UnreadCount);
-            Assert.Equal(2, ConversationDBQuery2.TotalUnReadCount());
+            Assert.Equal(2, ConversationDBQuery.GetConversationByConversationId(conversation.Id).UnreadCount);
+            Assert.Equal(2, ConversationDBQuery.TotalUnReadCount());
         }
 
         /// <summary>An incoming OTT message of group g1, stored as the OTT sync stores it.</summary>
@@ -75,13 +75,13 @@ namespace WELNEFEN.Tests
             int conversationId = MessageQuery.GetMessageById(StoreCloud("c1", now)).ConversationId;
             // an older unread message still counts on the conversation
             StoreCloud("c2", now.AddHours(-1));
-            Assert.Equal(2, ConversationDBQuery2.GetConversationByConversationId(conversationId).UnreadCount);
+            Assert.Equal(2, ConversationDBQuery.GetConversationByConversationId(conversationId).UnreadCount);
             // one sent before the conversation was read on another device arrives read
             Assert.True(ConversationOperations.UpdateConversationLastOTTMessageReadDateTime(now.AddMinutes(-30), conversationId));
             Assert.True(MessageQuery.GetMessageById(StoreCloud("c3", now.AddHours(-2))).IsRead);
 
             int otherId = MessageDbOperation.TryInsertConversation(new ConversationRecord { DisplayConversationId = "2015550109" });
-            Assert.Equal(ConversationDBQuery2.GetConversationIdByDisplayConversationId("2015550109"), otherId);
+            Assert.Equal(ConversationDBQuery.GetConversationIdByDisplayConversationId("2015550109"), otherId);
         }
 
         [Fact]
@@ -100,7 +100,7 @@ namespace WELNEFEN.Tests
             Assert.False(MessageQuery.GetMessageById(second).IsRead);
             Assert.True(MessageDbOperation.MarkAsReadByConversationId(conversationId));
             Assert.True(MessageQuery.GetMessageById(second).IsRead);
-            Assert.Equal(0, ConversationDBQuery2.GetConversationByConversationId(conversationId).UnreadCount);
+            Assert.Equal(0, ConversationDBQuery.GetConversationByConversationId(conversationId).UnreadCount);
 
             Assert.True(DeliveryStatusDbOperations.UpdateDeliveryStatusByMessageId(MessageStatusType.IS_READ, second));
             Assert.Equal(MessageStatusType.IS_READ, DeliveryStatusDbQuery.GetSummationMessageStatusTypeByMessageId(second));
@@ -162,7 +162,7 @@ namespace WELNEFEN.Tests
         public void GroupsProfilesInvitesAndMutes()
         {
             StoreTests.FreshStore();
-            UserSettings2.MDN = "+12015550101";
+            UserSettingsImpl.MDN = "+12015550101";
             var group = new GroupRecord
             {
                 OTTGroupId = "g1", Name = "Team", CreatorOTTProfileId = "p1",
@@ -181,9 +181,9 @@ namespace WELNEFEN.Tests
 
             int conversationId = MessageQuery.GetMessageById(StoreIncoming(4, "mute me")).ConversationId;
             Assert.True(ConversationOperations.TransUpdateMuteOrUnMuteByConversationIds(new List<int> { conversationId }, true));
-            Assert.Equal(new[] { conversationId }, ConversationDBQuery2.GetListOfMuteOrUnMuteWELNEFENConversationIds(true));
+            Assert.Equal(new[] { conversationId }, ConversationDBQuery.GetListOfMuteOrUnMuteWELNEFENConversationIds(true));
             Assert.True(ConversationOperations.TransUpdateMuteOrUnMuteByConversationIds(new List<int> { conversationId }, false));
-            Assert.Empty(ConversationDBQuery2.GetListOfMuteOrUnMuteWELNEFENConversationIds(true));
+            Assert.Empty(ConversationDBQuery.GetListOfMuteOrUnMuteWELNEFENConversationIds(true));
         }
     }
 }

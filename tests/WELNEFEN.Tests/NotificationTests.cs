@@ -17,8 +17,8 @@ namespace WELNEFEN.Tests
         {
             DatabaseManager.CreateSchema();
             DatabaseManager.DeleteAllDataFromAllTables();
-            UserSettings2.IsProvisionRequired = false;
-            UserSettings2.IsToastNotificationOn = true;
+            UserSettingsImpl.IsProvisionRequired = false;
+            UserSettingsImpl.IsToastNotificationOn = true;
             ContactManager.ClearContacts();
             NotificationLog.Clear();
         }
@@ -131,7 +131,7 @@ namespace WELNEFEN.Tests
             Message("2015550106", "three");
             ConversationOperations.MuteByConversationId(muted.ConversationId, true);
             NotificationManager.DisplayNotification(new[] { muted }, true);
-            UserSettings2.IsToastNotificationOn = false;
+            UserSettingsImpl.IsToastNotificationOn = false;
             NotificationManager.DisplayNotification(new[] { first }, true);
             WaitForBadges(2);
             Assert.Empty(Toasts());
@@ -162,7 +162,7 @@ namespace WELNEFEN.Tests
         public void CommentToastOfTheSignedInUserSaysYouCommented()
         {
             Profile me = AddProfile("2015550111", "Me", "Ida", "Cole");
-            UserSettings2.MDN = "+12015550111";
+            UserSettingsImpl.MDN = "+12015550111";
             Notifications.ShowCommentToast(Message("2015550112", "done?"), new UserComment { UserId = me.Id, Comment = "yes" });
             Assert.Equal("TOAST New Comment on Message From: 2015550112  | You commented: yes | launch=ToastLaunch;MessageId:0", Toasts().Single());
         }

@@ -34,12 +34,12 @@ namespace WELNEFEN.Tests
             server.Start();
 
             // the settings as OTT provisioning leaves them
-            UserSettings2.MDN = "+12015550101";
+            UserSettingsImpl.MDN = "+12015550101";
             EnrollmentInfoDbOperations.InsertEnrollmentInfo(new EnrollmentInfo { OTTProfileId = "p1" }, null);
-            UserSettings2.LoginToken = "pw1";
-            UserSettings2.IsOTTProvisioned = true;
-            UserSettings2.OTTFullSyncBeginTime = 1;
-            UserSettings2.PasswordRenewAfterTime = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds();
+            UserSettingsImpl.LoginToken = "pw1";
+            UserSettingsImpl.IsOTTProvisioned = true;
+            UserSettingsImpl.OTTFullSyncBeginTime = 1;
+            UserSettingsImpl.PasswordRenewAfterTime = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds();
             OttSettings.OTTAPIBrokerHostURI = "127.0.0.1";
             OttSettings.OTTBrokerHostPort = port;
             BackgroundTaskRegistry.Register(Worker, typeof(SyncBackgroundWorker));
@@ -71,7 +71,7 @@ namespace WELNEFEN.Tests
             Assert.Equal(("p1", "hi back"), (server.Messages[1].Sender, server.Messages[1].Body));
             Assert.Equal(server.Messages[1].Id, MessageQuery.GetMessageById(outgoing).OTTMessageId);
             Assert.Empty(EventQueueQuery.GetAllOTTEvents(10));
-            Assert.Equal(server.Messages[0].Time, UserSettings2.OTTSyncAnchor);
+            Assert.Equal(server.Messages[0].Time, UserSettingsImpl.OTTSyncAnchor);
 
             // the next push brings the sent message back: the snapshot moves on, no message is stored twice;
             // a download event of the same message again (as a retry) fetches no content twice
@@ -79,7 +79,7 @@ namespace WELNEFEN.Tests
             EventQueueOperations.InsertEvent(new EventQueueRecord { ActionType = EventActionType.OTTContentDownload, MessageId = incoming.Id, IsOTTChannel = true });
             await Push();
             Assert.False(File.Exists(downloaded));
-            Assert.Equal(server.Messages[1].Time, UserSettings2.OTTSyncAnchor);
+            Assert.Equal(server.Messages[1].Time, UserSettingsImpl.OTTSyncAnchor);
             Assert.True(OTTSyncSnapshotDBQuery.GetOTTSyncSnapshot("g1", out DateTimeOffset maxTime, out _));
             Assert.Equal(server.Messages[1].Time, maxTime.ToUnixTimeMilliseconds());
             Assert.Equal(2, MessageQuery.GetTotalMessageCount());
@@ -103,7 +103,7 @@ namespace WELNEFEN.Tests
         [Fact]
         public async Task PushWithoutOttProvisioningSyncsNothing()
         {
-            UserSettings2.IsOTTProvisioned = false;
+            UserSettingsImpl.IsOTTProvisioned = false;
             server.Post("p2", "g1", "c-in", "hello", new string[0]);
             StoreOutgoingWithSendEvent();
 
@@ -111,7 +111,7 @@ namespace WELNEFEN.Tests
             Assert.Null(MessageQuery.GetMessageIdByOTTMessageId(server.Messages[0].Id));
             Assert.Single(server.Messages);
             Assert.Single(EventQueueQuery.GetAllOTTEvents(10));
-            Assert.Equal(0, UserSettings2.OTTSyncAnchor);
+            Assert.Equal(0, UserSettingsImpl.OTTSyncAnchor);
         }
 
         [Theory]
@@ -120,14 +120,14 @@ namespace WELNEFEN.Tests
         [InlineData("wrong", -1, false)]
         public async Task PushRenewsTheOttTokenWhenItsTimeHasCome(string password, int renewInDays, bool renewed)
         {
-            UserSettings2.LoginToken = password;
+            UserSettingsImpl.LoginToken = password;
             long renewAfter = DateTimeOffset.UtcNow.AddDays(renewInDays).ToUnixTimeMilliseconds();
-            UserSettings2.PasswordRenewAfterTime = renewAfter;
+            UserSettingsImpl.PasswordRenewAfterTime = renewAfter;
 
             await Push();
-            Assert.Equal(renewed, UserSettings2.LoginToken != password);
-            Assert.Equal(renewed ? UserSettings2.LoginToken : "pw1", server.Users["p1"].Password);
-            Assert.Equal(renewed, UserSettings2.PasswordRenewAfterTime > DateTimeOffset.UtcNow.AddDays(29).ToUnixTimeMilliseconds());
+            Assert.Equal(renewed, UserSettingsImpl.LoginToken != password);
+            Assert.Equal(renewed ? UserSettingsImpl.LoginToken : "pw1", server.Users["p1"].Password);
+            Assert.Equal(renewed, UserSettingsImpl.PasswordRenewAfterTime > DateTimeOffset.UtcNow.AddDays(29).ToUnixTimeMilliseconds());
         }
 
         [Fact]
@@ -153,7 +153,7 @@ namespace WELNEFEN.Tests
             done.Set();
             app.Join();
             Assert.Equal(0, MessageQuery.GetTotalMessageCount());
-            Assert.Equal(0, UserSettings2.OTTSyncAnchor);
+            Assert.Equal(0, UserSettingsImpl.OTTSyncAnchor);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace WELNEFEN.Tests
                 attachments.Insert(audio);
                 attachments.Insert(new AttachmentRecord { MessageId = messageId, AttachmentType = AttachmentType.AttachVoice, FilePath = "v.amr" });
             }
-            Assert.Equal(2, AttachmentQuery.GetAttachmentsForOthers(ConversationDBQuery2.GetConversationByMessageId(messageId).Id, AttachmentType.Document).Count);
+            Assert.Equal(2, AttachmentQuery.GetAttachmentsForOthers(ConversationDBQuery.GetConversationByMessageId(messageId).Id, AttachmentType.Document).Count);
             Assert.Equal(2, AttachmentQuery.GetAttachmentsForOthersFullMSB(AttachmentType.Document).Count);
 
             // the media of the audio, with no file yet; then updated by its id and message id
@@ -83,20 +83,20 @@ namespace WELNEFEN.Tests
             var like = new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p1", Emoticon = ":)" };
             Assert.Equal(1, UserCommentWriter.TransInsertOrRemoveEmoticon(like));
             UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p2", Emoticon = ":)" });
-            Assert.Equal(2, Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(like)).EmoticonCount);
+            Assert.Equal(2, Assert.Single(UserCommentReader.GetCountGroupByEmotIcon(like)).EmoticonCount);
 
             // the same profile without an emoticon takes its reaction back
             UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3", OTTProfileId = "p1", Emoticon = "" });
-            Assert.Equal(1, Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(like)).EmoticonCount);
+            Assert.Equal(1, Assert.Single(UserCommentReader.GetCountGroupByEmotIcon(like)).EmoticonCount);
 
             // the counts of message 3 under another external id are not those of m3
             UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 3, OTTMessageId = "m3b", OTTProfileId = "p3", Emoticon = ":)" });
-            Assert.Single(UserCommentDBQuery2.GetCountGroupByEmotIcon(3, "m3"));
+            Assert.Single(UserCommentReader.GetCountGroupByEmotIcon(3, "m3"));
 
             // updating p2's comment on message 3 leaves p2's comment on message 4
             UserCommentWriter.TransInsertOrRemoveEmoticon(new UserCommentRecord { MessageId = 4, OTTMessageId = "m4", OTTProfileId = "p2", Emoticon = ":(" });
             Assert.True(UserCommentWriter.UpdateUserCommentByOTTProfileId("m3", "3", "p2", null, "<3", DateTimeOffset.UtcNow, null));
-            Assert.Equal(":(", Assert.Single(UserCommentDBQuery2.GetUserCommentByMessageAndProfile(4, "m4", "p2")).Emoticon);
+            Assert.Equal(":(", Assert.Single(UserCommentReader.GetUserCommentByMessageAndProfile(4, "m4", "p2")).Emoticon);
         }
 
         [Fact]
@@ -132,8 +132,8 @@ namespace WELNEFEN.Tests
                 OTTProfileId = "me", ScreenName = "Me",
                 IgnoreProp_Devices = new List<DeviceRecord> { new DeviceRecord { DeviceId = "d1", OTTProfileId = "me", LoginToken = "old" } }
             }));
-            Assert.True(DevicesDBOperation2.UpdateLoginTokenByDeviceID("d1", "new"));
-            Assert.Equal("new", Assert.Single(DevicesDBQuery2.GetDeviceByOTTProfileId("me")).LoginToken);
+            Assert.True(DevicesDBOperation.UpdateLoginTokenByDeviceID("d1", "new"));
+            Assert.Equal("new", Assert.Single(DevicesDBQuery.GetDeviceByOTTProfileId("me")).LoginToken);
             EnrollmentInfo enrollment = EnrollmentInfoDbQueries.GetEnrollmentInfoWithDevices();
             Assert.Equal("Me", enrollment.ScreenName);
             Assert.Single(enrollment.IgnoreProp_Devices);

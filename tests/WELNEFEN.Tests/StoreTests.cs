@@ -22,16 +22,16 @@ namespace WELNEFEN.Tests
         public void StoredTimesAndFeaturesAreReadFromTheStore()
         {
             FreshStore();
-            Assert.Equal(DateTimeOffset.MinValue, UserSettings2.AutoReplySetTime);
+            Assert.Equal(DateTimeOffset.MinValue, UserSettingsImpl.AutoReplySetTime);
             // values stored in an earlier run of the app, so never set in this one
             var begin = new DateTimeOffset(2026, 1, 2, 3, 4, 5, TimeSpan.Zero);
             SettingsDbOperations.SaveSettings(new Settings { Key = "FullSyncBeginTime", Value = begin.ToString() });
             SettingsDbOperations.SaveSettings(new Settings { Key = "FullSyncEndTime", Value = begin.AddHours(1).ToString() });
-            Assert.Equal(begin, UserSettings2.FullSyncBeginTime);
-            Assert.Equal(begin.AddHours(1), UserSettings2.FullSyncEndTime);
+            Assert.Equal(begin, UserSettingsImpl.FullSyncBeginTime);
+            Assert.Equal(begin.AddHours(1), UserSettingsImpl.FullSyncEndTime);
 
             SettingsDbOperations.SaveSettings(new Settings { Key = "FEATURESSUPPORTED", Value = "1" });
-            UserSettings2.FeatureSupported = "2";
+            UserSettingsImpl.FeatureSupported = "2";
             Assert.Equal("3", SettingsDbQueries.GetSettingValueByKey("FEATURESSUPPORTED"));
             Assert.Equal(1, SettingsDbOperations.DeleteSettings(new Settings { Key = "FEATURESSUPPORTED" }));
         }
@@ -50,14 +50,14 @@ namespace WELNEFEN.Tests
             Assert.Subset(TableNames().ToHashSet(), new HashSet<string> { "Settings", "Conversation", "Message", "Attachment", "MessageMapping",
                 "DeliveryStatus", "EventQueue", "Theme", "VCard", "LinkPreview", "Group", "Profile", "UserComment", "OTTConfig", "ConversationsChangesHistory" });
 
-            UserSettings2.MDN = "+12015550101";
+            UserSettingsImpl.MDN = "+12015550101";
             Assert.True(DatabaseManager.DeleteAllDataFromAllTables());
-            Assert.Equal("", UserSettings2.MDN);
+            Assert.Equal("", UserSettingsImpl.MDN);
 
-            UserSettings2.LoginToken = "secret";
+            UserSettingsImpl.LoginToken = "secret";
             Assert.True(SchemaUpdater.SchemaUpdate("FirstProductionBuild", "2.0").AsTask().Result);
-            Assert.Equal("2.0", UserSettings2.InstalledAppVersion);
-            Assert.Equal("secret", UserSettings2.LoginToken);
+            Assert.Equal("2.0", UserSettingsImpl.InstalledAppVersion);
+            Assert.Equal("secret", UserSettingsImpl.LoginToken);
             using var connection = ConnectionManager.GetConnection();
             Assert.Contains("Message_CreatedOn", connection.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'index'"));
         }
@@ -66,18 +66,18 @@ namespace WELNEFEN.Tests
         public void ProvisionedSettingsLastInTheStore()
         {
             FreshStore();
-            Assert.True(UserSettings2.SetAppDefaultValuesAfterProvision("token-1", "+12015550101", "desk", "1.0"));
+            Assert.True(UserSettingsImpl.SetAppDefaultValuesAfterProvision("token-1", "+12015550101", "desk", "1.0"));
 
-            Assert.Equal("+12015550101", UserSettings2.MDN);
-            Assert.Equal("token-1", UserSettings2.LoginToken);
-            Assert.False(UserSettings2.IsProvisionRequired);
-            Assert.Equal("messages.example", UserSettings2.ServerURL);
-            Assert.Equal("993", UserSettings2.ServerPort);
+            Assert.Equal("+12015550101", UserSettingsImpl.MDN);
+            Assert.Equal("token-1", UserSettingsImpl.LoginToken);
+            Assert.False(UserSettingsImpl.IsProvisionRequired);
+            Assert.Equal("messages.example", UserSettingsImpl.ServerURL);
+            Assert.Equal("993", UserSettingsImpl.ServerPort);
 
             // the token is kept encrypted; a new connection to the same file reads the same values
             string stored = SettingsDbQueries.GetSettingValueByKey("LOGINTOKEN");
             Assert.NotEqual("token-1", stored);
-            Assert.True(UserSettings2.IsLoginTokenEncrypted);
+            Assert.True(UserSettingsImpl.IsLoginTokenEncrypted);
             Assert.Equal("+12015550101", DatabaseManager.GetSavedMDNAsync().AsTask().Result);
         }
 
@@ -141,14 +141,14 @@ namespace WELNEFEN.Tests
         public void SettingDefaultsAndBadValues()
         {
             FreshStore();
-            Assert.True(UserSettings2.IsToastNotificationOn);
-            Assert.True(UserSettings2.IsProvisionRequired);
+            Assert.True(UserSettingsImpl.IsToastNotificationOn);
+            Assert.True(UserSettingsImpl.IsProvisionRequired);
 
             // a value that is no bool is not taken for one
             SettingsDbOperations.SaveSettings(new Settings { Key = "ISNOTIFICATIONON", Value = "not a bool" });
-            Assert.Throws<FormatException>(() => UserSettings2.IsToastNotificationOn);
-            UserSettings2.IsToastNotificationOn = false;
-            Assert.False(UserSettings2.IsToastNotificationOn);
+            Assert.Throws<FormatException>(() => UserSettingsImpl.IsToastNotificationOn);
+            UserSettingsImpl.IsToastNotificationOn = false;
+            Assert.False(UserSettingsImpl.IsToastNotificationOn);
         }
 
         [Fact]

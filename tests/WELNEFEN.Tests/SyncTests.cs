@@ -39,8 +39,8 @@ namespace WELNEFEN.Tests
         {
             DatabaseManager.CreateSchema();
             DatabaseManager.DeleteAllDataFromAllTables();
-            UserSettings2.SetAppDefaultValuesAfterProvision(token, mdn, "device", "1.0");
-            UserSettings2.ServerPort = _server.Port.ToString();
+            UserSettingsImpl.SetAppDefaultValuesAfterProvision(token, mdn, "device", "1.0");
+            UserSettingsImpl.ServerPort = _server.Port.ToString();
         }
 
         private WELNEFENSyncManager2 Manager(string mdn, string token)
@@ -87,15 +87,15 @@ namespace WELNEFEN.Tests
 
             Assert.Equal("hello B", MessageQuery.GetMessageByUID(first).Body);
             MessageRecord withFile = MessageQuery.GetMessageByUID(second);
-            Assert.Equal(ConversationWithA, ConversationDBQuery2.GetConversationByMessageId(withFile.Id).DisplayConversationId);
+            Assert.Equal(ConversationWithA, ConversationDBQuery.GetConversationByMessageId(withFile.Id).DisplayConversationId);
             Assert.True(MessageMappingQuery.MessageUIDExists(second));
             AttachmentRecord attachment = AttachmentQuery.GetAttachmentByMessageId(withFile.Id).Single();
             Assert.Equal("file notes.txt", File.ReadAllText(attachment.FilePath));
             Assert.Equal(2, fetched.Count);
             Assert.Equal(second, conversations.Single().highestUid);
             Assert.Equal(2, conversations.Single().unreadCount);
-            Assert.Equal(_server.Folder(B, "INBOX").Max(m => m.ModSeq), UserSettings2.ModeSequence);
-            Assert.Equal(_server.Folder(B, "XINBOX").Max(m => m.ModSeq), UserSettings2.SecondaryModeSequence);
+            Assert.Equal(_server.Folder(B, "INBOX").Max(m => m.ModSeq), UserSettingsImpl.ModeSequence);
+            Assert.Equal(_server.Folder(B, "XINBOX").Max(m => m.ModSeq), UserSettingsImpl.SecondaryModeSequence);
 
             int third = Deliver("one more");
             fetched.Clear();
@@ -238,21 +238,21 @@ namespace WELNEFEN.Tests
                 Assert.Equal(0, manager.PerformSync());
                 UserSettingsEventArgsImpl muted = Await(settings);
                 Assert.Equal(WELNEFENUserSettingsType.Mute, muted.SettingsType);
-                Assert.True(ConversationDBQuery2.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
+                Assert.True(ConversationDBQuery.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
 
                 // a request that the service refuses changes nothing
                 settings = new TaskCompletionSource<UserSettingsEventArgsImpl>();
                 _server.SetMuted(B, new[] { ConversationWithA });
-                UserSettings2.LoginToken = "refused";
+                UserSettingsImpl.LoginToken = "refused";
                 Assert.Equal(0, manager.PerformSync());
                 Assert.False(settings.Task.Wait(TimeSpan.FromSeconds(3)));
-                Assert.True(ConversationDBQuery2.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
+                Assert.True(ConversationDBQuery.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
 
-                UserSettings2.LoginToken = "tokenB";
+                UserSettingsImpl.LoginToken = "tokenB";
                 _server.SetMuted(B, new string[0]);
                 Assert.Equal(0, manager.PerformSync());
                 Assert.Equal(WELNEFENUserSettingsType.UnMute, Await(settings).SettingsType);
-                Assert.False(ConversationDBQuery2.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
+                Assert.False(ConversationDBQuery.GetConversationByDisplayConversationId(ConversationWithA, false).IsMute);
             }
             finally
             {

@@ -134,8 +134,8 @@ namespace App.SyncBackgroundTask2
 
                 var message = new ValueSet();
                 message.Add("Command", "InitAppService");
-                string mdn = UserSettings2.MDN;
-                string lToken = UserSettings2.LoginToken;
+                string mdn = UserSettingsImpl.MDN;
+                string lToken = UserSettingsImpl.LoginToken;
                 message.Add("MDN", mdn);
                 message.Add("LOGIN_TOKEN", lToken);
                 message.Add("SERVER_URL", "messages.example");
@@ -240,7 +240,7 @@ namespace App.SyncBackgroundTask2
             List<MessageRecord> messages = new List<MessageRecord>();
             MessageRecord message = MessageQuery.GetMessageByUID(Convert.ToInt32(uid));
             // ignore the uid if it is not valid
-            if (message != null && message.Id > 0 && !message.IsDeleted && message.Sender != UserSettings2.MDN)
+            if (message != null && message.Id > 0 && !message.IsDeleted && message.Sender != UserSettingsImpl.MDN)
             {
                 messages.Add(message);
             }
@@ -317,7 +317,7 @@ namespace App.SyncBackgroundTask2
         {
             try
             {
-                if (UserSettings2.IsOTTProvisioned)
+                if (UserSettingsImpl.IsOTTProvisioned)
                 {
                     await InitializeMessageStore();
                     VMAOTTManager vmaottmanager = null;
@@ -336,7 +336,7 @@ namespace App.SyncBackgroundTask2
                         return;
                     }
 
-                    if (UserSettings2.OTTFullSyncBeginTime > 0)
+                    if (UserSettingsImpl.OTTFullSyncBeginTime > 0)
                     {
                         try
                         {
@@ -375,8 +375,8 @@ namespace App.SyncBackgroundTask2
 
         private async Task RenewOttToken(VMAOTTManager vmaottmanager)
         {
-            if ((DateTime.UtcNow.Ticks >= DateTimeOffset.FromUnixTimeMilliseconds(UserSettings2.PasswordRenewAfterTime).Ticks) &&
-                            (DateTime.UtcNow.Ticks < DateTimeOffset.FromUnixTimeMilliseconds(UserSettings2.PasswordRenewAfterTime).AddDays(35).Ticks))
+            if ((DateTime.UtcNow.Ticks >= DateTimeOffset.FromUnixTimeMilliseconds(UserSettingsImpl.PasswordRenewAfterTime).Ticks) &&
+                            (DateTime.UtcNow.Ticks < DateTimeOffset.FromUnixTimeMilliseconds(UserSettingsImpl.PasswordRenewAfterTime).AddDays(35).Ticks))
             {
                 var isRenewSucess = await vmaottmanager.OTTProvisioningInstance.RenewOTTToken();
                 Log.LogMessage("IsRenew OTT Token Successfull - " + isRenewSucess, LoggerType.INFO);

@@ -211,7 +211,7 @@ namespace WELNEFEN.AppServices
             bool isInitDone = false;
             try
             {
-                if ((WELNEFEN.DB.Manager.Helper.UserSettings2.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettings2.IsAccessVoilated))
+                if ((WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsAccessVoilated))
                 {
                     return false;
                 }
@@ -362,7 +362,7 @@ namespace WELNEFEN.AppServices
             {
                 if (sender != null)
                 {
-                    if ((WELNEFEN.DB.Manager.Helper.UserSettings2.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettings2.IsAccessVoilated)) return;
+                    if ((WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsProvisionRequired) || (WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsAccessVoilated)) return;
 
                     var values = new ValueSet();
                     values.Add("Command", "WELNEFENServerErrorCallBack");

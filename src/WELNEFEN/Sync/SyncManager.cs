@@ -69,7 +69,7 @@ namespace WELNEFEN.Sync
         {
             int status = Run(Sync);
             if (status == (int)PerformSyncStatusType.NoError)
-                UserSettings2.FullSyncDone = true;
+                UserSettingsImpl.FullSyncDone = true;
             return status;
         }
 
@@ -105,7 +105,7 @@ namespace WELNEFEN.Sync
                 return status;
 
             XUpdateEventArgs xUpdate = new XUpdateEventArgs();
-            foreach (int noticeUid in ChangedUids(UserSettings2.SecondaryModeSequence, out status).Keys)
+            foreach (int noticeUid in ChangedUids(UserSettingsImpl.SecondaryModeSequence, out status).Keys)
             {
                 byte[] notice;
                 string flags;
@@ -123,7 +123,7 @@ namespace WELNEFEN.Sync
                 return status;
 
             Dictionary<string, FetchConversationEventArgs> conversations = new Dictionary<string, FetchConversationEventArgs>();
-            foreach (KeyValuePair<int, string> changed in ChangedUids(UserSettings2.FullSyncDone ? UserSettings2.ModeSequence : 0, out status))
+            foreach (KeyValuePair<int, string> changed in ChangedUids(UserSettingsImpl.FullSyncDone ? UserSettingsImpl.ModeSequence : 0, out status))
             {
                 if (MessageMappingQuery.MessageUIDExists(changed.Key))
                     ApplyFlags(0, changed.Key, changed.Value);
@@ -135,11 +135,11 @@ namespace WELNEFEN.Sync
 
             foreach (FetchConversationEventArgs conversation in conversations.Values)
             {
-                conversation.unreadCount = ConversationDBQuery2.GetConversationByDisplayConversationId(conversation.conversationID, false)?.UnreadCount ?? 0;
+                conversation.unreadCount = ConversationDBQuery.GetConversationByDisplayConversationId(conversation.conversationID, false)?.UnreadCount ?? 0;
                 FetchConversationEvent?.Invoke(this, conversation);
             }
-            UserSettings2.ModeSequence = inboxModSequence;
-            UserSettings2.SecondaryModeSequence = xinboxModSequence;
+            UserSettingsImpl.ModeSequence = inboxModSequence;
+            UserSettingsImpl.SecondaryModeSequence = xinboxModSequence;
             return status;
         }
 
@@ -634,7 +634,7 @@ namespace WELNEFEN.Sync
         /// </summary>
         private static string ConversationUids(string conversationId, int highestUid)
         {
-            int id = ConversationDBQuery2.GetConversationIdByDisplayConversationId(conversationId);
+            int id = ConversationDBQuery.GetConversationIdByDisplayConversationId(conversationId);
             IList<MessageRecord> messages = MessageQuery.GetMessagesByConversationId(id, 0, 100000) ?? new List<MessageRecord>();
             return string.Join(",", messages.Where(m => m.UID > 0 && m.UID <= highestUid).Select(m => m.UID));
         }

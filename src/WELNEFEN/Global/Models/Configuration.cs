@@ -27,7 +27,7 @@ namespace WELNEFEN.Global.Models
         /// </summary>
         public bool IsAuthorise()
         {
-            return !UserSettings2.IsProvisionRequired && !UserSettings2.IsAccessVoilated;
+            return !UserSettingsImpl.IsProvisionRequired && !UserSettingsImpl.IsAccessVoilated;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace WELNEFEN.Global.Models
         /// </summary>
         public bool IsConfigure()
         {
-            return !string.IsNullOrEmpty(UserSettings2.MDN) && !string.IsNullOrEmpty(UserSettings2.ServerURL) && !string.IsNullOrEmpty(UserSettings2.ServerPort);
+            return !string.IsNullOrEmpty(UserSettingsImpl.MDN) && !string.IsNullOrEmpty(UserSettingsImpl.ServerURL) && !string.IsNullOrEmpty(UserSettingsImpl.ServerPort);
         }
     }
 
@@ -43,7 +43,7 @@ namespace WELNEFEN.Global.Models
     {
         public void RecordUpdateAfter(DateTime date)
         {
-            new SyncManager(UserSettings2.ServerURL, UserSettings2.MDN, UserSettings2.LoginToken, Convert.ToInt32(UserSettings2.ServerPort), true, false).UpdateRecordsAfter(date);
+            new SyncManager(UserSettingsImpl.ServerURL, UserSettingsImpl.MDN, UserSettingsImpl.LoginToken, Convert.ToInt32(UserSettingsImpl.ServerPort), true, false).UpdateRecordsAfter(date);
         }
     }
 }

@@ -9,8 +9,8 @@ namespace WELNEFEN.Global.Params
     {
         public bool IsOffline
         {
-            get { return UserSettings2.BrowseOffline == true.ToString(); }
-            set { UserSettings2.BrowseOffline = value.ToString(); }
+            get { return UserSettingsImpl.BrowseOffline == true.ToString(); }
+            set { UserSettingsImpl.BrowseOffline = value.ToString(); }
         }
     }
 }

@@ -19,7 +19,7 @@ namespace WELNEFEN.Global.Utility
         /// </summary>
         public static int UserId
         {
-            get { return DatabaseHandler.GetUserIdByMdn(UserSettings2.MDN); }
+            get { return DatabaseHandler.GetUserIdByMdn(UserSettingsImpl.MDN); }
         }
     }
 }

@@ -31,8 +31,8 @@ namespace WELNEFEN.Ott.Client
                     }
 
                     JsonNode token = JsonNode.Parse(await response.Content.ReadAsStringAsync());
-                    UserSettings2.LoginToken = (string)token["password"];
-                    UserSettings2.PasswordRenewAfterTime = (long)token["renewAfter"];
+                    UserSettingsImpl.LoginToken = (string)token["password"];
+                    UserSettingsImpl.PasswordRenewAfterTime = (long)token["renewAfter"];
                     return true;
                 }
             }

@@ -86,7 +86,7 @@ namespace WELNEFEN.Ott.Client
         {
             try
             {
-                JsonNode changes = JsonNode.Parse(await ReadAsync(HttpMethod.Get, "changes?since=" + UserSettings2.OTTSyncAnchor, null));
+                JsonNode changes = JsonNode.Parse(await ReadAsync(HttpMethod.Get, "changes?since=" + UserSettingsImpl.OTTSyncAnchor, null));
                 Dictionary<string, JsonNode> groups = changes["groups"].AsArray().ToDictionary(g => (string)g["id"]);
                 List<MessageRecord> newMessages = new List<MessageRecord>();
 
@@ -101,7 +101,7 @@ namespace WELNEFEN.Ott.Client
 
                     GroupRecord group = ToGroupRecord(groups[(string)ottMessage["groupId"]]);
                     string senderProfileId = (string)ottMessage["sender"];
-                    bool isIncoming = senderProfileId != UserSettings2.ProvisionSubscriberId;
+                    bool isIncoming = senderProfileId != UserSettingsImpl.ProvisionSubscriberId;
                     MessageRecord message = new MessageRecord
                     {
                         OTTMessageId = ottMessageId, ClientMessageId = (string)ottMessage["clientMessageId"], Body = (string)ottMessage["body"],
@@ -138,7 +138,7 @@ namespace WELNEFEN.Ott.Client
                     SaveOTTSyncSnapshot(group.OTTGroupId, message.CreatedOn);
                 }
 
-                UserSettings2.OTTSyncAnchor = (long)changes["anchor"];
+                UserSettingsImpl.OTTSyncAnchor = (long)changes["anchor"];
                 Log.LogMessage("VMAOTTManager => OTT partial sync stored " + newMessages.Count + " new incoming messages", LoggerType.TRACE);
 
                 if (isNotifyNewMessages && newMessages.Count > 0)
@@ -304,7 +304,7 @@ namespace WELNEFEN.Ott.Client
         {
             UriBuilder server = new UriBuilder(OttSettings.OTTIsBrokerChannelSecured ? "https" : "http", OttSettings.OTTAPIBrokerHostURI, OttSettings.OTTBrokerHostPort);
             HttpRequestMessage request = new HttpRequestMessage(method, new Uri(server.Uri, pathAndQuery)) { Content = content };
-            string credentials = UserSettings2.ProvisionSubscriberId + ":" + UserSettings2.LoginToken;
+            string credentials = UserSettingsImpl.ProvisionSubscriberId + ":" + UserSettingsImpl.LoginToken;
             request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
             return await httpClient.SendAsync(request);
         }

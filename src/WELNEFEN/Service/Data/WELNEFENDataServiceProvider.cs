@@ -27,10 +27,10 @@ namespace WELNEFEN.Service.Data
         /// </summary>
         public async Task<List<string>> GetMutedConversations()
         {
-            string request = "GET /settings/muted?mdn=" + Uri.EscapeDataString(UserSettings2.MDN) + "&token=" + Uri.EscapeDataString(UserSettings2.LoginToken) + " HTTP/1.0\r\nHost: " + UserSettings2.ServerURL + "\r\n\r\n";
+            string request = "GET /settings/muted?mdn=" + Uri.EscapeDataString(UserSettingsImpl.MDN) + "&token=" + Uri.EscapeDataString(UserSettingsImpl.LoginToken) + " HTTP/1.0\r\nHost: " + UserSettingsImpl.ServerURL + "\r\n\r\n";
             using (StreamSocket socket = new StreamSocket())
             {
-                await socket.ConnectAsync(new HostName(UserSettings2.ServerURL), UserSettings2.ServerPort, SocketProtectionLevel.Tls12);
+                await socket.ConnectAsync(new HostName(UserSettingsImpl.ServerURL), UserSettingsImpl.ServerPort, SocketProtectionLevel.Tls12);
                 DataWriter writer = new DataWriter(socket.OutputStream);
                 writer.WriteString(request);
                 await writer.StoreAsync();

@@ -563,9 +563,9 @@ namespace WELNEFEN.Sync.Manager
                 if (AutoReplyChangedEvent != null)
                 {
                     string lastModifiedTime = Convert.ToString(e.autoReplyChangedTime);
-                    if (!string.IsNullOrEmpty(lastModifiedTime) && lastModifiedTime != UserSettings2.AutoreplyLastModifiedTime && lastModifiedTime != "0")
+                    if (!string.IsNullOrEmpty(lastModifiedTime) && lastModifiedTime != UserSettingsImpl.AutoreplyLastModifiedTime && lastModifiedTime != "0")
                     {
-                        UserSettings2.AutoreplyLastModifiedTime = lastModifiedTime;
+                        UserSettingsImpl.AutoreplyLastModifiedTime = lastModifiedTime;
                         this.AutoReplyChangedEvent(null, e);
                         WELNEFENSyncManager2.HandleWELNEFENMuteUnMute();
                         
@@ -592,11 +592,11 @@ namespace WELNEFEN.Sync.Manager
                         listMutedconversationIds = new List<string>();
                     foreach (var item in listMutedconversationIds)
                     {
-                        int welnefenConversationId = ConversationDBQuery2.GetConversationIdByDisplayConversationId(item);
+                        int welnefenConversationId = ConversationDBQuery.GetConversationIdByDisplayConversationId(item);
                         if (welnefenConversationId > 0)
                             listWELNEFENDisplayMutedMutedConversationIds.Add(welnefenConversationId);
                     }
-                    IList<int> listWELNEFENMuteConversationIds = ConversationDBQuery2.GetListOfMuteOrUnMuteWELNEFENConversationIds(true);
+                    IList<int> listWELNEFENMuteConversationIds = ConversationDBQuery.GetListOfMuteOrUnMuteWELNEFENConversationIds(true);
                     IList<int> muteList = null,unMuteList = null;
                     if (listWELNEFENMuteConversationIds !=null && listWELNEFENMuteConversationIds.Count > 0)
                     {
@@ -763,9 +763,9 @@ namespace WELNEFEN.Sync.Manager
                 {
                     int modSequence = 0, secondaryModSequence = 0; // always 0 for new logins
                     syncMgr.GetModSequence(out modSequence, out secondaryModSequence);
-                    UserSettings2.ModeSequence = modSequence;
-                    UserSettings2.SecondaryModeSequence = secondaryModSequence;
-                    UserSettings2.IsFullSyncStarted = true;
+                    UserSettingsImpl.ModeSequence = modSequence;
+                    UserSettingsImpl.SecondaryModeSequence = secondaryModSequence;
+                    UserSettingsImpl.IsFullSyncStarted = true;
                     syncMgr = null;
                     bStatus = true;
                 }

@@ -39,7 +39,7 @@ namespace WELNEFEN.Sync.Matching
         /// </summary>
         internal static string DisplayConversationId(ChatMessage message)
         {
-            return ComponentUtility.BuildConversationID(UserSettings2.MDN, message.From, message.Recipients);
+            return ComponentUtility.BuildConversationID(UserSettingsImpl.MDN, message.From, message.Recipients);
         }
 
         internal static string ComputeHash(string displayConversationId, string body)

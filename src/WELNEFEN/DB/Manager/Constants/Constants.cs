@@ -12,7 +12,7 @@ namespace WELNEFEN.DB.Manager.Constants
         public const int SUCCESS_CODE = 0;
         public const int FAILURE_CODE = -1;
 
-        // keys of the Settings table, as UserSettings2 writes them
+        // keys of the Settings table, as UserSettingsImpl writes them
         public const string Installed_App_Version = "INSTALLEDAPPVERSION";
         public const string FeaturesSupported = "FEATURESSUPPORTED";
         public const string IsLoginTokenEncrypted = "ISLOGINTOKENENCRYPTED";

@@ -217,7 +217,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (conversationId <= 0)
                 return rowAffected;
 
-            var conversation = ConversationDBQuery2.GetConversationByConversationId(conversationId);
+            var conversation = ConversationDBQuery.GetConversationByConversationId(conversationId);
             if (conversation == null)
                 return rowAffected;
 
@@ -244,7 +244,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (conversationId <= 0 && string.IsNullOrEmpty(oTTGroupId))
                 return conversation;
 
-            conversation = ConversationDBQuery2.GetConversationByConversationId(conversationId);
+            conversation = ConversationDBQuery.GetConversationByConversationId(conversationId);
 
             if (conversation == null)
                 return conversation;
@@ -269,7 +269,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (conversationId <= 0)
                 return rowAffected;
 
-            if (ConversationDBQuery2.GetConversationByConversationId(conversationId) == null)
+            if (ConversationDBQuery.GetConversationByConversationId(conversationId) == null)
                 return rowAffected;
 
             string strSQL = "UPDATE [Conversation] SET [UnreadCount]= 0 where Id=?";
@@ -296,7 +296,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (messageId <= 0)
                 return rowAffected;
 
-            if (ConversationDBQuery2.GetConversationByMessageId(messageId) == null)
+            if (ConversationDBQuery.GetConversationByMessageId(messageId) == null)
                 return rowAffected;
 
             string strSQL = "UPDATE [Conversation] SET [StatusType]= ? where MessageId=?";
@@ -353,7 +353,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (messageId <= 0)
                 return rowAffected;
 
-            if (ConversationDBQuery2.GetConversationByMessageId(messageId) == null)
+            if (ConversationDBQuery.GetConversationByMessageId(messageId) == null)
                 return rowAffected;
 
             string strSQL = "UPDATE [Conversation] SET [CreatedOn]= ? where MessageId=?";
@@ -390,7 +390,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (messageId <= 0)
                 return rowAffected;
 
-            if (ConversationDBQuery2.GetConversationByMessageId(messageId) == null)
+            if (ConversationDBQuery.GetConversationByMessageId(messageId) == null)
                 return rowAffected;
 
             string strSQL = "UPDATE [Conversation] SET [StatusType]= ? where MessageId=?";
@@ -410,7 +410,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (conversationId <= 0)
                 return retval;
 
-            var conversation=ConversationDBQuery2.GetConversationByConversationId(conversationId);
+            var conversation=ConversationDBQuery.GetConversationByConversationId(conversationId);
             if (conversation == null)
                 return retval;
 
@@ -721,7 +721,7 @@ namespace WELNEFEN.DB.Manager.Query
             if (conversationId <= 0)
                 return rowAffected;
 
-            if (ConversationDBQuery2.GetConversationByConversationId(conversationId) == null)
+            if (ConversationDBQuery.GetConversationByConversationId(conversationId) == null)
                 return 1;//Not Exist
 
             string strSQL = "UPDATE [Conversation] SET [IsDeleting]= 1 where Id=?";
@@ -782,7 +782,7 @@ namespace WELNEFEN.DB.Manager.Query
                     if (conversationId <= 0)
                         return isMuted;
 
-                    if (ConversationDBQuery2.GetConversationByConversationId(conversationId) == null)
+                    if (ConversationDBQuery.GetConversationByConversationId(conversationId) == null)
                         return isMuted;
 
                     string strSQL = string.Empty;
@@ -830,7 +830,7 @@ namespace WELNEFEN.DB.Manager.Query
                     if (conversationId <= 0)
                         return bReturn;
 
-                    if (ConversationDBQuery2.GetConversationByConversationId(conversationId) == null)
+                    if (ConversationDBQuery.GetConversationByConversationId(conversationId) == null)
                         return bReturn;
 
                     string strSQL = "UPDATE [Conversation] SET [Subject]= ? where Id=?";
@@ -867,7 +867,7 @@ namespace WELNEFEN.DB.Manager.Query
                     if (conversationId <= 0)
                         return bReturn;
 
-                    if (ConversationDBQuery2.GetConversationByConversationId(conversationId) == null)
+                    if (ConversationDBQuery.GetConversationByConversationId(conversationId) == null)
                         return bReturn;
 
                     string strSQL = "UPDATE [Conversation] SET [ComposeMessageType]= ? where Id=?";

@@ -7,7 +7,7 @@ using WELNEFEN.DB.Manager.Tables;
 
 namespace WELNEFEN.DB.Manager.Query
 {
-    public sealed class DevicesDBOperation2
+    public sealed class DevicesDBOperation
     {
         /// <summary>
         /// Insert device info into database. 

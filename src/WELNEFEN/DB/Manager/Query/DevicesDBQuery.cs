@@ -8,7 +8,7 @@ using WELNEFEN.DB.Manager.Tables;
 
 namespace WELNEFEN.DB.Manager.Query
 {
-    public sealed class DevicesDBQuery2
+    public sealed class DevicesDBQuery
     {
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace WELNEFEN.DB.Manager.Query
                         {
                             if (device != null)
                             {
-                                isDeviceInserted = DevicesDBOperation2.InsertDevice(device, deviceEm);
+                                isDeviceInserted = DevicesDBOperation.InsertDevice(device, deviceEm);
                                 if (!isDeviceInserted)
                                 {
                                     connection.Rollback();

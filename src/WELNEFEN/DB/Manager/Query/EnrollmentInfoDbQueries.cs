@@ -38,7 +38,7 @@ namespace WELNEFEN.DB.Manager.Query
                 }
                 if(einfo != null)
                 {
-                    einfo.IgnoreProp_Devices = DevicesDBQuery2.GetDeviceByOTTProfileId(einfo.OTTProfileId);
+                    einfo.IgnoreProp_Devices = DevicesDBQuery.GetDeviceByOTTProfileId(einfo.OTTProfileId);
                 }
             }
             catch (Exception ex)

@@ -122,11 +122,11 @@ namespace WELNEFEN.DB.Manager.Query
                     {
                         if (group != null)
                         {
-                            existingConversation = ConversationDBQuery2.GetConversationByOTTGroupId(group.OTTGroupId, false);
+                            existingConversation = ConversationDBQuery.GetConversationByOTTGroupId(group.OTTGroupId, false);
                             if (existingConversation == null && group.IsPrivateGroup)
                             {
                                 //multiple private group where created using two div app
-                                existingConversation = ConversationDBQuery2.GetConversationByDisplayConversationId(message.IgnoreProp_DisplayConversationId, false);
+                                existingConversation = ConversationDBQuery.GetConversationByDisplayConversationId(message.IgnoreProp_DisplayConversationId, false);
                             }
                             if (existingConversation != null)
                             {
@@ -141,11 +141,11 @@ namespace WELNEFEN.DB.Manager.Query
                     {
                         if (!string.IsNullOrEmpty(message.IgnoreProp_DisplayConversationId) && message.IgnoreProp_DisplayConversationId.Split(';').Count() > 1)
                         {
-                            existingConversation = ConversationDBQuery2.GetConversationByDisplayConversationId(message.IgnoreProp_DisplayConversationId, false);
+                            existingConversation = ConversationDBQuery.GetConversationByDisplayConversationId(message.IgnoreProp_DisplayConversationId, false);
                         }
                         else
                         {
-                            IList<ConversationRecord> existingConversationList = ConversationDBQuery2.GetConversationListByDisplayConversationId(message.IgnoreProp_DisplayConversationId, false);
+                            IList<ConversationRecord> existingConversationList = ConversationDBQuery.GetConversationListByDisplayConversationId(message.IgnoreProp_DisplayConversationId, false);
                             if (existingConversationList != null)
                             {
                                 ConversationRecord existingConversationNotGroup = existingConversationList.Where(x => x.ConversationType != ConversationType.Group).FirstOrDefault();
@@ -221,7 +221,7 @@ namespace WELNEFEN.DB.Manager.Query
                     bool isNonZeroUnReadCount = false;
                     if ((!message.IsRead) && message.IsIncoming)
                     {
-                        if (!UserSettings2.IsMuteConversationConfigurationOn || !existingConversation.IsMute) //setting enabled OR  Not mute or disabled always
+                        if (!UserSettingsImpl.IsMuteConversationConfigurationOn || !existingConversation.IsMute) //setting enabled OR  Not mute or disabled always
                         {
                             updatedUnReadCount += 1;
                             isNonZeroUnReadCount = true;
@@ -440,7 +440,7 @@ namespace WELNEFEN.DB.Manager.Query
             try
             {
                 isLocalLockAcquired = lockMessageInsertObject.Wait(lockTimeout);
-                if (ConversationDBQuery2.GetConversationByDisplayConversationId(conversation.DisplayConversationId, false) == null)
+                if (ConversationDBQuery.GetConversationByDisplayConversationId(conversation.DisplayConversationId, false) == null)
                 {
                     using (EntityManager<ConversationRecord> conversationEntity = new EntityManager<ConversationRecord>(ConnectionBehavior.Default))
                     {
@@ -478,7 +478,7 @@ namespace WELNEFEN.DB.Manager.Query
                     return profileInfo.OTTProfileId == group.CreatorOTTProfileId;
                 }).Select((profileInfo) => profileInfo.MDN).FirstOrDefault();
 
-                string parsedUserMDN = ComponentUtility.ParsePhoneNumbers(new List<string> { UserSettings2.MDN }, "US").FirstOrDefault();
+                string parsedUserMDN = ComponentUtility.ParsePhoneNumbers(new List<string> { UserSettingsImpl.MDN }, "US").FirstOrDefault();
 
                 List<string> participants = new List<string>();
                 foreach (var profile in group.IgnoreProp_Profiles)
@@ -1489,7 +1489,7 @@ namespace WELNEFEN.DB.Manager.Query
                     if (existingMessage != null)
                     {
                         //Grab Display Conversation Id
-                        ConversationRecord conversation = ConversationDBQuery2.GetConversationByConversationId(existingMessage.ConversationId, true);
+                        ConversationRecord conversation = ConversationDBQuery.GetConversationByConversationId(existingMessage.ConversationId, true);
 
                         if (conversation != null)
                         {
@@ -1887,7 +1887,7 @@ namespace WELNEFEN.DB.Manager.Query
                     connection = ConnectionManager.GetConnection();
                     connection.BeginTransaction();
 
-                    ConversationRecord conversation = ConversationDBQuery2.GetConversationByOTTGroupId(oTTGroupId, false);
+                    ConversationRecord conversation = ConversationDBQuery.GetConversationByOTTGroupId(oTTGroupId, false);
                     List<MessageRecord> messageList = null;
                     if (conversation != null)
                     {
@@ -2003,7 +2003,7 @@ namespace WELNEFEN.DB.Manager.Query
                 }
                 try
                 {
-                    var conversation = ConversationDBQuery2.GetConversationByOTTGroupId(oTTGroupId, false);
+                    var conversation = ConversationDBQuery.GetConversationByOTTGroupId(oTTGroupId, false);
 
                     if (conversation == null)
                         return null;

@@ -27,7 +27,7 @@ namespace WELNEFEN.DB.Manager.Query
                 {
                     connection = ConnectionManager.GetConnection();
                     connection.BeginTransaction();
-                    bool recordExists =UserCommentDBQuery2.IsAnyComentAlreadyExist(userComment);
+                    bool recordExists =UserCommentReader.IsAnyComentAlreadyExist(userComment);
                     bool isEmoticon = string.IsNullOrEmpty(userComment.Emoticon);
                     entity = new EntityManager<UserCommentRecord>(connection);
                     var isInsertedorDelePosted = false;
@@ -82,7 +82,7 @@ namespace WELNEFEN.DB.Manager.Query
             }, 50);
             if (isInsertedorDeleted)
             {
-                totalNotification = UserCommentDBQuery2.GetUserCountByOTTMessageIdAndMessageId(userComment);
+                totalNotification = UserCommentReader.GetUserCountByOTTMessageIdAndMessageId(userComment);
             }
             return totalNotification;
         }

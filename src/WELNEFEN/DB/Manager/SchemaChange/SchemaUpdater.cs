@@ -55,12 +55,12 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                              if (isOldBuildToken)
                              {
                                  DBLogger.Log.LogMessage("Schema Updates: Encrypting Credential initiated...", LoggerType.DB);
-                                 UserSettings2.IsLoginTokenEncrypted = EncryptOldLoginToken();
+                                 UserSettingsImpl.IsLoginTokenEncrypted = EncryptOldLoginToken();
                                  DBLogger.Log.LogMessage("Schema Updates: Encrypting Credential completed", LoggerType.DB);
                              }
                              else
                              {
-                                 UserSettings2.IsLoginTokenEncrypted = true;
+                                 UserSettingsImpl.IsLoginTokenEncrypted = true;
                              }
                              progress.Report(5);
                          }
@@ -76,7 +76,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
 
                              try
                              {
-                                 var currentMDN = UserSettings2.MDN;
+                                 var currentMDN = UserSettingsImpl.MDN;
                                  if (!String.IsNullOrEmpty(currentMDN) && !currentMDN.Contains("+"))
                                  {
                                      var mdnCountryCode = "+1";
@@ -270,7 +270,7 @@ namespace WELNEFEN.DB.Manager.SchemaChange
                          progress.Report(100);
                          DBLogger.Log.LogMessage("Schema Updates: Updating Installation Version details...", LoggerType.DB);
 
-                         UserSettings2.InstalledAppVersion = installedAppVersion;
+                         UserSettingsImpl.InstalledAppVersion = installedAppVersion;
                          DBLogger.Log.LogMessage("Schema Updates Completed Sucessfully...", LoggerType.DB);
                          result = true;
                      }

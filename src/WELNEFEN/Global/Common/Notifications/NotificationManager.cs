@@ -251,8 +251,8 @@ namespace WELNEFEN.Global.Common.Notifications
                     return;
                 }
 
-                bool isToastNotificationOn = WELNEFEN.DB.Manager.Helper.UserSettings2.IsToastNotificationOn;
-                bool playDefaultSound = WELNEFEN.DB.Manager.Helper.UserSettings2.IsIncomingSoundNotificationOn;
+                bool isToastNotificationOn = WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsToastNotificationOn;
+                bool playDefaultSound = WELNEFEN.DB.Manager.Helper.UserSettingsImpl.IsIncomingSoundNotificationOn;
 
                 if (!isToastNotificationOn)
                 {
@@ -471,18 +471,18 @@ namespace WELNEFEN.Global.Common.Notifications
                     {
                         if (message != null)
                         {
-                            if (!UserSettings2.IsToastNotificationOn)
+                            if (!UserSettingsImpl.IsToastNotificationOn)
                             {
                                 NotificationLogger.LogMessage("WELNEFEN.DB.Manager.Helper.UserSettings.IsToastNotificationOn = FALSE; NO TOAST NOTIFICATION IS SHOWN", LoggerType.TRACE);
                             }
                             else
                             {
                                 bool isShownToast = false;
-                                WELNEFEN.DB.Manager.Tables.ConversationRecord conversation = ConversationDBQuery2.GetConversationByMessageId(message.Id);
-                                if (conversation != null && conversation.IsMute == false && conversation.IsDeleting == false && UserSettings2.IsToastNotificationOn
+                                WELNEFEN.DB.Manager.Tables.ConversationRecord conversation = ConversationDBQuery.GetConversationByMessageId(message.Id);
+                                if (conversation != null && conversation.IsMute == false && conversation.IsDeleting == false && UserSettingsImpl.IsToastNotificationOn
                                     && message.IsRead == false && message.IsDeleted == false)
                                 {
-                                    if (!UserSettings2.IsIncomingSoundNotificationOn)
+                                    if (!UserSettingsImpl.IsIncomingSoundNotificationOn)
                                     {
                                         playDefaultSound = false;
                                     }
@@ -515,13 +515,13 @@ namespace WELNEFEN.Global.Common.Notifications
             {
                 try
                 {
-                    if (UserSettings2.IsProvisionRequired)
+                    if (UserSettingsImpl.IsProvisionRequired)
                     {
                         ClearNotifications();
                     }
                     else
                     {
-                        ShowBadge(ConversationDBQuery2.TotalUnReadCount().ToString());
+                        ShowBadge(ConversationDBQuery.TotalUnReadCount().ToString());
                     }
                 }
                 catch (Exception ex)
@@ -541,7 +541,7 @@ namespace WELNEFEN.Global.Common.Notifications
                     await _InitializeSoundFiles(messageDirectionType);
                     if (_mySendMessageSound != null && messageDirectionType == MessageDirectionType.SEND)
                     {
-                        if (!UserSettings2.IsOutgoingSoundNotificationOn)
+                        if (!UserSettingsImpl.IsOutgoingSoundNotificationOn)
                         {
                             return;
                         }
@@ -562,7 +562,7 @@ namespace WELNEFEN.Global.Common.Notifications
                     }
                     else if (_myRecievedMessageSound != null && messageDirectionType == MessageDirectionType.RECEIVED)
                     {
-                        if (!UserSettings2.IsIncomingSoundNotificationOn)
+                        if (!UserSettingsImpl.IsIncomingSoundNotificationOn)
                         {
                             return;
                         }

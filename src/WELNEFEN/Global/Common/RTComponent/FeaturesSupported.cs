@@ -12,7 +12,7 @@ namespace WELNEFEN.Global.Common.RTComponent
             {
                 if (_featureSupported == 0)
                 {
-                    string featuresSupportedStr = UserSettings2.FeatureSupported;
+                    string featuresSupportedStr = UserSettingsImpl.FeatureSupported;
 
                     if (!String.IsNullOrEmpty(featuresSupportedStr))
                     {
@@ -24,9 +24,9 @@ namespace WELNEFEN.Global.Common.RTComponent
             }
             set
             {
-                _featureSupported = Convert.ToUInt16(UserSettings2.FeatureSupported);
+                _featureSupported = Convert.ToUInt16(UserSettingsImpl.FeatureSupported);
                 _featureSupported = Convert.ToUInt16(_featureSupported | value);
-                UserSettings2.FeatureSupported = _featureSupported.ToString();
+                UserSettingsImpl.FeatureSupported = _featureSupported.ToString();
             }
         }
 

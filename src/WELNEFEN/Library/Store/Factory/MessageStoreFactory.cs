@@ -70,7 +70,7 @@ namespace WELNEFEN.Library.Store.Factory
             string displayConversationId = MessageMatching.DisplayConversationId(message);
             var record = new MessageRecord
             {
-                Body = message.Body, Sender = message.IsIncoming ? message.From : UserSettings2.MDN, ToAddress = string.Join(";", message.Recipients),
+                Body = message.Body, Sender = message.IsIncoming ? message.From : UserSettingsImpl.MDN, ToAddress = string.Join(";", message.Recipients),
                 IsIncoming = message.IsIncoming, IsRead = message.IsRead, LocalMessageId = message.Id, MessageType = MessageType.SMS,
                 StatusType = MessageStatusType.DELIVERED, CreatedOn = message.LocalTimestamp, IgnoreProp_DisplayConversationId = displayConversationId
             };

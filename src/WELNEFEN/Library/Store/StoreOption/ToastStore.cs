@@ -16,7 +16,7 @@ namespace WELNEFEN.Library.Store.StoreOption
 
         public void UpdateData()
         {
-            IsToastEnabled = UserSettings2.IsToastNotificationOn;
+            IsToastEnabled = UserSettingsImpl.IsToastNotificationOn;
         }
     }
 }

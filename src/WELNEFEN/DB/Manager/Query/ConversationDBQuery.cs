@@ -10,7 +10,7 @@ namespace WELNEFEN.DB.Manager.Query
     /// <summary>
     /// Reads the [Conversation] table. The flag includeDeleting also returns the conversations that are being deleted.
     /// </summary>
-    public static class ConversationDBQuery2
+    public static class ConversationDBQuery
     {
         public static ConversationRecord GetConversationByConversationId(int conversationId)
         {

@@ -14,7 +14,7 @@ namespace WELNEFEN.DB.Manager.Helper
     /// <summary>
     /// Static Class for Managing User Settins like IncomingNotification, OutgoingNotification, SignaltureText, Account The MDN and Nickname.etc.
     /// </summary>
-    static class UserSettings2
+    static class UserSettingsImpl
     {
 
         #region user settings local variables
@@ -112,7 +112,7 @@ namespace WELNEFEN.DB.Manager.Helper
         /// <summary>
         /// Static constructor for initiating all the default variables
         /// </summary>
-        static UserSettings2()
+        static UserSettingsImpl()
         {
             SetDefaultLocalValues();
         }
@@ -3516,26 +3516,26 @@ namespace WELNEFEN.DB.Manager.Helper
         {
             if (DatabaseManager.IsDatabaseExists())
             {
-                UserSettings2.IsProvisionRequired = false;
-                UserSettings2.IsAccessVoilated = false;
-                UserSettings2.LoginToken = loginToken;
-                UserSettings2.MDN = deviceMDNWithCountryCode;
-                UserSettings2.DeviceID = deviceName;
+                UserSettingsImpl.IsProvisionRequired = false;
+                UserSettingsImpl.IsAccessVoilated = false;
+                UserSettingsImpl.LoginToken = loginToken;
+                UserSettingsImpl.MDN = deviceMDNWithCountryCode;
+                UserSettingsImpl.DeviceID = deviceName;
 
-                UserSettings2.ServerURL = "messages.example";
-                UserSettings2.ServerPort = System.Convert.ToString(993);
-                UserSettings2.WebAddressBookURL = "ab.example";
+                UserSettingsImpl.ServerURL = "messages.example";
+                UserSettingsImpl.ServerPort = System.Convert.ToString(993);
+                UserSettingsImpl.WebAddressBookURL = "ab.example";
 
                 //Set Initial notification settings to ON
-                UserSettings2.IsIncomingSoundNotificationOn = true;
-                UserSettings2.IsOutgoingSoundNotificationOn = true;
-                UserSettings2.IsTypingNotificationOn = true;
-                UserSettings2.IsToastNotificationOn = true;
-                UserSettings2.ShowUserMessageForSendingMessageOverTelephony = true;
-                UserSettings2.IsMulticoloredOrGray = true;
-                UserSettings2.AutoDownloadAttachments = false;
-                UserSettings2.AutoUploadAttachments = false;
-                UserSettings2.InstalledAppVersion = appInstalledVer;
+                UserSettingsImpl.IsIncomingSoundNotificationOn = true;
+                UserSettingsImpl.IsOutgoingSoundNotificationOn = true;
+                UserSettingsImpl.IsTypingNotificationOn = true;
+                UserSettingsImpl.IsToastNotificationOn = true;
+                UserSettingsImpl.ShowUserMessageForSendingMessageOverTelephony = true;
+                UserSettingsImpl.IsMulticoloredOrGray = true;
+                UserSettingsImpl.AutoDownloadAttachments = false;
+                UserSettingsImpl.AutoUploadAttachments = false;
+                UserSettingsImpl.InstalledAppVersion = appInstalledVer;
                 SetDefaultOTTMediaDownloadSettings();
                 return true;
             }
@@ -3551,25 +3551,25 @@ namespace WELNEFEN.DB.Manager.Helper
             if (DatabaseManager.IsDatabaseExists())
             {
                 IsProvisionRequired = true;
-                UserSettings2.IsAccessVoilated = false;
-                UserSettings2.MDN = deviceMDNWithCountryCode;
-                UserSettings2.DeviceID = deviceName;
+                UserSettingsImpl.IsAccessVoilated = false;
+                UserSettingsImpl.MDN = deviceMDNWithCountryCode;
+                UserSettingsImpl.DeviceID = deviceName;
 
-                UserSettings2.ServerURL = "messages.example";
-                UserSettings2.ServerPort = System.Convert.ToString(993);
-                UserSettings2.WebAddressBookURL = "ab.example";
+                UserSettingsImpl.ServerURL = "messages.example";
+                UserSettingsImpl.ServerPort = System.Convert.ToString(993);
+                UserSettingsImpl.WebAddressBookURL = "ab.example";
 
                 //Set Initial notification settings to ON
-                UserSettings2.IsIncomingSoundNotificationOn = true;
-                UserSettings2.IsOutgoingSoundNotificationOn = true;
-                UserSettings2.IsMuteConversationConfigurationOn = true;
-                UserSettings2.IsTypingNotificationOn = true;
-                UserSettings2.IsToastNotificationOn = true;
-                UserSettings2.ShowUserMessageForSendingMessageOverTelephony = true;
-                UserSettings2.IsMulticoloredOrGray = true;
-                UserSettings2.AutoDownloadAttachments = false;
-                UserSettings2.AutoUploadAttachments = false;
-                UserSettings2.InstalledAppVersion = appInstalledVer;
+                UserSettingsImpl.IsIncomingSoundNotificationOn = true;
+                UserSettingsImpl.IsOutgoingSoundNotificationOn = true;
+                UserSettingsImpl.IsMuteConversationConfigurationOn = true;
+                UserSettingsImpl.IsTypingNotificationOn = true;
+                UserSettingsImpl.IsToastNotificationOn = true;
+                UserSettingsImpl.ShowUserMessageForSendingMessageOverTelephony = true;
+                UserSettingsImpl.IsMulticoloredOrGray = true;
+                UserSettingsImpl.AutoDownloadAttachments = false;
+                UserSettingsImpl.AutoUploadAttachments = false;
+                UserSettingsImpl.InstalledAppVersion = appInstalledVer;
                 SetDefaultOTTMediaDownloadSettings();
                 return true;
             }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace WELNEFEN.DB.Manager.Query
 {
-public sealed class UserCommentDBQuery2
+public sealed class UserCommentReader
     {
         internal static int GetUserCountByOTTMessageIdAndMessageId(UserCommentRecord userComment)
         {

@@ -43,9 +43,9 @@ namespace WELNEFEN.Tests
             UserSettingsImpl.ServerPort = _server.Port.ToString();
         }
 
-        private WELNEFENSyncManager2 Manager(string mdn, string token)
+        private WELNEFENSyncManagerImpl Manager(string mdn, string token)
         {
-            return new WELNEFENSyncManager2(Host, _server.Port, mdn, token);
+            return new WELNEFENSyncManagerImpl(Host, _server.Port, mdn, token);
         }
 
         /// <summary>A message of one user to another as the server files it, with a text attachment when one is named.</summary>
@@ -77,7 +77,7 @@ namespace WELNEFEN.Tests
             int first = Deliver("hello B");
             int second = Deliver("a file for B", "notes.txt");
             Provision(B, "tokenB");
-            WELNEFENSyncManager2 manager = Manager(B, "tokenB");
+            WELNEFENSyncManagerImpl manager = Manager(B, "tokenB");
             var fetched = new List<MessageFetchEventArgs>();
             var conversations = new List<FetchConversationEventArgs>();
             manager.MessageFetchEvent += (s, e) => fetched.Add(e);
@@ -129,7 +129,7 @@ namespace WELNEFEN.Tests
             int delivered = _server.Folder(B, "INBOX").Single().Uid;
 
             Provision(B, "tokenB");
-            WELNEFENSyncManager2 manager = Manager(B, "tokenB");
+            WELNEFENSyncManagerImpl manager = Manager(B, "tokenB");
             XUpdateEventArgs update = null;
             manager.OnXUpdateEvent += (s, e) => update = e;
             Assert.Equal(0, manager.ProcessXUPDATE());
@@ -142,7 +142,7 @@ namespace WELNEFEN.Tests
         {
             int first = Deliver("one"), second = Deliver("two"), third = Deliver("three");
             Provision(B, "tokenB");
-            WELNEFENSyncManager2 manager = Manager(B, "tokenB");
+            WELNEFENSyncManagerImpl manager = Manager(B, "tokenB");
             Assert.Equal(0, manager.PerformSync());
             Func<int, ImapServer.Mail> mail = uid => _server.Folder(B, "INBOX").SingleOrDefault(m => m.Uid == uid);
 
@@ -170,7 +170,7 @@ namespace WELNEFEN.Tests
             idle.StartIDLE();
             try
             {
-                WELNEFENSyncManager2 sender = Manager(A, "tokenA");
+                WELNEFENSyncManagerImpl sender = Manager(A, "tokenA");
                 for (int round = 0; round < 3; round++)
                 {
                     // stopped and started again, the client idles on, round after round
@@ -205,7 +205,7 @@ namespace WELNEFEN.Tests
         {
             int uid = Deliver("see the file", "plan.txt");
             Provision(B, "tokenB");
-            WELNEFENSyncManager2 manager = Manager(B, "tokenB");
+            WELNEFENSyncManagerImpl manager = Manager(B, "tokenB");
             MessageFetchEventArgs message = null;
             AttachmentFetchEventArgs attachments = null;
             manager.MessageFetchEvent += (s, e) => message = e;
@@ -226,12 +226,12 @@ namespace WELNEFEN.Tests
         {
             Deliver("hello");
             Provision(B, "tokenB");
-            WELNEFENSyncManager2 manager = Manager(B, "tokenB");
+            WELNEFENSyncManagerImpl manager = Manager(B, "tokenB");
             manager.AutoReplyChangedEvent += (s, e) => { };
             Assert.Equal(0, manager.PerformSync());
             var settings = new TaskCompletionSource<UserSettingsEventArgsImpl>();
             EventHandler<UserSettingsEventArgsImpl> handler = (s, e) => settings.TrySetResult(e);
-            WELNEFENSyncManager2.WELNEFENUserSettingsUpdatedEvent += handler;
+            WELNEFENSyncManagerImpl.WELNEFENUserSettingsUpdatedEvent += handler;
             try
             {
                 _server.SetMuted(B, new[] { ConversationWithA });
@@ -256,7 +256,7 @@ namespace WELNEFEN.Tests
             }
             finally
             {
-                WELNEFENSyncManager2.WELNEFENUserSettingsUpdatedEvent -= handler;
+                WELNEFENSyncManagerImpl.WELNEFENUserSettingsUpdatedEvent -= handler;
             }
         }
     }

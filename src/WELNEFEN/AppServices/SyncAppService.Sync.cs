@@ -21,7 +21,7 @@ namespace WELNEFEN.AppServices
             {
                 if (_syncMgr == null)
                 {
-                    _syncMgr = new WELNEFENSyncManager2(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
+                    _syncMgr = new WELNEFENSyncManagerImpl(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
                     SubscribeToFetchEvents(_syncMgr);
                     _syncMgr.ConversationFetchEvent += SyncMgr_ConversationFetchEvent;
                     _syncMgr.AutoReplyChangedEvent += SyncMgr_AutoReplyChangedEvent;
@@ -40,7 +40,7 @@ namespace WELNEFEN.AppServices
         /// <summary>
         /// The fetched messages and attachments of the manager reach this service's handlers (the full sync's and the event queue's)
         /// </summary>
-        public void SubscribeToFetchEvents(WELNEFENSyncManager2 syncManager)
+        public void SubscribeToFetchEvents(WELNEFENSyncManagerImpl syncManager)
         {
             syncManager.MessageFetchEvent += SyncMgr_MessageFetchEvent;
             syncManager.AttachmentFetchEvent += SyncMgr_AttachmentFetchEvent;

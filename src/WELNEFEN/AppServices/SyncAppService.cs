@@ -39,8 +39,8 @@ namespace WELNEFEN.AppServices
 
         private IMessageStore MessageStoreObj = null;
         private IVMAStore WELNEFENStoreObj = null;
-        private WELNEFENSyncManager2 _syncXUpdateSyncMgr = null;
-        private WELNEFENSyncManager2 _syncMgr = null;
+        private WELNEFENSyncManagerImpl _syncXUpdateSyncMgr = null;
+        private WELNEFENSyncManagerImpl _syncMgr = null;
         private EventManager _EventManager = null;
         private BackgroundTaskDeferral _serviceDeferral = null;
         private AppServiceConnection _sender = null;
@@ -256,7 +256,7 @@ namespace WELNEFEN.AppServices
             {
                 if (_syncXUpdateSyncMgr == null)
                 {
-                    _syncXUpdateSyncMgr = new WELNEFENSyncManager2(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
+                    _syncXUpdateSyncMgr = new WELNEFENSyncManagerImpl(SERVER_URL, SERVER_PORT, MDN, LOGIN_TOKEN);
                     _syncXUpdateSyncMgr.MessageFetchEvent += SyncMgr_MessageFetchEvent;
                     _syncXUpdateSyncMgr.ConversationFetchEvent += SyncMgr_ConversationFetchEvent;
                     _syncXUpdateSyncMgr.AttachmentFetchEvent += SyncMgr_AttachmentFetchEvent;

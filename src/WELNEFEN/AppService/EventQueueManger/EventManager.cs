@@ -24,12 +24,12 @@ namespace WELNEFEN.AppService.EventQueueManger
         private static readonly EventActionType[] SendActionTypes = { EventActionType.MessageSend, EventActionType.MessageResend, EventActionType.DisconversationMessageSend, EventActionType.FilesTransferMessageSend, EventActionType.CustomSearchMessageSend };
 
         private readonly IVMAAppServices _appService;
-        private readonly WELNEFENSyncManager2 _syncManager;
+        private readonly WELNEFENSyncManagerImpl _syncManager;
 
         public EventManager(IVMAAppServices appService, string serverURL, int serverPort, string mdn, string loginToken, IMessageStore messageStore, IVMAStore welnefenStore)
         {
             _appService = appService;
-            _syncManager = new WELNEFENSyncManager2(serverURL, serverPort, mdn, loginToken);
+            _syncManager = new WELNEFENSyncManagerImpl(serverURL, serverPort, mdn, loginToken);
             _appService.SubscribeToFetchEvents(_syncManager);
         }
 

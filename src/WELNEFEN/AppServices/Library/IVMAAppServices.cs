@@ -13,6 +13,6 @@ namespace WELNEFEN.AppServices.Library
 
         IAsyncAction DelegateWELNEFENErrors(IVMAAppServices sender, int welnefenServerResult, EventQueueRecord eventQueueItem = null);
 
-        void SubscribeToFetchEvents(WELNEFENSyncManager2 syncManager);
+        void SubscribeToFetchEvents(WELNEFENSyncManagerImpl syncManager);
     }
 }

@@ -20,7 +20,7 @@ using WELNEFEN.DB.Manager.Query;
 
 namespace WELNEFEN.Sync.Manager
 {
-    public sealed partial class WELNEFENSyncManager2 : IVMASyncManager
+    public sealed partial class WELNEFENSyncManagerImpl : IVMASyncManager
     {
         private SyncManager _syncFetch;
         private string MDN = String.Empty;
@@ -64,7 +64,7 @@ namespace WELNEFEN.Sync.Manager
         static WELNEFEN.Global.Log.Logger Log = new WELNEFEN.Global.Log.Logger(LoggerSessionType.Sync);
 
 
-        public WELNEFENSyncManager2(string serverURL, int serverPort, string mdn, string loginToken)
+        public WELNEFENSyncManagerImpl(string serverURL, int serverPort, string mdn, string loginToken)
         {
             SERVER_URL = serverURL;
             SERVER_PORT = serverPort;
@@ -567,7 +567,7 @@ namespace WELNEFEN.Sync.Manager
                     {
                         UserSettingsImpl.AutoreplyLastModifiedTime = lastModifiedTime;
                         this.AutoReplyChangedEvent(null, e);
-                        WELNEFENSyncManager2.HandleWELNEFENMuteUnMute();
+                        WELNEFENSyncManagerImpl.HandleWELNEFENMuteUnMute();
                         
                     }
 
@@ -619,12 +619,12 @@ namespace WELNEFEN.Sync.Manager
                     if (muteList != null && muteList.Count > 0)
                     {
                         if (ConversationOperations.TransUpdateMuteOrUnMuteByConversationIds(muteList, true))
-                            WELNEFENUserSettingsUpdatedEvent?.Invoke(typeof(WELNEFENSyncManager2), new UserSettingsEventArgsImpl(muteList, WELNEFENUserSettingsType.Mute));
+                            WELNEFENUserSettingsUpdatedEvent?.Invoke(typeof(WELNEFENSyncManagerImpl), new UserSettingsEventArgsImpl(muteList, WELNEFENUserSettingsType.Mute));
                     }
                     if (unMuteList != null && unMuteList.Count > 0)
                     {
                         if (ConversationOperations.TransUpdateMuteOrUnMuteByConversationIds(unMuteList, false))
-                            WELNEFENUserSettingsUpdatedEvent?.Invoke(typeof(WELNEFENSyncManager2), new UserSettingsEventArgsImpl(unMuteList, WELNEFENUserSettingsType.UnMute));
+                            WELNEFENUserSettingsUpdatedEvent?.Invoke(typeof(WELNEFENSyncManagerImpl), new UserSettingsEventArgsImpl(unMuteList, WELNEFENUserSettingsType.UnMute));
                     }
                 }
                 catch (Exception ex)

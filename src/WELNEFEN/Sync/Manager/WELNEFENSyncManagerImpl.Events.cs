@@ -2,7 +2,7 @@ using System;
 
 namespace WELNEFEN.Sync.Manager
 {
-    public sealed partial class WELNEFENSyncManager2
+    public sealed partial class WELNEFENSyncManagerImpl
     {
         private void UnSubscribeFromSyncEvents(ref SyncManager syncManager)
         {

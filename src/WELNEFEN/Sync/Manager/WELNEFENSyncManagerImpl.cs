@@ -227,13 +227,13 @@ namespace WELNEFEN.Sync.Manager
                 while (RetryCount-- > 0)
                 {
                     status = _syncXUpdateMgr.ProcessXUPDATE();
-                    if (status == 0 || (status >= 201 && status <= 460)) break;
+                    if (status == (int)PerformSyncStatusType.NoError || (status >= 201 && status <= 460)) break;
                     UnSubscribeFromSyncEvents(ref _syncXUpdateMgr);
                     _syncXUpdateMgr = null;
                     _syncXUpdateMgr = GetSyncManager(SERVER_URL, MDN, LOGIN_TOKEN, SERVER_PORT);
                     SubscribeToSyncEvents(ref _syncXUpdateMgr);
                 }
-                if (status == 0)
+                if (status == (int)PerformSyncStatusType.NoError)
                 {
                     Log.LogMessage("Process XUPDATE completed", WELNEFEN.Global.Log.LoggerType.Info);
                 }
@@ -489,7 +489,7 @@ namespace WELNEFEN.Sync.Manager
                     _xTypeSyncMgr.AutoReplyChangedEvent += synMana_AutoReplyChangedEvent;
                 }
                 status = _xTypeSyncMgr.XType(XTypeParameter);
-                if (status != 0)
+                if (status != (int)PerformSyncStatusType.NoError)
                 {
                     Log.LogMessage("XType failed !", WELNEFEN.Global.Log.LoggerType.Error);
                     if (status >= 201 && status <= 460)

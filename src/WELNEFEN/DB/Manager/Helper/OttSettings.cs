@@ -27,16 +27,16 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_API_HOST_URI");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_API_HOST_URI");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            ottAPIBrokerHostURI = obj.Value;
+                            ottAPIBrokerHostURI = config.Value;
                         }
                     }
                 }
@@ -72,16 +72,16 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_BROKER_HOST_NAME");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_BROKER_HOST_NAME");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            ottBrokerHostName = obj.Value;
+                            ottBrokerHostName = config.Value;
                         }
                     }
                 }
@@ -117,16 +117,16 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_ADDRESS_BOOK_URI");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_ADDRESS_BOOK_URI");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            ottAddressBookURI = obj.Value;
+                            ottAddressBookURI = config.Value;
                         }
                     }
                 }
@@ -162,19 +162,19 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_BROKER_HOST_PORT");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_BROKER_HOST_PORT");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            if (string.IsNullOrWhiteSpace(obj.Value))
+                            if (string.IsNullOrWhiteSpace(config.Value))
                                 ottBrokerHostPort = 0;
                             else
-                                ottBrokerHostPort = Convert.ToInt32(obj.Value);
+                                ottBrokerHostPort = Convert.ToInt32(config.Value);
                         }
                     }
                 }
@@ -210,16 +210,16 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("MQTT_SSL_PROTOCOL_TYPE");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("MQTT_SSL_PROTOCOL_TYPE");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            mqttSSLProtocolType = obj.Value;
+                            mqttSSLProtocolType = config.Value;
                         }
                     }
                 }
@@ -255,19 +255,19 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_DEFAULT_IMAGE_MAX_SIZE");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_DEFAULT_IMAGE_MAX_SIZE");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            if (string.IsNullOrWhiteSpace(obj.Value))
+                            if (string.IsNullOrWhiteSpace(config.Value))
                                 ottDefaultImageMaxSize = 0;
                             else
-                                ottDefaultImageMaxSize = Convert.ToInt64(obj.Value);
+                                ottDefaultImageMaxSize = Convert.ToInt64(config.Value);
                         }
                     }
                 }
@@ -302,18 +302,18 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_IS_BROKER_CHANNEL_SECURED");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_IS_BROKER_CHANNEL_SECURED");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            if (!string.IsNullOrWhiteSpace(obj.Value) &&
-                                (obj.Value.ToUpper() == "TRUE" || obj.Value.ToUpper() == "FALSE"))
-                                ottIsBrokerChannelSecured = Convert.ToBoolean(obj.Value);
+                            if (!string.IsNullOrWhiteSpace(config.Value) &&
+                                (config.Value.ToUpper() == "TRUE" || config.Value.ToUpper() == "FALSE"))
+                                ottIsBrokerChannelSecured = Convert.ToBoolean(config.Value);
                             else
                                 ottIsBrokerChannelSecured = false;
                         }
@@ -351,12 +351,12 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_PIN_LONG_CODES");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_PIN_LONG_CODES");
+                    if (config != null)
                     {
-                        if (obj.IgnoreProp_ListOfValues != null)
+                        if (config.IgnoreProp_ListOfValues != null)
                         {
-                            ottPinLongCodes = obj.IgnoreProp_ListOfValues.ToList();
+                            ottPinLongCodes = config.IgnoreProp_ListOfValues.ToList();
                         }
                         else
                             reset = true;
@@ -389,12 +389,12 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_SMS_LONG_CODES");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_SMS_LONG_CODES");
+                    if (config != null)
                     {
-                        if (obj.IgnoreProp_ListOfValues != null)
+                        if (config.IgnoreProp_ListOfValues != null)
                         {
-                            ottSmsLongCodes = obj.IgnoreProp_ListOfValues.ToList();
+                            ottSmsLongCodes = config.IgnoreProp_ListOfValues.ToList();
                         }
                         else
                             reset = true;
@@ -428,19 +428,19 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_Provision_Retry_Date");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_Provision_Retry_Date");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            if (string.IsNullOrWhiteSpace(obj.Value))
+                            if (string.IsNullOrWhiteSpace(config.Value))
                                 ottProvisionAfterDate = DateTimeOffset.MinValue;
                             else
-                                ottProvisionAfterDate = DateTime.Parse(obj.Value);
+                                ottProvisionAfterDate = DateTime.Parse(config.Value);
                         }
                     }
                 }
@@ -475,19 +475,19 @@ namespace WELNEFEN.DB.Manager.Helper
                 bool reset = false;
                 try
                 {
-                    OttConfigRecord obj = OttConfigQuery.GetOTTConfigValueByKey("OTT_Active_Device_Header");
-                    if (obj != null)
+                    OttConfigRecord config = OttConfigQuery.GetOTTConfigValueByKey("OTT_Active_Device_Header");
+                    if (config != null)
                     {
-                        if (string.IsNullOrEmpty(obj.Value))
+                        if (string.IsNullOrEmpty(config.Value))
                         {
                             reset = true;
                         }
                         else
                         {
-                            if (string.IsNullOrWhiteSpace(obj.Value))
+                            if (string.IsNullOrWhiteSpace(config.Value))
                                 ottActiveDeviceHeader = 0;
                             else
-                                ottActiveDeviceHeader = Convert.ToInt32(obj.Value);
+                                ottActiveDeviceHeader = Convert.ToInt32(config.Value);
                         }
                     }
                 }
